@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DS_DecalProjector : Edelweiss.DecalSystem.DecalProjectorComponent
+{
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DS_DecalProjectorGroup : Edelweiss.DecalSystem.DecalProjectorGroup
+{
+
+}

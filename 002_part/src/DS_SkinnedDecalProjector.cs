@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class DS_SkinnedDecalProjector : Edelweiss.DecalSystem.SkinnedDecalProjectorComponent
+{
+}

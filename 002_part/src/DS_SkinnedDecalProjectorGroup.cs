@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class DS_SkinnedDecalProjectorGroup : Edelweiss.DecalSystem.SkinnedDecalProjectorGroup
+{
+}

@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Behaviours.Editing
+{
+    public interface EditorUpdatable
+    {
+        void ForceUpdate();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Behaviours.Environment
+{
+    public enum Axis
+    {
+        X, Y, Z
+    }
+}

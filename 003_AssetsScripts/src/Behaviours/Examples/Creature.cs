@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Behaviours.Examples
+{
+    public enum Creature
+    {
+        CAT,
+        FISH,
+        WORM
+    }
+}

@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace Assets.Scripts.Behaviours.GameAudio
+{
+    class ClipWrapper
+    {
+        public AudioClip clip;
+        public List<KeyValuePair<GameObject, AudioSource>> sources;
+        public ClipGroup group;
+        public float lastPlayedAt = float.NegativeInfinity;
+        AudioClipManager clipManager;
+
+        int lastCount = 0;
+
+        public ClipWrapper(AudioClip clip, ClipGroup group, AudioClipManager clipManager)
+        {
+            this.clip = clip;
+            this.group = group;
+            this.clipManager = clipManager;
+            sources = new List<KeyValuePair<GameObject, AudioSource>>();
+        }
+
+        public void Play(GameObject bind, AudioSource source, AProps settings)
+        {
+            sources.Add(new KeyValuePair<GameObject, AudioSource>(bind, source));
+            source.clip = clip;
+            settings.Apply(source);
+            source.volume *= group.volumeMultiplier;
+            source.Play();
+            lastPlayedAt = Time.time;
+            group.ClipsPlaying++;
+        }
+
+        public void Update()
+        {
+            LinkedList<KeyValuePair<GameObject, AudioSource>> remove =
+            new LinkedList<KeyValuePair<GameObject, AudioSource>>();
+            foreach (var kvp in sources)
+            {
+                GameObject bind = kvp.Key;
+                AudioSource source = kvp.Value;
+                if (source == null || !source.isPlaying)
+                {
+                    remove.AddLast(kvp);
+                    clipManager.AddFreeAudioSource(bind, source);
+                }
+            }
+            foreach (var kvp in remove)
+            {
+                sources.Remove(kvp);
+                group.ClipsPlaying--;
+            }
+        }
+
+        public void SetVolume(float volume)
+        {
+            foreach (var source in sources.Select(s => s.Value))
+            {
+                source.volume = volume;
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using Assets.Scripts.Other.Application.Event;
+
+namespace Assets.Scripts.Behaviours.PauseGUI.Events
+{
+    public class GamePaused : GameEvent
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Behaviours.Pools
+{
+    public abstract class GenericObjectPool : MonoBehaviour
+	{
+		public abstract GameObject Load();
+	}
+}

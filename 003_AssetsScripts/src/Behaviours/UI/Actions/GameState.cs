@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Behaviours.UI.Actions
+{
+    public enum GameState
+    {
+        PAUSE, RESUME
+    }
+}

@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Behaviours.UI.Framework
+{
+    using UnityEngine.Events;
+
+    public class ItemClickEvent : UnityEvent<int>
+    {
+    }
+}

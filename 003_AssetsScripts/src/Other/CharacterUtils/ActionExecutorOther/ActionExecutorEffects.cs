@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Other.CharacterUtils.ActionExecutorOther
+{
+    public enum ActionExecutorEffects
+    {
+        AUDIO,
+        PARTICLES,
+    }
+}

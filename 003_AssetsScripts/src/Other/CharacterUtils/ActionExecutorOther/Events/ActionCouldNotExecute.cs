@@ -1,0 +1,8 @@
+using Assets.Scripts.Other.Application.Event;
+
+namespace Assets.Scripts.Other.CharacterUtils.ActionExecutorOther.Events
+{
+    public class ActionCouldNotExecute : GameEvent
+    {
+    }
+}

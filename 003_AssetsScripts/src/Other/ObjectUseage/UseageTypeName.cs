@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Other.ObjectUseage
+{
+    public enum UseageTypeName
+    {
+        TAP,
+        TOGGLE,
+        AUTO_USE,
+    }
+}

@@ -1,0 +1,32 @@
+namespace Assets.Scripts.Other.Options
+{
+    public enum OptionType
+    {
+        FIELD_OF_VIEW,
+        MOUSE_SENSITIVITY_X,
+        MOUSE_SENSITIVITY_Y,
+        CAMERA_DRAG,
+        TARGET_FRAMERATE,
+        V_SYNC_COUNT,
+        TIME_SCALE,
+        CAMERA_OFFSET,
+        ANISOTROPIC_FILTERING,
+        ANTI_ALIASING,
+        TEXTURE_SIZE_REDUCE,
+        MAX_FANCY_LIGHTS,
+        SHADOW_RESOLUTION,
+        SHADOW_QUALITY,
+        SHADOW_DISTANCE,
+        SHADOW_BIAS,
+        MOVE_FORWARD_ON_MELEE,
+        AUDIO_MASTER,
+        AUDIO_SPELLS,
+        AUDIO_CHARACTER_STEPS,
+        AUDIO_GUI,
+        AUDIO_OTHER,
+        AUDIO_MUSIC,
+        AUDIO_ENVIRONMENT,
+        AUDIO_CHARACTER_ACTIONS,
+        DMG_INDICATOR_INTENSITY,
+    }
+}

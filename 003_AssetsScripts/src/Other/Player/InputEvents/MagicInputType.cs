@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Other.Player.InputEvents
+{
+    public enum MagicInputType
+    {
+        DOWN,
+        HOLD,
+        UP
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Assets.Scripts.Other.SelectorSystem {
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class EndOfGroupAttribute : Attribute {
+    }
+}

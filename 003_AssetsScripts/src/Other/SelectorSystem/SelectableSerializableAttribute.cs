@@ -1,0 +1,9 @@
+using System;
+
+namespace Assets.Scripts.Other.SelectorSystem {
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class SelectableSerializableAttribute : Attribute {
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Other.SortedInspector.SelectionSystem
+{
+    public interface Selectable
+    {
+        bool Active();
+    }
+}

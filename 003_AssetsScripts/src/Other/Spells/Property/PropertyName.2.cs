@@ -1,0 +1,29 @@
+namespace Assets.Scripts.Other.Spells.Property
+{
+    public enum PropertyName
+    {
+        ACCURACY,
+        CHARGE_AUDIO,
+        DEPRICATED_FAIL_AUDIO,
+        CAST_AUDIO,
+        RICOCHET_AUDIO,
+        CONTINUOUS_AUDIO,
+        HIT_AUDIO,
+        COLOR_PALETTE,
+        DAMAGE,
+        HEAL,
+        QUANTITY,
+        RANGE,
+        VELOCITY,
+        SCALE,
+        CHARGE_TIME,
+        MAX_CASTING_AIM_SPEED,
+        CASTING_MOVE_SPEED_MULTIPLIER,
+        CASTING_ROTATE_SPEED_MULTIPLIER,
+        TIME_BETWEEN_CASTS,
+        MAX_CONTINUOUS_CAST_TIME,
+        TIME_BETWEEN_STRIKES,
+        CAMERA_SHAKE,
+        RICOCHET_COUNT,
+    }
+}

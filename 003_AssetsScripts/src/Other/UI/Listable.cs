@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Other.UI
+{
+    public interface Listable
+    {
+        string GetName();
+        Texture2D GetIcon();
+        Color GetIconTint();
+    }
+}

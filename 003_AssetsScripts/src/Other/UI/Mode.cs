@@ -1,0 +1,7 @@
+using System;
+
+namespace Assets.Scripts.Other.UI
+{
+    [Serializable]
+    public enum Mode { RATIO, PIXEL }
+}

@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Other.UI
+{
+    public interface SelfDrawingListable
+    {
+        void Start();
+
+        void Draw();
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Other.Utilities.Pool
+{
+    public interface Poolable
+    {
+        void Deactivate();
+
+        void Activate();
+
+        bool IsActive();
+
+        Transform GetTransform();
+    }
+}

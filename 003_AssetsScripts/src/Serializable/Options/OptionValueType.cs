@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Serializable.Options
+{
+    public enum OptionValueType
+    {
+        FLOAT,
+        INTEGER,
+        BOOLEAN,
+    }
+}

@@ -1,0 +1,5 @@
+namespace Assets.Scripts.Serializable.PauseGUI
+{
+    public enum SwitchMode { TOGGLE, HOLD }
+
+}

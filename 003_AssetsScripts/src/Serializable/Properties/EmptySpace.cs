@@ -1,0 +1,9 @@
+using System;
+
+namespace Assets.Scripts.Serializable.Properties
+{
+    [Serializable]
+    public class EmptySpace
+    {
+    }
+}

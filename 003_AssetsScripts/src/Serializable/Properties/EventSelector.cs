@@ -1,0 +1,10 @@
+using System;
+
+namespace Assets.Scripts.Serializable.Properties
+{
+    [Serializable]
+    public class EventSelector
+    {
+        public string eventName;
+    }
+}
