@@ -1,6 +1,4 @@
 using Assets.Scripts.Behaviours.Camera;
-using Assets.Scripts.Behaviours.Combat;
-using Assets.Scripts.Behaviours.Elements;
 using Assets.Scripts.Behaviours.GameAudio;
 using Assets.Scripts.Behaviours.UI.Other;
 using Assets.Scripts.Other.Attributes;

@@ -1,4 +1,3 @@
-using Assets.Scripts.Behaviours.Elements;
 using Assets.Scripts.Other.Attributes;
 
 namespace Assets.Scripts.Behaviours.Application {

@@ -11,7 +11,7 @@ namespace Assets.Scripts.Behaviours.Editing {
 
         private void Update() {
 
-            if (Application.isPlaying) {
+            if (UnityEngine.Application.isPlaying) {
                 return;
             }
             transform.rotation = Quaternion.LookRotation(transform.forward, up);

@@ -40,7 +40,7 @@ namespace Assets.Scripts.Behaviours.Entities {
                 return defaultTypeMatches;
             }
 
-            if (mode == FilterMode.ONLY_ALLOW_EXCEPT) {
+            if (mode == FilterMode.ALLOW_ALL_BUT_SELECTED) {
                 return !selectedTypes.Any(t => t.Matches(type));
             }
             if (mode == FilterMode.ONLY_ALLOW_SELECTED) {

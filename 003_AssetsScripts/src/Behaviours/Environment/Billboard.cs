@@ -19,7 +19,7 @@ namespace Assets.Scripts.Behaviours.Environment
 
         private void OnEnable()
         {
-            target = Camera.main.transform;
+            target = UnityEngine.Camera.main.transform;
             StartCoroutine(FaceCamera());
         }
 

@@ -11,6 +11,11 @@ namespace Assets.Scripts.Behaviours.Player {
     [MonoDoc("Triggers an event when the player is loaded into the scene")]
     public class PlayerLoadedEventCaller : MonoBehaviour {
 
+        private void Awake() {
+            // Before any Start: a copy of another machine's player keeps only the scripts marked to stay on
+            SetActiveWhenTheirsAttribute.Apply(gameObject);
+        }
+
         private void Start() {
             GlobalRequirements.Instance.Player = gameObject;
             EventManager.Trigger(new PlayerLoaded(gameObject));

@@ -94,7 +94,7 @@ namespace Assets.Scripts.Behaviours.UI
         {
             Vector2 userOffset = new Vector2(this.userPosition.x, this.userPosition.y);
 
-            if (this.positionMode == Mode.PERCENTAGE)
+            if (this.positionMode == Mode.RATIO)
             {
                 userOffset.x *= Screen.width;
                 userOffset.y *= Screen.height;
@@ -128,7 +128,7 @@ namespace Assets.Scripts.Behaviours.UI
         {
             Vector2 userSize = this.GetRecursiveUserDimensions();
 
-            if (this.dimensionsMode == Mode.PERCENTAGE)
+            if (this.dimensionsMode == Mode.RATIO)
             {
                 userSize.x *= Screen.width;
                 userSize.y *= Screen.height;

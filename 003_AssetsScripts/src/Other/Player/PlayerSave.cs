@@ -30,14 +30,15 @@ namespace Assets.Scripts.Other.Player
 
         private static readonly bool WEB_PLAYER = UnityEngine.Application.isWebPlayer;
         private static readonly bool USE_ENCRYPTION = Application.Config.GetBool("player_save/use_encryption");
-        private static readonly string SAVE_PATH = WEB_PLAYER ? "player-save" : UnityEngine.Application.persistentDataPath + "/" + Application.Config.GetString("player_save/path");
+        private static string SAVE_PATH { get { return WEB_PLAYER ? "player-save" : UnityEngine.Application.persistentDataPath + "/" + Application.Config.GetString("player_save/path"); } }
         private static readonly string DEFAULT_FILE = Application.Config.GetString("player_save/default_file");
 
         private static XMLSaver saverCache;
+        private static string saverCachePath;
 
         private static XMLSaver GetSaver()
         {
-            if (saverCache != null)
+            if (saverCache != null && saverCachePath == SAVE_PATH)
             {
                 return saverCache;
             }
@@ -58,7 +59,7 @@ namespace Assets.Scripts.Other.Player
                 saverCache = new XMLSaver(SAVE_PATH, WEB_PLAYER, USE_ENCRYPTION, GetKey());
             }
 
-
+            saverCachePath = SAVE_PATH;
             return saverCache;
         }
 

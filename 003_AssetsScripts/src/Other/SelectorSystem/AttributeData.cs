@@ -21,6 +21,9 @@ namespace Assets.Scripts.Other.SelectorSystem {
             selectionIDs = new[] { selectionID };
         }
 
+        public ShowOnSelectionAttribute(object enumSelection) : this(Convert.ToInt32(enumSelection)) {
+        }
+
         public ShowOnSelectionAttribute(params int[] selectionIDs) {
             this.selectionIDs = selectionIDs;
         }

@@ -36,7 +36,7 @@ namespace Assets.Scripts.Serializable.CharacterUtils
         /// <summary>
         /// Effects applied when the action starts and ends.
         /// </summary>
-        public ActionExecutorOther.EffectSelector[] startEffects, endEffects;
+        public Other.CharacterUtils.ActionExecutorOther.EffectSelector[] startEffects, endEffects;
 
         /// <summary>
         /// Do we care about breakpoints?

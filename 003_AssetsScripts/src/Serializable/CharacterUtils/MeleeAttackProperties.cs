@@ -79,8 +79,8 @@ namespace Assets.Scripts.Serializable.CharacterUtils {
 		public MinMaxSlider strikeWindow = new MinMaxSlider(
 			minLimit: 0f,
 			maxLimit: 10f,
-			min: 20f / 100f,
-			max: 80f / 100f
+			minValue: 20f / 100f,
+			maxValue: 80f / 100f
 		);
 	}
 }

@@ -15,6 +15,7 @@ namespace Assets.Scripts.Behaviours.Application.Event {
     /// an event of that type is triggered.
     /// </summary>
     [MonoDoc("Manages the event system. See XML docs for more details.")]
+    [RequireComponent(typeof(NetworkEventCaller))]
     public class EventManager : MonoBehaviour {
 
         private static Dictionary<Type, List<Listener>> eventListenerByType;
@@ -85,7 +86,7 @@ namespace Assets.Scripts.Behaviours.Application.Event {
                     EventListener<GameEvent> genericListener = listener.Subject as EventListener<GameEvent>;
                     if (genericListener != null) {
                         genericListener.HandleEvent(evt);
-                        return;
+                        continue;
                     }
                 }
 

@@ -1,16 +1,12 @@
 using Assets.Scripts.Behaviours.Utilities;
-using Assets.Scripts.Behaviours.Utilities.Gizmos;
 using Assets.Scripts.Other.Attributes;
 using Assets.Scripts.Serializable.CharacterUtils.MotionTypes;
-using Assets.Scripts.Serializable.Interface;
 using Assets.Scripts.Serializable.Utilities;
 using System.Collections.Generic;
 using System.Collections;
 using Assets.Scripts.Behaviours.Application.Event;
 using Assets.Scripts.Other.Application.Logging;
 using Assets.Scripts.Other.Utilities.HorseTag;
-using Assets.Scripts.Other.Enemies;
-using Assets.Scripts.Serializable.Utilities.LayerMaskWrap;
 using Assets.Scripts.Other.Utilities.Extensions;
 using Assets.Scripts.Serializable.CharacterUtils;
 using UnityEngine;

@@ -1,10 +1,7 @@
 using Assets.Scripts.Behaviours.Utilities;
-using Assets.Scripts.Behaviours.Utilities.Gizmos;
 using Assets.Scripts.Other.Attributes;
 using Assets.Scripts.Other.Utilities;
-using Assets.Scripts.Serializable.Interface;
 using Assets.Scripts.Serializable.Utilities;
-using Assets.Scripts.Serializable.Utilities.LayerMaskWrap;
 using UnityEngine;
 
 namespace Assets.Scripts.Behaviours.CharacterUtils.Transformation

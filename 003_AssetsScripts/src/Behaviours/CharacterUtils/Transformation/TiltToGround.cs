@@ -1,6 +1,5 @@
 using Assets.Scripts.Behaviours.CharacterUtils.Helpers;
 using Assets.Scripts.Behaviours.Utilities;
-using Assets.Scripts.Behaviours.Utilities.Gizmos;
 using UnityEngine;
 using System;
 using System.Linq;

@@ -48,7 +48,7 @@ namespace Assets.Scripts.Behaviours.Interaction.Actions
 
         void NodeReached(int node)
         {
-            if (node + endingNode >= spline.NodeCount)
+            if (node + endingNode == spline.NodeCount)
                 EventManager.Trigger(new ScreenTransition(TransitionValue.TRANSITION, false, CinematicEnded, true));
         }
 

@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.Other.Graphics;
 using UnityEngine;
 
 namespace Assets.Scripts.Behaviours.Interaction.ObjectUsage

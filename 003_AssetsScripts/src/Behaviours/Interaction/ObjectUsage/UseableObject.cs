@@ -2,7 +2,6 @@ using System.Linq;
 using Assets.Scripts.Behaviours.Application;
 using Assets.Scripts.Behaviours.Interaction.ObjectUsage.Events;
 using Assets.Scripts.Other.Attributes;
-using Assets.Scripts.Other.Graphics;
 using Assets.Scripts.Other.ObjectUseage;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,5 +1,4 @@
 using Assets.Scripts.Behaviours.Application.Event;
-using Assets.Scripts.Behaviours.Interaction.Triggers.Legacy;
 using Assets.Scripts.Other.Application.Event;
 using Assets.Scripts.Other.Attributes;
 using Assets.Scripts.Serializable.Properties;

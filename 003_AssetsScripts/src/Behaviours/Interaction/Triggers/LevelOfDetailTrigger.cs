@@ -18,7 +18,7 @@ namespace Assets.Scripts.Behaviours.Interaction.Triggers
 
         void OnEnable()
         {
-            cam = Camera.main.transform;
+            cam = UnityEngine.Camera.main.transform;
             StartCoroutine(CheckSlotRoutine());
         }
 

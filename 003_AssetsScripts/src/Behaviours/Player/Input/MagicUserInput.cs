@@ -64,7 +64,7 @@ namespace Assets.Scripts.Behaviours.Player.Input
 
 		private void Start()
 		{
-			cameraTransform = Camera.main.transform;
+			cameraTransform = UnityEngine.Camera.main.transform;
 			magicControl    = GetComponent<MagicControl>();
 
 			cullColliders = GetComponentsInChildren<Collider>();

@@ -24,7 +24,7 @@ namespace Assets.Scripts.Behaviours.Player.Mechanics
 
 		public void HandleEvent(UseObject evt)
 		{
-			if ( evt.Target.HasHorseTag( HorseTag.HorseTagEnum.TELEKINETIC) )
+			if ( evt.Target.HasHorseTag( Other.Utilities.HorseTag.HorseTagEnum.TELEKINETIC) )
 			{
 				if (target == null)
 				{

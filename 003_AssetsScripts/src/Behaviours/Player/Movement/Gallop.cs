@@ -54,10 +54,10 @@ namespace Assets.Scripts.Behaviours.Player.Movement {
         }
 
         private void Update() {
-            if(Input.GetButtonDown(downButton))
+            if(UnityEngine.Input.GetButtonDown(downButton))
                 StartGallop();
 
-            if(Input.GetButtonUp(downButton))
+            if(UnityEngine.Input.GetButtonUp(downButton))
                 EndGallop();
 
             CheckAxisInput();
@@ -73,7 +73,7 @@ namespace Assets.Scripts.Behaviours.Player.Movement {
         }
 
         private void CheckAxisInput() {
-            var down = Input.GetAxis(downAxis) > downAxisThreashold;
+            var down = UnityEngine.Input.GetAxis(downAxis) > downAxisThreashold;
             if(!prevAxisDown && down)
                 StartGallop();
             if(prevAxisDown && !down)

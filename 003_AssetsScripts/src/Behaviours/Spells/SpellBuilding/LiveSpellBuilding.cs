@@ -74,7 +74,7 @@ namespace Assets.Scripts.Behaviours.Spells.SpellBuilding
 			}
 
 			var spells = SpellDefinitions.LoadSelectDefinitions(elements);
-			magicControl.CreateSpells(spells);
+			magicControl.CreateSpells(spells, null);
 		}
 	}
 }

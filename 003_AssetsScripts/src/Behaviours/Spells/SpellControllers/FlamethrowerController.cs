@@ -58,7 +58,7 @@ namespace Assets.Scripts.Behaviours.Spells.SpellControllers {
 			if (!flaming) return;
 			if (HasChild() && Time.time - previousChildCastTime > ChildSpellCastInterval) {
 				Vector3 firePos = transform.position;
-				CastChild(firePos);
+				CastChild(firePos, null);
 				previousChildCastTime = Time.time;
 			}
 		}

@@ -36,7 +36,7 @@ namespace Assets.Scripts.Behaviours.Spells.SpellControllers {
 
 			//the property's audio holds both the clip and its properties
 			var sound = props.ContinuousAudio;
-			audioManager.PlayClip3D(sound.GetClip(), AudioGroupName.SPELLS, gameObject, sound.GetProperties());
+			audioManager.PlayClip3D(sound.GetClip(), AudioGroupName.SPELLS, gameObject, sound.GetProperties(), false);
 		}
 
 		/// <summary>
@@ -49,7 +49,7 @@ namespace Assets.Scripts.Behaviours.Spells.SpellControllers {
 			
 			//if the current spell has a child, cast it
 			if (HasChild() && Time.time - previousChildCastTime > ChildSpellFrequency ) {
-				CastChild(CalculateSpellPosition());
+				CastChild(CalculateSpellPosition(), null);
 				previousChildCastTime = Time.time;
 			}
 		}

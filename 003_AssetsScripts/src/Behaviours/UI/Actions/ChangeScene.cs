@@ -13,9 +13,9 @@ namespace Assets.Scripts.Behaviours.UI.Actions {
 		public override void Preform () {
 			EventManager.Trigger (new ScreenTransition(TransitionValue.TRANSITION, true));
 			if (sceneIndex == -1) {
-				sceneIndex = Application.loadedLevel;
+				sceneIndex = UnityEngine.Application.loadedLevel;
 			}
-			Application.LoadLevel (sceneIndex);
+			UnityEngine.Application.LoadLevel (sceneIndex);
 		
 		}
 	}

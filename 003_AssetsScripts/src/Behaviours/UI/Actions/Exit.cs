@@ -6,7 +6,7 @@ namespace Assets.Scripts.Behaviours.UI.Actions {
 	public class Exit : ButtonAction {
 
 		public override void Preform () {
-			Application.Quit();
+			UnityEngine.Application.Quit();
 		}
 	}
 }

@@ -46,7 +46,7 @@ namespace Assets.Scripts.Behaviours.UI.Actions {
 		}
 		
 		private void Open() {
-			Application.OpenURL(URL);
+			UnityEngine.Application.OpenURL(URL);
 			activatedOnce = false;
 		}
 	}	

@@ -11,6 +11,7 @@ namespace Assets.Scripts.Other.Spells.Property {
         HIT_AUDIO,
         CONTINUOUS_AUDIO,
         CHARGE_AUDIO,
+        DEPRICATED_FAIL_AUDIO,
 
         VELOCITY,
         DAMAGE,

@@ -1,5 +1,5 @@
 namespace Assets.Scripts.Other.Spells.Property.PropertyTypes {
-    using Assets.Scripts.Behaviours.Application.GlobalRequirements;
+    using Assets.Scripts.Behaviours.Application;
     using Assets.Scripts.Behaviours.GameAudio;
     using Assets.Scripts.Other.Spells.Definition;
     using System.Collections.Generic;

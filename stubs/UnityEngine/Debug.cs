@@ -1,0 +1,41 @@
+// Stand-in for Unity (UnityEngine): Debug logging to the console and Application's log callbacks; Gizmos; StackTraceUtility
+using System;
+
+namespace UnityEngine {
+    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+
+    public sealed class Debug {
+        public static bool WriteToConsole = true; // host side
+        public static int BreakCount;              // host side: Debug.Break calls
+
+        public static void Log(object message) { Write(message, LogType.Log); }
+        public static void Log(object message, Object context) { Write(message, LogType.Log); }
+        public static void LogWarning(object message) { Write(message, LogType.Warning); }
+        public static void LogWarning(object message, Object context) { Write(message, LogType.Warning); }
+        public static void LogError(object message) { Write(message, LogType.Error); }
+        public static void LogError(object message, Object context) { Write(message, LogType.Error); }
+        internal static void Exception(Exception e) { Write(e.GetType().Name + ": " + e.Message, LogType.Exception, e.StackTrace ?? ""); }
+        public static void Break() { BreakCount++; }
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
+
+        static void Write(object message, LogType type, string stack = null) {
+            string text = message == null ? "Null" : message.ToString();
+            if (WriteToConsole) Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text + (type == LogType.Exception ? "\n" + stack : ""));
+            Application.CallLogCallbacks(text, stack, type);
+        }
+    }
+
+    // Editor-only drawing: nothing is drawn outside the editor.
+    public sealed class Gizmos {
+        public static Color color { get; set; }
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawCube(Vector3 center, Vector3 size) { }
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
+        public static void DrawWireSphere(Vector3 center, float radius) { }
+    }
+
+    public sealed class StackTraceUtility {
+        public static string ExtractStackTrace() { return Environment.StackTrace; }
+    }
+}

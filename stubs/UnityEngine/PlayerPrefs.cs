@@ -1,0 +1,32 @@
+// Stand-in for Unity (UnityEngine): PlayerPrefs kept in memory, saved to PlayerPrefs.json in Application.persistentDataPath
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine {
+    public sealed class PlayerPrefs {
+        static Dictionary<string, string[]> prefs; // key -> { kind, value }
+
+        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+        static Dictionary<string, string[]> Prefs {
+            get {
+                if (prefs == null)
+                    prefs = File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(FilePath)) : new Dictionary<string, string[]>();
+                return prefs;
+            }
+        }
+        internal static void Unload() { prefs = null; }
+
+        static string Get(string key, string kind) { string[] v; return Prefs.TryGetValue(key, out v) && v[0] == kind ? v[1] : null; }
+        public static string GetString(string key, string defaultValue = "") { return Get(key, "s") ?? defaultValue; }
+        public static int GetInt(string key, int defaultValue = 0) { var s = Get(key, "i"); return s == null ? defaultValue : int.Parse(s, CultureInfo.InvariantCulture); }
+        public static float GetFloat(string key, float defaultValue = 0f) { var s = Get(key, "f"); return s == null ? defaultValue : float.Parse(s, CultureInfo.InvariantCulture); }
+        public static void SetString(string key, string value) { Prefs[key] = new[] { "s", value ?? "" }; }
+        public static void SetInt(string key, int value) { Prefs[key] = new[] { "i", value.ToString(CultureInfo.InvariantCulture) }; }
+        public static void SetFloat(string key, float value) { Prefs[key] = new[] { "f", value.ToString("R", CultureInfo.InvariantCulture) }; }
+        public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
+        public static void DeleteKey(string key) { Prefs.Remove(key); }
+        public static void Save() { if (prefs != null) File.WriteAllText(FilePath, JsonSerializer.Serialize(prefs)); }
+    }
+}

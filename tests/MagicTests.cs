@@ -1,0 +1,222 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Assets.Scripts.Behaviours.Application;
+using Assets.Scripts.Behaviours.Application.Event;
+using Assets.Scripts.Behaviours.Camera;
+using Assets.Scripts.Behaviours.CharacterUtils.CharacterMagic;
+using Assets.Scripts.Behaviours.CharacterUtils.Transformation;
+using Assets.Scripts.Behaviours.Effects;
+using Assets.Scripts.Behaviours.Entities;
+using Assets.Scripts.Behaviours.GameAudio;
+using Assets.Scripts.Behaviours.Player.Input;
+using Assets.Scripts.Behaviours.Player.Mechanics;
+using Assets.Scripts.Behaviours.Spells;
+using Assets.Scripts.Behaviours.Spells.SpellControllers;
+using Image = Assets.Scripts.Behaviours.UI.Framework.Image;
+using Assets.Scripts.Behaviours.Spells.SpellControllers.Beam;
+using Assets.Scripts.Behaviours.UI.Framework;
+using Assets.Scripts.Behaviours.Utilities;
+using Assets.Scripts.Other.Colors.ClosestColor;
+using Assets.Scripts.Other.Player;
+using Assets.Scripts.Other.Spells;
+using Assets.Scripts.Other.Spells.Definition;
+using Assets.Scripts.Serializable.TeamDamage;
+using UnityEngine;
+using Xunit;
+
+namespace Tests {
+    public class MagicTests {
+        private static readonly string[] Colors = System.Enum.GetNames(typeof(ClosestColor));
+        // internal to the game
+        private static readonly System.Type ProjectileController =
+            typeof(Magic).Assembly.GetType("Assets.Scripts.Behaviours.Spells.SpellControllers.ProjectileController");
+
+        // The scene objects every spell needs: events, global parent, surrogates, audio, shaking camera.
+        private static void World(params string[] elementNames) {
+            Engine.Reset();
+            Application.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "magic-tests-" + System.Guid.NewGuid()));
+
+            var cam = new GameObject("Camera");
+            cam.tag = "MainCamera";
+            cam.AddComponent<Camera>();
+            cam.AddComponent<CameraShake>();
+            cam.transform.position = new Vector3(0, 1.5f, -3);
+
+            var app = new GameObject("App");
+            app.SetActive(false);
+            app.AddComponent<EventManager>();
+            app.AddComponent<GlobalParent>();
+            app.AddComponent<Surrogator>();
+            app.AddComponent<AudioClipManager>().groups = new[] { new ClipGroup { name = AudioGroupName.SPELLS, maxClips = 50 } };
+            app.AddComponent<GlobalRequirements>().mainCamera = cam;
+            app.SetActive(true);
+
+            RegisterPrefabs();
+            var defs = new GameObject("Spell Definitions");
+            defs.SetActive(false);
+            defs.AddComponent<SpellDefinitions>().elementFiles =
+                elementNames.Select(n => Resources.Load<ElementDefinition>("Magic/Elements/" + n)).ToArray();
+            defs.SetActive(true);
+
+            PlayerSave.RevertPlayData();
+        }
+
+        // Prefabs the element data names, built from the game's own components; Register makes them assets.
+        private static void RegisterPrefabs() {
+            var shot = new GameObject("Projectile");
+            shot.AddComponent<MeshRenderer>();
+            shot.AddComponent(ProjectileController);
+            var trail = new GameObject("Trail");
+            trail.AddComponent<TrailRenderer>();
+            trail.transform.parent = shot.transform;
+            Resources.Register("Magic/Prefabs/Projectile", shot);
+
+            foreach (string color in Colors) {
+                Resources.Register("Magic/Prefabs/Explosions/" + color, new GameObject(color));
+                var flame = new GameObject(color);
+                flame.AddComponent<ParticleSystem>();
+                flame.AddComponent<LightController>();
+                flame.AddComponent<FlamethrowerController>();
+                Resources.Register("Magic/Prefabs/Flames/" + color, flame);
+            }
+
+            var ray = new GameObject("BeamRay");
+            ray.AddComponent<Animator>();
+            ray.AddComponent<BeamRayController>();
+            Resources.Register("Magic/Prefabs/BeamRay", ray);
+            Resources.Register("Magic/Prefabs/BeamPulse", new GameObject("BeamPulse").AddComponent<BeamPulseController>().gameObject);
+            var sparks = new GameObject("BeamSparks");
+            sparks.AddComponent<ParticleSystem>();
+            sparks.AddComponent<LightController>();
+            Resources.Register("Magic/Prefabs/BeamSparks", sparks);
+        }
+
+        // An enemy 10 m ahead; returns the list its damage events are recorded in.
+        private static List<int> Target() {
+            var target = new GameObject("Target");
+            target.transform.position = new Vector3(0, 1, 10);
+            target.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+            target.AddComponent<EntityHitBox>();
+            var entity = target.AddComponent<Entity>();
+            entity.maxHealth = 1000;
+            entity.invincibilityAfterStruck = 0;
+            entity.deffensiveTeams = new[] { EntityTeam.AI_ENEMY };
+            entity.damageFilter = new DamageTypeFilter { selectedTypes = new DamageType[0] };
+            entity.events = new EntityEvents { damagedEvents = new EntityEvent(), killedEvents = new EntityEvent() };
+            entity.SetToMaxHealth();
+            var damage = new List<int>();
+            entity.events.damagedEvents.AddListener(info => damage.Add(info.Damage));
+            return damage;
+        }
+
+        // The player as a scene holds it: its saved spells are loaded by SpellLoader, cast by MagicUserInput.
+        private static void Player() {
+            var player = new GameObject("Player");
+            player.SetActive(false);
+            var source = new GameObject("Spell Source").transform;
+            source.parent = player.transform;
+            source.localPosition = new Vector3(0, 1, 0.5f);
+
+            player.AddComponent<PhysicalEffects>();
+            var magic = player.AddComponent<Magic>();
+            magic.spellSourcePosition = source;
+            magic.offensiveFilter = new EntityFilter { teams = new[] { EntityTeam.AI_ENEMY } };
+            var icon = new GameObject("Icon");
+            icon.AddComponent<Image>();
+            player.AddComponent<MagicGUI>().iconPrefab = icon;
+            player.AddComponent<MagicControl>();
+            player.AddComponent<SpellLoader>();
+            player.AddComponent<MagicUserInput>().castPosition = source;
+            player.SetActive(true);
+        }
+
+        private static void SaveSpell(params string[] elementNames) {
+            foreach (string name in elementNames)
+                PlayerSave.WriteAcquiredElement(name, true);
+            PlayerSave.WriteSpell(0, elementNames.Select(n => new Element(SpellDefinitions.LoadDefinition(n))).ToArray());
+        }
+
+        [Fact]
+        public void SpellBuilderSavesTwoAcquiredElementsAsASpellInTheSelectedSlot() {
+            World("Projectile", "Flamethrower");
+            PlayerSave.WriteAcquiredElement("Projectile", true);
+            PlayerSave.WriteAcquiredElement("Flamethrower", true);
+
+            var elementPanel = new GameObject("Elements").AddComponent<ItemList>();
+            var buildPanel = new GameObject("Build").AddComponent<ItemList>();
+            var spellPanel = new GameObject("Spells").AddComponent<ItemList>();
+            var builder = new SpellBuilder(PlayerSave.GetAcquiredElements(), elementPanel, buildPanel, spellPanel, 3);
+
+            var acquired = new List<Assets.Scripts.Other.UI.Listable>();
+            foreach (Assets.Scripts.Other.UI.Listable element in elementPanel)
+                acquired.Add(element);
+            acquired.ForEach(buildPanel.AddObject);
+            GUI.QueueClick("Empty Slot");
+            Engine.Step();
+            builder.MakeSpell();
+
+            Assert.Equal(new[] { "Projectile", "Flamethrower" }, PlayerSave.GetSpellNames()[0]);
+            Assert.Equal("Projectile", spellPanel.GetSelected().GetName());
+            Assert.Equal(0, buildPanel.Count());
+        }
+
+        [Fact]
+        public void LoadedProjectileSpellIsCastOnInputAndItsShotDamagesTheEntity() {
+            World("Projectile");
+            SaveSpell("Projectile");
+            List<int> damage = Target();
+            Player();
+            Engine.Step();
+
+            Input.SetButton("Cast Spell", true);
+            Engine.Step();
+            Input.SetButton("Cast Spell", false);
+            Engine.Step();
+
+            var shot = Object.FindObjectsOfType(ProjectileController).Cast<Component>().Single(p => p.gameObject.activeSelf).gameObject;
+            Vector3 start = shot.transform.position;
+            Engine.Step();
+            Assert.True(shot.transform.position.z > start.z);
+
+            Engine.Run(1f);
+            Assert.Equal(new[] { 10 }, damage);
+            Assert.False(shot.activeSelf);
+        }
+
+        [Fact]
+        public void HeldBeamStrikesContinuouslyUntilReleased() {
+            World("Beam");
+            SaveSpell("Beam");
+            List<int> damage = Target();
+            Player();
+            Engine.Step();
+
+            Input.SetButton("Cast Spell", true);
+            Engine.Run(0.2f);
+            Assert.Empty(damage); // still charging
+
+            Engine.Run(1f);
+            Assert.True(damage.Count >= 5, "strikes while held: " + damage.Count);
+            Assert.All(damage, d => Assert.Equal(4, d));
+
+            Input.SetButton("Cast Spell", false);
+            Engine.Step();
+            int afterRelease = damage.Count;
+            Engine.Run(0.5f);
+            Assert.Equal(afterRelease, damage.Count);
+        }
+
+        [Fact]
+        public void ClosestColorSelectorReturnsThePrefabOfTheNearestNamedColour() {
+            Engine.Reset();
+            var prefabs = new[] { "RED", "BLUE", "GREEN", "WHITE" }.Select(n => new GameObject(n)).ToArray();
+            var selector = new ClosestColorSelector(prefabs);
+
+            Assert.Same(prefabs[0], selector.GetPrefabForColor(new Color(0.8f, 0.15f, 0.1f)));
+            Assert.Same(prefabs[1], selector.GetPrefabForColor(new Color(0.1f, 0.2f, 0.7f)));
+            Assert.Same(prefabs[3], selector.GetPrefabForColor(new Color(0.95f, 0.95f, 0.9f)));
+            Assert.Same(prefabs[2], selector.GetPrefabForColor(ClosestColor.GREEN));
+        }
+    }
+}
