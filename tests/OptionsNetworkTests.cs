@@ -60,7 +60,7 @@ namespace Tests {
                 ui.skin = ScriptableObject.CreateInstance<GUISkin>();
         }
 
-        private static void SpellDefinitions(params string[] names) {
+        private static void Definitions(params string[] names) {
             var defs = new GameObject("Spell Definitions");
             defs.SetActive(false);
             defs.AddComponent<SpellDefinitions>().elementFiles =
@@ -82,9 +82,9 @@ namespace Tests {
         [Fact]
         public void ElementSpellAndCustomValueAreReadBackAfterReopening() {
             World();
-            SpellDefinitions("Projectile", "Flamethrower");
+            Definitions("Projectile", "Flamethrower");
             PlayerSave.WriteAcquiredElement("Flamethrower", true);
-            PlayerSave.WriteSpell(1, new[] { new Element(Assets.Scripts.Behaviours.Spells.SpellDefinitions.LoadDefinition("Flamethrower")) });
+            PlayerSave.WriteSpell(1, new[] { new Element(SpellDefinitions.LoadDefinition("Flamethrower")) });
             PlayerSave.WriteCustom("magic-experience", 75);
 
             // Another save is opened, then this one again: it is read from its file
