@@ -1,7 +1,19 @@
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Scripts.Behaviours.Application;
 using Assets.Scripts.Behaviours.Application.Event;
+using Assets.Scripts.Behaviours.Camera;
+using Assets.Scripts.Behaviours.CharacterUtils.Actions;
+using Assets.Scripts.Behaviours.CharacterUtils.Effects;
+using Assets.Scripts.Behaviours.CharacterUtils.Helpers;
+using Assets.Scripts.Behaviours.CharacterUtils.Melee;
+using Assets.Scripts.Behaviours.CharacterUtils.Melee.MeleeActions;
+using Assets.Scripts.Behaviours.CharacterUtils.Transformation;
 using Assets.Scripts.Behaviours.Entities;
+using Assets.Scripts.Behaviours.GameAudio;
+using Assets.Scripts.Behaviours.Player.Input;
+using Assets.Scripts.Other.Player.InputEvents;
+using Assets.Scripts.Serializable.CharacterUtils;
 using Assets.Scripts.Other.Application.Event;
 using Assets.Scripts.Other.Entities;
 using Assets.Scripts.Other.Entities.Events;
@@ -11,6 +23,11 @@ using Xunit;
 
 namespace Tests {
     public class CombatTests {
+
+        private class AttackRecorder : EventListener<MeleeAttack> {
+            public readonly List<MeleeAttack> attacks = new List<MeleeAttack>();
+            public void HandleEvent(MeleeAttack evt) { attacks.Add(evt); }
+        }
 
         private class Recorder : EventListener<Damaged>, EventListener<Killed>, EventListener<Healed> {
             public readonly List<GameEvent> events = new List<GameEvent>();
@@ -131,6 +148,183 @@ namespace Tests {
             entity.damageFilter.defaultTypeMatches = true;
             entity.KillSelf();
             Assert.IsType<Killed>(rec.events.Last());
+        }
+    
+        // ---- melee scene: a hero whose WeaponLoader mounts a sword prefab on a shoulder pivot ----
+
+        private class Melee {
+            public GameObject hero, camera, sword, enemy;
+            public Transform pivot;
+            public Animator heroAnimator;
+            public AudioClip clip;
+            public AttackRecorder attacks = new AttackRecorder();
+            public List<StrikeInfo> enemyHits = new List<StrikeInfo>(), otherHits = new List<StrikeInfo>();
+
+            public void Swing(float fromYaw, float toYaw) {
+                for (int i = 0; i <= 20; i++) {
+                    pivot.localRotation = Quaternion.Euler(0, Mathf.Lerp(fromYaw, toYaw, i / 20f), 0);
+                    UnityEngine.Engine.Step();
+                }
+            }
+        }
+
+        static ActionProperties Action(string mecanimName) {
+            return new ActionProperties {
+                uniqueID = mecanimName, mecanimName = mecanimName, transitionBreakPoints = new BreakPoint[0],
+                startEffects = new Assets.Scripts.Other.CharacterUtils.ActionExecutorOther.EffectSelector[0],
+                endEffects = new Assets.Scripts.Other.CharacterUtils.ActionExecutorOther.EffectSelector[0]
+            };
+        }
+
+        static MeleeAttackProperties Attack(string name) {
+            return new MeleeAttackProperties {
+                timeToContinueCombo = 2, enqueuedActionTimeout = 1, infiniteWeaponFollow = true, cameraImpulseMultiplier = 1,
+                slashScale = new Vector3(2, 2, 2), character = Action(name), weapon = Action(name + "Weapon")
+            };
+        }
+
+        static Entity Target(string name, Vector3 at, EntityTeam team, List<StrikeInfo> hits) {
+            var go = new GameObject(name);
+            go.transform.position = at;
+            go.AddComponent<SphereCollider>().radius = .3f;
+            go.AddComponent<EntityHitBox>();
+            var entity = MakeEntity(go, 100, team);
+            entity.invincibilityAfterStruck = 0;
+            entity.events.damagedEvents.AddListener(hits.Add);
+            return entity;
+        }
+
+        static Melee MeleeScene() {
+            Scene();
+            var m = new Melee();
+            m.camera = new GameObject("Main Camera");
+            m.camera.tag = "MainCamera";
+            m.camera.AddComponent<Camera>();
+            m.camera.AddComponent<CameraShake>();
+            m.camera.transform.position = new Vector3(0, 1.5f, -3);
+            var app = new GameObject("App");
+            app.SetActive(false);
+            app.AddComponent<AudioClipManager>().groups = new[] { new ClipGroup { name = AudioGroupName.CHARACTER_ACTIONS } };
+            GlobalRequirements.Instance = app.AddComponent<GlobalRequirements>();
+            GlobalRequirements.Instance.mainCamera = m.camera;
+            app.SetActive(true);
+
+            // the sword prefab: blade with three cast nodes, a slash sprite sheet, strike sound and sparks
+            var sword = new GameObject("Sword");
+            sword.AddComponent<ActionExecutor>();
+            var follow = sword.AddComponent<FollowTransform>();
+            follow.positionSpeed = follow.rotationSpeed = 1000;
+            var weapon = sword.AddComponent<MeleeWeapon>();
+            weapon.damage = 4;
+            weapon.offensiveFilter = new EntityFilter { teams = new[] { EntityTeam.AI_ENEMY } };
+            var nodes = new GameObject("Nodes");
+            nodes.transform.parent = sword.transform;
+            for (int i = 1; i <= 3; i++) {
+                var node = new GameObject("Node" + i);
+                node.transform.parent = nodes.transform;
+                node.transform.localPosition = new Vector3(0, 0, .5f * i);
+            }
+            var collider = sword.GetComponent<MeleeCollider>();
+            collider.raycasterParent = nodes.transform;
+            collider.castRadius = .1f;
+            collider.layerMask = -1;
+            sword.AddComponent<MeleeDamage>();
+            var blade = new GameObject("Blade");
+            blade.transform.parent = sword.transform;
+            blade.AddComponent<MeshRenderer>();
+            var slash = new GameObject("Slash");
+            slash.transform.parent = sword.transform;
+            slash.AddComponent<MeshRenderer>();
+            var tiles = slash.AddComponent<AnimateTiledTexture>();
+            tiles.scriptControl = true;
+            tiles.framesPerSecond = 30;
+            sword.AddComponent<WeaponPartGetter>().slashEffectObject = slash.transform;
+            var audio = sword.AddComponent<RandomAudioClipPlayer>();
+            audio.enable = true;
+            audio.group = AudioGroupName.CHARACTER_ACTIONS;
+            audio.settings = new AProps();
+            audio.clips = new[] { m.clip = new AudioClip("Clang", 1f) };
+            sword.AddComponent<MeleeAudio>();
+            var sparks = new GameObject("Sparks");
+            sparks.AddComponent<ParticleSystem>().loop = false;
+            Resources.Register("Test/Sparks", sparks);
+            var particles = sword.AddComponent<MeleeParticles>();
+            particles.prefab = sparks;
+            particles.poolSize = 2;
+            sword.AddComponent<MeleeSummoner>().secondsTillHide = 2;
+            Resources.Register("Test/Sword", sword);
+
+            m.hero = new GameObject("Hero");
+            m.hero.SetActive(false);
+            m.pivot = new GameObject("Shoulder").transform;
+            m.pivot.parent = m.hero.transform;
+            m.pivot.localPosition = new Vector3(0, 1, 0);
+            MakeEntity(m.hero, 10, EntityTeam.PLAYER);
+            m.hero.AddComponent<WaterTester>();
+            m.heroAnimator = m.hero.AddComponent<Animator>();
+            var effects = m.hero.AddComponent<MeleeEffects>();
+            effects.cameraImpulseAmplitude = 1;
+            effects.cameraImpulseSpeed = 5;
+            var system = m.hero.AddComponent<MeleeSystem>();
+            system.attacks = new[] { Attack("Slash1"), Attack("Slash2") };
+            system.jumpAttack = Attack("JumpSlash");
+            system.jumpAttackAirTime = 3;
+            var loader = m.hero.AddComponent<WeaponLoader>();
+            loader.weaponPrefab = sword;
+            loader.mountPoint = m.pivot;
+            m.hero.AddComponent<MeleeWeaponUserInput>().button = "Melee";
+            m.hero.SetActive(true);
+            m.sword = system.weaponObject.gameObject;
+            EventManager.RegisterListener<MeleeAttack>(m.attacks, m.hero);
+
+            m.enemy = Target("Enemy", new Vector3(0, 1, 1), EntityTeam.AI_ENEMY, m.enemyHits).gameObject;
+            Target("Ally", new Vector3(1, 1, .6f), EntityTeam.PLAYER, m.otherHits);
+            Target("Statue", new Vector3(-1, 1, .6f), EntityTeam.AI_ENEMY, m.otherHits).gameObject.tag = "NEVER_STRIKE";
+            UnityEngine.Engine.Step();
+            return m;
+        }
+
+        // Stands in for the animator controller: the action's state is entered or left
+        static void Animate(Animator animator, string state) {
+            animator.SetCurrentState(0, state);
+            UnityEngine.Engine.Step();
+        }
+
+        [Fact]
+        public void MeleeButtonSwingsComboWhoseArcStrikesMatchingEntitiesOnce() {
+            var m = MeleeScene();
+            m.pivot.localRotation = Quaternion.Euler(0, 80, 0);
+            UnityEngine.Engine.Step();
+
+            Input.SetButton("Melee", true);
+            UnityEngine.Engine.Step();
+            Input.SetButton("Melee", false);
+            Assert.True(m.heroAnimator.GetBool("Slash1"));
+            Animate(m.heroAnimator, "Slash1");
+            m.Swing(80, -80);                                         // across ally, enemy and the NEVER_STRIKE statue
+            var hit = m.enemyHits.Single();
+            Assert.Equal(4, hit.Damage);
+            Assert.Same(m.hero, hit.Cause);
+            Assert.True(hit.Direction.x < 0, "swept right to left: " + hit.Direction);
+            Assert.Empty(m.otherHits);
+            Assert.Contains(m.hero.GetComponent<Entity>(), m.sword.GetComponent<MeleeWeapon>().offensiveFilter.specificEntitiesNot);
+
+            Input.SetButton("Melee", true);                           // combo: queued until the first swing ends
+            UnityEngine.Engine.Step();
+            Input.SetButton("Melee", false);
+            Animate(m.heroAnimator, "Idle");
+            Assert.True(m.heroAnimator.GetBool("Slash2"));
+            Animate(m.heroAnimator, "Slash2");
+            m.Swing(-80, 80);
+            Assert.Equal(2, m.enemyHits.Count);
+            Animate(m.heroAnimator, "Idle");
+
+            UnityEngine.Engine.Run(3f);                                // long in the air: jump attack
+            Input.SetButton("Melee", true);
+            UnityEngine.Engine.Step();
+            Assert.Equal(new[] { "Index: 0 is jump: False", "Index: 1 is jump: False", "Index: 0 is jump: True" },
+                m.attacks.attacks.Select(a => a.ToString()));
+            Assert.True(m.heroAnimator.GetBool("JumpSlash"));
         }
     }
 }
