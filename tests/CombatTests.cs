@@ -326,5 +326,47 @@ namespace Tests {
                 m.attacks.attacks.Select(a => a.ToString()));
             Assert.True(m.heroAnimator.GetBool("JumpSlash"));
         }
+    
+        [Fact]
+        public void MeleeSwingPlaysSlashImpulseSoundSparksAndSummonsThenHidesSword() {
+            var m = MeleeScene();
+            var blade = m.sword.transform.Find("Blade").GetComponent<Renderer>();
+            var slash = m.sword.transform.Find("Slash").gameObject;
+            Assert.False(blade.enabled);                               // starts hidden
+            Assert.False(slash.activeSelf);
+            float cameraZ = m.camera.transform.position.z;
+
+            m.pivot.localRotation = Quaternion.Euler(0, 40, 0);
+            Input.SetButton("Melee", true);
+            UnityEngine.Engine.Step();
+            Input.SetButton("Melee", false);
+            Assert.True(blade.enabled);
+            Assert.True(slash.activeSelf);
+            Assert.Equal(new Vector3(2, 2, 2), slash.transform.localScale);
+            Assert.True(m.camera.transform.position.z > cameraZ + .9f, "camera pushed forward");
+
+            var offsets = new HashSet<Vector2>();
+            for (int i = 0; i < 10; i++) {
+                offsets.Add(slash.GetComponent<Renderer>().material.GetTextureOffset("_MainTex"));
+                m.pivot.localRotation = Quaternion.Euler(0, 40 - 8 * i, 0);
+                UnityEngine.Engine.Step();
+            }
+            Assert.Equal(4, offsets.Count);                            // every tile of the 2x2 sheet
+            Assert.False(slash.activeSelf);
+
+            var hit = m.enemyHits.Single();
+            var source = m.sword.GetComponent<AudioSource>();
+            Assert.Same(m.clip, source.clip);
+            Assert.True(source.isPlaying);
+            var spark = Object.FindObjectsOfType<ParticleSystem>().Single();
+            Assert.Equal(hit.Point, spark.transform.position);
+            Assert.True(spark.isPlaying);
+
+            UnityEngine.Engine.Run(2f);
+            Assert.True(m.sword.GetComponent<Animator>().IsTriggerSet("Hide"));
+            Assert.True(blade.enabled);
+            UnityEngine.Engine.Run(1.1f);                              // no Hide state entered: gives up waiting
+            Assert.False(blade.enabled);
+        }
     }
 }
