@@ -11,7 +11,13 @@ using Assets.Scripts.Behaviours.CharacterUtils.Melee.MeleeActions;
 using Assets.Scripts.Behaviours.CharacterUtils.Transformation;
 using Assets.Scripts.Behaviours.Entities;
 using Assets.Scripts.Behaviours.GameAudio;
+using Assets.Scripts.Behaviours.CharacterUtils.UI;
+using Assets.Scripts.Behaviours.PauseGUI;
+using Assets.Scripts.Behaviours.Player;
+using Assets.Scripts.Behaviours.Player.Death;
 using Assets.Scripts.Behaviours.Player.Input;
+using Assets.Scripts.Behaviours.UI.Actions;
+using Assets.Scripts.Other.Player;
 using Assets.Scripts.Other.Player.InputEvents;
 using Assets.Scripts.Serializable.CharacterUtils;
 using Assets.Scripts.Other.Application.Event;
@@ -367,6 +373,65 @@ namespace Tests {
             Assert.True(blade.enabled);
             UnityEngine.Engine.Run(1.1f);                              // no Hide state entered: gives up waiting
             Assert.False(blade.enabled);
+        }
+    
+        [Fact]
+        public void PlayerDamageShowsDirectionalIndicatorAndDeathWipesSave() {
+            Scene();
+            Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "combat-" + System.Guid.NewGuid()));
+            PlayerSave.RevertPlayData();
+            PlayerSave.WriteCustom("checkpoint", 3);
+            var cam = new GameObject("Main Camera");
+            cam.tag = "MainCamera";
+            cam.AddComponent<Camera>();
+            GlobalRequirements.Instance = new GameObject("Global").AddComponent<GlobalRequirements>();
+
+            var hud = new GameObject("HUD");
+            var indicators = hud.AddComponent<ShowDamageIndicators>();
+            var fades = new[] { "Forward", "Back", "Left", "Right" }.Select(n => {
+                var go = new GameObject(n);
+                go.transform.parent = hud.transform;
+                go.AddComponent<UnityEngine.UI.Image>();
+                var fade = go.AddComponent<FadeOut>();
+                fade.curve = AnimationCurve.Linear(0, 1, 1, 0);
+                return fade;
+            }).ToArray();
+            indicators.forward = fades[0];
+            indicators.back = fades[1];
+            indicators.left = fades[2];
+            indicators.right = fades[3];
+            var deathScreen = new GameObject("Death Screen");
+            deathScreen.SetActive(false);
+            hud.AddComponent<DeathGUI>().deathGameObject = deathScreen;
+
+            var player = new GameObject("Player");
+            var entity = MakeEntity(player, 10, EntityTeam.PLAYER);
+            entity.invincibilityAfterStruck = 0;
+            player.AddComponent<PlayerLoadedEventCaller>();
+            var label = new GameObject("Health Label");
+            label.AddComponent<TextMesh>();
+            label.AddComponent<HealthDisplay>().entityGameObject = player;
+            UnityEngine.Engine.Run(1.2f);                              // indicators fade out
+            Assert.All(fades, f => Assert.False(f.gameObject.activeSelf));
+
+            // strike direction vs camera heading (+z): along it = from behind
+            var directions = new[] { Vector3.back, Vector3.forward, Vector3.right, Vector3.left };
+            for (int i = 0; i < 4; i++) {
+                entity.Damage(new StrikeInfo(null, new EntityFilter { teams = new[] { EntityTeam.PLAYER } }, 1, Vector3.zero, directions[i], null));
+                UnityEngine.Engine.Step();
+                Assert.Equal(new[] { i }, Enumerable.Range(0, 4).Where(k => fades[k].gameObject.activeSelf));
+                Assert.InRange(fades[i].GetComponent<UnityEngine.UI.Image>().color.a, .9f, 1f);
+                UnityEngine.Engine.Run(1.2f);
+                Assert.False(fades[i].gameObject.activeSelf);
+            }
+            Assert.Equal("6", label.GetComponent<TextMesh>().text);
+
+            Assert.True(PlayerSave.HasCustom("checkpoint"));
+            entity.DirectDamage(new StrikeInfo(null, new EntityFilter(), 6, Vector3.zero, Vector3.forward, null));
+            Assert.True(deathScreen.activeSelf);
+            Assert.True(Time.timeScale < 1e-6f);
+            Assert.False(PlayerSave.HasCustom("checkpoint"));
+            Pause.ResumeGame();
         }
     }
 }
