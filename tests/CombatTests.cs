@@ -15,7 +15,10 @@ using Assets.Scripts.Behaviours.CharacterUtils.UI;
 using Assets.Scripts.Behaviours.PauseGUI;
 using Assets.Scripts.Behaviours.Player;
 using Assets.Scripts.Behaviours.Player.Death;
+using Assets.Scripts.Behaviours.Environment;
+using Assets.Scripts.Behaviours.Environment.Fracture;
 using Assets.Scripts.Behaviours.Player.Input;
+using Assets.Scripts.Serializable.Properties;
 using Assets.Scripts.Behaviours.UI.Actions;
 using Assets.Scripts.Other.Player;
 using Assets.Scripts.Other.Player.InputEvents;
@@ -25,18 +28,15 @@ using Assets.Scripts.Other.Entities;
 using Assets.Scripts.Other.Entities.Events;
 using Assets.Scripts.Serializable.TeamDamage;
 using UnityEngine;
+using Engine = UnityEngine.Engine;
 using Xunit;
 
 namespace Tests {
     public class CombatTests {
 
-        private class AttackRecorder : EventListener<MeleeAttack> {
-            public readonly List<MeleeAttack> attacks = new List<MeleeAttack>();
-            public void HandleEvent(MeleeAttack evt) { attacks.Add(evt); }
-        }
-
-        private class Recorder : EventListener<Damaged>, EventListener<Killed>, EventListener<Healed> {
+        private class Recorder : EventListener<Damaged>, EventListener<Killed>, EventListener<Healed>, EventListener<MeleeAttack> {
             public readonly List<GameEvent> events = new List<GameEvent>();
+            public void HandleEvent(MeleeAttack evt) { events.Add(evt); }
             public void HandleEvent(Damaged evt) { events.Add(evt); }
             public void HandleEvent(Killed evt) { events.Add(evt); }
             public void HandleEvent(Healed evt) { events.Add(evt); }
@@ -44,8 +44,15 @@ namespace Tests {
         }
 
         static void Scene() {
-            UnityEngine.Engine.Reset();
+            Engine.Reset();
             new GameObject("Events").AddComponent<EventManager>();
+        }
+
+        static GameObject Child(string name, GameObject parent, Vector3 local = default(Vector3)) {
+            var go = new GameObject(name);
+            go.transform.parent = parent.transform;
+            go.transform.localPosition = local;
+            return go;
         }
 
         static Recorder Listen(Entity entity) {
@@ -84,9 +91,8 @@ namespace Tests {
             var enemy = new GameObject("Enemy");
             var entity = MakeEntity(enemy, 10, EntityTeam.AI_ENEMY);
             var fire = Type("Fire");
-            entity.damageFilter.selectedTypes = new[] { fire };   // ALLOW_ALL_BUT_SELECTED
-            var hitBox = new GameObject("HitBox");
-            hitBox.transform.parent = enemy.transform;
+            entity.damageFilter.selectedTypes = new[] { fire }; // ALLOW_ALL_BUT_SELECTED
+            var hitBox = Child("HitBox", enemy);
             hitBox.AddComponent<SphereCollider>();
             var box = hitBox.AddComponent<EntityHitBox>();
             var rec = Listen(entity);
@@ -94,19 +100,19 @@ namespace Tests {
             var unityKilled = new List<StrikeInfo>();
             entity.events.damagedEvents.AddListener(unityDamaged.Add);
             entity.events.killedEvents.AddListener(unityKilled.Add);
-            UnityEngine.Engine.Step();
+            Engine.Step();
 
-            box.Strike(Strike(3, null, EntityTeam.PLAYER));            // wrong team
+            box.Strike(Strike(3, null, EntityTeam.PLAYER)); // wrong team
             Assert.Empty(rec.events);
             var hit = Strike(3, null, EntityTeam.AI_ENEMY);
             box.Strike(hit);
             Assert.Equal(7, rec.Health);
             Assert.Same(hit, unityDamaged.Single());
-            box.Strike(Strike(3, null, EntityTeam.AI_ENEMY));          // still invincible
+            box.Strike(Strike(3, null, EntityTeam.AI_ENEMY)); // still invincible
             Assert.Single(rec.events);
 
-            UnityEngine.Engine.Run(.6f);
-            box.Strike(Strike(3, fire, EntityTeam.AI_ENEMY));          // filtered type
+            Engine.Run(.6f);
+            box.Strike(Strike(3, fire, EntityTeam.AI_ENEMY)); // filtered type
             Assert.Single(rec.events);
             box.Strike(Strike(4, Type("Ice"), EntityTeam.AI_ENEMY));
             Assert.Equal(3, rec.Health);
@@ -116,7 +122,7 @@ namespace Tests {
             Assert.Equal(7, healed.Amount);
             Assert.Equal(10, healed.ResultHealth);
 
-            UnityEngine.Engine.Run(.6f);
+            Engine.Run(.6f);
             entity.DirectDamage(Strike(10, null));
             Assert.Equal(0, rec.Health);
             Assert.IsType<Killed>(rec.events.Last());
@@ -133,19 +139,19 @@ namespace Tests {
             entity.damageFilter.selectedTypes = new[] { Type("Elemental", fire) };
             entity.damageFilter.defaultTypeMatches = false;
             var rec = Listen(entity);
-            UnityEngine.Engine.Step();
+            Engine.Step();
 
             entity.DirectDamage(Strike(5, null));
             entity.DirectDamage(Strike(5, Type("Slash")));
             Assert.Empty(rec.events);
-            entity.DirectDamage(Strike(5, fire));                     // a sub type of the selected one
+            entity.DirectDamage(Strike(5, fire)); // a sub type of the selected one
             Assert.Equal(95, rec.Health);
 
-            UnityEngine.Engine.Step();
+            Engine.Step();
             entity.invincible = true;
             entity.DirectDamage(Strike(5, fire));
             Assert.Single(rec.events);
-            entity.constantHealth = true;                              // event without loss
+            entity.constantHealth = true; // event without loss
             entity.DirectDamage(Strike(5, fire));
             Assert.Equal(2, rec.events.Count);
             Assert.Equal(95, rec.Health);
@@ -163,13 +169,13 @@ namespace Tests {
             public Transform pivot;
             public Animator heroAnimator;
             public AudioClip clip;
-            public AttackRecorder attacks = new AttackRecorder();
+            public Recorder attacks = new Recorder();
             public List<StrikeInfo> enemyHits = new List<StrikeInfo>(), otherHits = new List<StrikeInfo>();
 
             public void Swing(float fromYaw, float toYaw) {
                 for (int i = 0; i <= 20; i++) {
                     pivot.localRotation = Quaternion.Euler(0, Mathf.Lerp(fromYaw, toYaw, i / 20f), 0);
-                    UnityEngine.Engine.Step();
+                    Engine.Step();
                 }
             }
         }
@@ -223,23 +229,18 @@ namespace Tests {
             var weapon = sword.AddComponent<MeleeWeapon>();
             weapon.damage = 4;
             weapon.offensiveFilter = new EntityFilter { teams = new[] { EntityTeam.AI_ENEMY } };
-            var nodes = new GameObject("Nodes");
-            nodes.transform.parent = sword.transform;
+            var nodes = Child("Nodes", sword);
             for (int i = 1; i <= 3; i++) {
-                var node = new GameObject("Node" + i);
-                node.transform.parent = nodes.transform;
-                node.transform.localPosition = new Vector3(0, 0, .5f * i);
+                var node = Child("Node" + i, nodes, new Vector3(0, 0, .5f * i));
             }
             var collider = sword.GetComponent<MeleeCollider>();
             collider.raycasterParent = nodes.transform;
             collider.castRadius = .1f;
             collider.layerMask = -1;
             sword.AddComponent<MeleeDamage>();
-            var blade = new GameObject("Blade");
-            blade.transform.parent = sword.transform;
+            var blade = Child("Blade", sword);
             blade.AddComponent<MeshRenderer>();
-            var slash = new GameObject("Slash");
-            slash.transform.parent = sword.transform;
+            var slash = Child("Slash", sword);
             slash.AddComponent<MeshRenderer>();
             var tiles = slash.AddComponent<AnimateTiledTexture>();
             tiles.scriptControl = true;
@@ -262,9 +263,7 @@ namespace Tests {
 
             m.hero = new GameObject("Hero");
             m.hero.SetActive(false);
-            m.pivot = new GameObject("Shoulder").transform;
-            m.pivot.parent = m.hero.transform;
-            m.pivot.localPosition = new Vector3(0, 1, 0);
+            m.pivot = Child("Shoulder", m.hero, Vector3.up).transform;
             MakeEntity(m.hero, 10, EntityTeam.PLAYER);
             m.hero.AddComponent<WaterTester>();
             m.heroAnimator = m.hero.AddComponent<Animator>();
@@ -286,28 +285,28 @@ namespace Tests {
             m.enemy = Target("Enemy", new Vector3(0, 1, 1), EntityTeam.AI_ENEMY, m.enemyHits).gameObject;
             Target("Ally", new Vector3(1, 1, .6f), EntityTeam.PLAYER, m.otherHits);
             Target("Statue", new Vector3(-1, 1, .6f), EntityTeam.AI_ENEMY, m.otherHits).gameObject.tag = "NEVER_STRIKE";
-            UnityEngine.Engine.Step();
+            Engine.Step();
             return m;
         }
 
         // Stands in for the animator controller: the action's state is entered or left
         static void Animate(Animator animator, string state) {
             animator.SetCurrentState(0, state);
-            UnityEngine.Engine.Step();
+            Engine.Step();
         }
 
         [Fact]
         public void MeleeButtonSwingsComboWhoseArcStrikesMatchingEntitiesOnce() {
             var m = MeleeScene();
             m.pivot.localRotation = Quaternion.Euler(0, 80, 0);
-            UnityEngine.Engine.Step();
+            Engine.Step();
 
             Input.SetButton("Melee", true);
-            UnityEngine.Engine.Step();
+            Engine.Step();
             Input.SetButton("Melee", false);
             Assert.True(m.heroAnimator.GetBool("Slash1"));
             Animate(m.heroAnimator, "Slash1");
-            m.Swing(80, -80);                                         // across ally, enemy and the NEVER_STRIKE statue
+            m.Swing(80, -80); // across ally, enemy and the NEVER_STRIKE statue
             var hit = m.enemyHits.Single();
             Assert.Equal(4, hit.Damage);
             Assert.Same(m.hero, hit.Cause);
@@ -315,8 +314,8 @@ namespace Tests {
             Assert.Empty(m.otherHits);
             Assert.Contains(m.hero.GetComponent<Entity>(), m.sword.GetComponent<MeleeWeapon>().offensiveFilter.specificEntitiesNot);
 
-            Input.SetButton("Melee", true);                           // combo: queued until the first swing ends
-            UnityEngine.Engine.Step();
+            Input.SetButton("Melee", true); // combo: queued until the first swing ends
+            Engine.Step();
             Input.SetButton("Melee", false);
             Animate(m.heroAnimator, "Idle");
             Assert.True(m.heroAnimator.GetBool("Slash2"));
@@ -325,11 +324,11 @@ namespace Tests {
             Assert.Equal(2, m.enemyHits.Count);
             Animate(m.heroAnimator, "Idle");
 
-            UnityEngine.Engine.Run(3f);                                // long in the air: jump attack
+            Engine.Run(3f); // long in the air: jump attack
             Input.SetButton("Melee", true);
-            UnityEngine.Engine.Step();
+            Engine.Step();
             Assert.Equal(new[] { "Index: 0 is jump: False", "Index: 1 is jump: False", "Index: 0 is jump: True" },
-                m.attacks.attacks.Select(a => a.ToString()));
+                m.attacks.events.Select(a => a.ToString()));
             Assert.True(m.heroAnimator.GetBool("JumpSlash"));
         }
     
@@ -338,13 +337,13 @@ namespace Tests {
             var m = MeleeScene();
             var blade = m.sword.transform.Find("Blade").GetComponent<Renderer>();
             var slash = m.sword.transform.Find("Slash").gameObject;
-            Assert.False(blade.enabled);                               // starts hidden
+            Assert.False(blade.enabled); // starts hidden
             Assert.False(slash.activeSelf);
             float cameraZ = m.camera.transform.position.z;
 
             m.pivot.localRotation = Quaternion.Euler(0, 40, 0);
             Input.SetButton("Melee", true);
-            UnityEngine.Engine.Step();
+            Engine.Step();
             Input.SetButton("Melee", false);
             Assert.True(blade.enabled);
             Assert.True(slash.activeSelf);
@@ -355,9 +354,9 @@ namespace Tests {
             for (int i = 0; i < 10; i++) {
                 offsets.Add(slash.GetComponent<Renderer>().material.GetTextureOffset("_MainTex"));
                 m.pivot.localRotation = Quaternion.Euler(0, 40 - 8 * i, 0);
-                UnityEngine.Engine.Step();
+                Engine.Step();
             }
-            Assert.Equal(4, offsets.Count);                            // every tile of the 2x2 sheet
+            Assert.Equal(4, offsets.Count); // every tile of the 2x2 sheet
             Assert.False(slash.activeSelf);
 
             var hit = m.enemyHits.Single();
@@ -368,10 +367,10 @@ namespace Tests {
             Assert.Equal(hit.Point, spark.transform.position);
             Assert.True(spark.isPlaying);
 
-            UnityEngine.Engine.Run(2f);
+            Engine.Run(2f);
             Assert.True(m.sword.GetComponent<Animator>().IsTriggerSet("Hide"));
             Assert.True(blade.enabled);
-            UnityEngine.Engine.Run(1.1f);                              // no Hide state entered: gives up waiting
+            Engine.Run(1.1f); // no Hide state entered: gives up waiting
             Assert.False(blade.enabled);
         }
     
@@ -389,8 +388,7 @@ namespace Tests {
             var hud = new GameObject("HUD");
             var indicators = hud.AddComponent<ShowDamageIndicators>();
             var fades = new[] { "Forward", "Back", "Left", "Right" }.Select(n => {
-                var go = new GameObject(n);
-                go.transform.parent = hud.transform;
+                var go = Child(n, hud);
                 go.AddComponent<UnityEngine.UI.Image>();
                 var fade = go.AddComponent<FadeOut>();
                 fade.curve = AnimationCurve.Linear(0, 1, 1, 0);
@@ -411,17 +409,17 @@ namespace Tests {
             var label = new GameObject("Health Label");
             label.AddComponent<TextMesh>();
             label.AddComponent<HealthDisplay>().entityGameObject = player;
-            UnityEngine.Engine.Run(1.2f);                              // indicators fade out
+            Engine.Run(1.2f); // indicators fade out
             Assert.All(fades, f => Assert.False(f.gameObject.activeSelf));
 
             // strike direction vs camera heading (+z): along it = from behind
             var directions = new[] { Vector3.back, Vector3.forward, Vector3.right, Vector3.left };
             for (int i = 0; i < 4; i++) {
                 entity.Damage(new StrikeInfo(null, new EntityFilter { teams = new[] { EntityTeam.PLAYER } }, 1, Vector3.zero, directions[i], null));
-                UnityEngine.Engine.Step();
+                Engine.Step();
                 Assert.Equal(new[] { i }, Enumerable.Range(0, 4).Where(k => fades[k].gameObject.activeSelf));
                 Assert.InRange(fades[i].GetComponent<UnityEngine.UI.Image>().color.a, .9f, 1f);
-                UnityEngine.Engine.Run(1.2f);
+                Engine.Run(1.2f);
                 Assert.False(fades[i].gameObject.activeSelf);
             }
             Assert.Equal("6", label.GetComponent<TextMesh>().text);
@@ -432,6 +430,104 @@ namespace Tests {
             Assert.True(Time.timeScale < 1e-6f);
             Assert.False(PlayerSave.HasCustom("checkpoint"));
             Pause.ResumeGame();
+        }
+    
+        [Fact]
+        public void PuntedRagdollSlidesAlongStrikeThenSleepsAndWakesOnNextHit() {
+            Scene();
+            var floor = new GameObject("Floor");
+            floor.AddComponent<BoxCollider>().size = new Vector3(50, 1, 50);
+            floor.transform.position = new Vector3(0, -.5f, 0);
+            var ragdoll = new GameObject("Ragdoll");
+            var entity = MakeEntity(ragdoll, 100, EntityTeam.AI_ENEMY);
+            entity.invincibilityAfterStruck = 0;
+            var torso = Child("Torso", ragdoll, new Vector3(0, .5f, 0));
+            torso.AddComponent<SphereCollider>().radius = .5f;
+            var body = torso.AddComponent<Rigidbody>();
+            var anchor = Child("Anchor", ragdoll, new Vector3(0, 3, 0));
+            anchor.AddComponent<Rigidbody>().isKinematic = true;
+            var motion = ragdoll.AddComponent<MotionPredictor>();
+            motion.samplePeriod = .2f;
+            motion.targetTransform = torso.transform;
+            ragdoll.AddComponent<StopRagdollWhenStill>().sleepAfterStill = 1;
+            ragdoll.AddComponent<RagdollPunt>().strikeDirectionEffect = 5;
+            Engine.Run(.5f);
+
+            entity.DirectDamage(new StrikeInfo(null, new EntityFilter(), 1, Vector3.zero, Vector3.forward, null));
+            Assert.Equal(new Vector3(0, 0, 5), body.velocity);
+            Assert.Equal(Vector3.zero, anchor.GetComponent<Rigidbody>().velocity);
+            Engine.Run(1f);
+            Assert.True(torso.transform.position.z > .5f, "slid: " + torso.transform.position);
+            Assert.False(body.isKinematic);
+            Engine.Run(2f);
+            Assert.True(body.isKinematic, "asleep once still");
+
+            entity.DirectDamage(new StrikeInfo(null, new EntityFilter(), 1, Vector3.zero, Vector3.left, null));
+            Assert.False(body.isKinematic);
+            Assert.Equal(new Vector3(-5, 0, 0), body.velocity);
+        }
+
+        [Fact]
+        public void KilledCrateFracturesIntoPooledShardsPushedFromImpactThatSinkAway() {
+            Scene();
+            var shards = new GameObject("Shards");
+            var fractured = shards.AddComponent<FracturedObject>();
+            fractured.forceMax = 1;
+            fractured.forceDistance = 2;
+            foreach (float z in new[] { 0f, 3f }) {
+                var shard = Child("Shard", shards, new Vector3(0, 0, z));
+                shard.AddComponent<Rigidbody>().useGravity = false;
+            }
+            Resources.Register("Test/Shards", shards);
+            var pool = new GameObject("Fracture Pool").AddComponent<FracturePool>();
+            pool.prefab = shards;
+            pool.poolSize = 1;
+            pool.hideTime = 1;
+
+            var crate = new GameObject("Crate");
+            crate.transform.position = new Vector3(5, 0, 0);
+            var entity = MakeEntity(crate, 1, EntityTeam.ENVIRONMENT);
+            var model = Child("Model", crate);
+            model.AddComponent<BoxCollider>();
+            var hitBox = model.AddComponent<EntityHitBox>();
+            var dust = Child("Dust", crate);
+            var fracture = crate.AddComponent<Fracture>();
+            fracture.normalObject = model;
+            fracture.fracturePool = pool;
+            fracture.particles = dust;
+            entity.events.killedEvents.AddListener(fracture.Trigger);
+            Engine.Step();
+            Assert.False(dust.activeSelf);
+            Assert.Empty(Object.FindObjectsOfType<Rigidbody>()); // pooled, inactive
+
+            var impact = new Vector3(5, 0, -.5f);
+            hitBox.Strike(new StrikeInfo(null, new EntityFilter { teams = new[] { EntityTeam.ENVIRONMENT } }, 1, impact, Vector3.forward, null));
+            Assert.False(model.activeSelf);
+            Assert.True(dust.activeSelf);
+            Assert.Equal(impact + Vector3.forward, dust.transform.position);
+            var pieces = Object.FindObjectsOfType<Rigidbody>().OrderBy(b => b.transform.localPosition.z).ToArray();
+            Assert.Equal(2, pieces.Length);
+            Assert.Equal(new Vector3(5, 0, 0), pieces[0].transform.parent.position);
+            Assert.Equal(7.5f, pieces[0].velocity.z, 3); // near the impact: pushed along the strike
+            Assert.Equal(0f, pieces[1].velocity.z, 3); // beyond forceDistance: untouched
+
+            Engine.Run(2.2f); // hideTime, then sink for hideDuration
+            Assert.False(pieces[0].transform.parent.gameObject.activeSelf);
+            Assert.True(pieces[0].transform.position.y < -.9f);
+        }
+
+        [Fact]
+        public void ThrowSelfLaunchesAlongThrowDirectionWithinForceRange() {
+            Scene();
+            var rock = new GameObject("Rock");
+            rock.AddComponent<Rigidbody>().isKinematic = true;
+            var thrower = rock.AddComponent<ThrowSelf>(); // coneRandomness left at its default 0
+            thrower.throwForce = new MinMaxSlider(minValue: 5, maxValue: 10, minLimit: 0, maxLimit: 20);
+            thrower.Throw();
+            var body = rock.GetComponent<Rigidbody>();
+            Assert.False(body.isKinematic);
+            Assert.InRange(body.velocity.magnitude, 5f, 10f);
+            Assert.InRange(Vector3.Angle(Vector3.up, body.velocity), 0f, .01f);
         }
     }
 }

@@ -39,7 +39,7 @@ namespace Assets.Scripts.Behaviours.Environment
 
             float velocity = throwForce.Random();
 
-            var direction = throwDirection.RandomizeDirection(coneRandomness);
+            var direction = throwDirection.RandomizeDirection(1 - coneRandomness);
             body.velocity = direction * velocity;
         }
     }

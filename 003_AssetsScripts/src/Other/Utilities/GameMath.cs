@@ -39,11 +39,11 @@ namespace Assets.Scripts.Other.Utilities
         }
 
         /// <summary>
-        /// Maps a value linearly from one range onto another
+        /// Maps a value linearly from one range onto another, clamped to the target range
         /// </summary>
         public static float Map(float value, float fromMin, float fromMax, float toMin, float toMax)
         {
-            return toMin + (value - fromMin) / (fromMax - fromMin) * (toMax - toMin);
+            return Mathf.Lerp(toMin, toMax, Mathf.InverseLerp(fromMin, fromMax, value));
         }
 
         /// <returns>The distance from the point to the line segment a-b</returns>
