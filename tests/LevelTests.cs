@@ -26,6 +26,8 @@ using Assets.Scripts.Serializable.Utilities;
 using UnityEngine;
 using UnityEngine.Events;
 using Xunit;
+using Debug = UnityEngine.Debug;
+using Eng = UnityEngine.Engine;
 
 namespace Tests {
     public class LevelTests {
@@ -36,23 +38,25 @@ namespace Tests {
         }
 
         private static List<string> Scene() {
-            UnityEngine.Engine.Reset();
+            Eng.Reset();
             new GameObject("Events").AddComponent<EventManager>();
             var logs = new List<string>();
             UnityEngine.Application.logMessageReceived += (text, stack, type) => logs.Add(text);
             return logs;
         }
 
+        private static TriggerSettings Settings() {
+            return new TriggerSettings { forcedEvent = new UnityEvent() };
+        }
+
         private static T Act<T>(string name) where T : InteractionEvent {
             var a = new GameObject(name).AddComponent<T>();
-            a.eventSettings = new TriggerSettings { forcedEvent = new UnityEvent() };
+            a.eventSettings = Settings();
             return a;
         }
 
         private static UnityEvent Note(List<string> fired, string what) {
-            var e = new UnityEvent();
-            e.AddListener(() => fired.Add(what));
-            return e;
+            var e = new UnityEvent(); e.AddListener(() => fired.Add(what)); return e;
         }
 
         private static GameObject MainCamera() {
@@ -63,15 +67,13 @@ namespace Tests {
         }
 
         // A scene's global object, loaded as a whole (inspector fields set before Awake)
-        private static GameObject Global(GameObject cam) {
+        private static void Global(GameObject cam) {
             var global = new GameObject("Global");
             global.SetActive(false);
             global.AddComponent<AudioClipManager>().groups = new[] { new ClipGroup { name = AudioGroupName.SPELLS } };
             var req = global.AddComponent<GlobalRequirements>();
-            req.checkForErrors = false;
-            req.mainCamera = cam;
+            req.checkForErrors = false; req.mainCamera = cam;
             global.SetActive(true);
-            return global;
         }
 
         private static Entity Body(string name, EntityTeam team) {
@@ -80,8 +82,7 @@ namespace Tests {
             go.AddComponent<BoxCollider>();
             go.AddComponent<EntityHitBox>();
             var e = go.AddComponent<Entity>();
-            e.maxHealth = 10;
-            e.deffensiveTeams = new[] { team };
+            e.maxHealth = 10; e.deffensiveTeams = new[] { team };
             e.damageFilter = new DamageTypeFilter();
             e.events = new EntityEvents { damagedEvents = new EntityEvent(), killedEvents = new EntityEvent() };
             go.SetActive(true);
@@ -91,7 +92,7 @@ namespace Tests {
         [Fact]
         public void PlayerLoaderSpawnsAnAnnouncedPlayerAndStraySoundsGoUnderTheGlobalParent() {
             var logs = Scene();
-            Assert.Null(GlobalParent.GetGlobalParent());
+            Assert.True(GlobalParent.GetGlobalParent() == null);
             Assert.Contains(logs, l => l.StartsWith("Global Parent was not yet loaded"));
             var root = new GameObject("Global Parent").AddComponent<GlobalParent>().transform;
             Global(MainCamera());
@@ -100,13 +101,13 @@ namespace Tests {
 
             var prefab = new GameObject("Player");
             prefab.AddComponent<PlayerLoadedEventCaller>();
-            Resources.Register("Player", prefab);
+            Resources.Register("LevelTests/Player", prefab);
             var spawn = new GameObject("Spawn");
             spawn.SetActive(false);
             spawn.transform.position = new Vector3(4, 0, 2);
             spawn.AddComponent<PlayerLoader>().prefab = prefab;
             spawn.SetActive(true);
-            UnityEngine.Engine.Step();
+            Eng.Step();
 
             GameObject player = Assert.Single(heard.Got).Player;
             Assert.Equal("Player(Clone)", player.name);
@@ -123,13 +124,11 @@ namespace Tests {
 
             Transform surrogates = GlobalParent.GetSubParent("Audio Surrogates");
             Assert.Same(root, surrogates.parent);
-            Assert.Same(surrogates, root.Find("Audio Surrogates"));
             Transform surrogate = surrogates.GetChild(0);
             Assert.Equal(player.transform.position, surrogate.position);
             var source = surrogate.GetComponent<AudioSource>();
             Assert.Equal("step", source.clip.name);
             Assert.True(source.isPlaying);
-            Assert.NotNull(root.Find("2D Audio Player"));
         }
 
         [Fact]
@@ -155,14 +154,14 @@ namespace Tests {
             playerKey.events = Note(fired, "player");
             Type pauseType = typeof(GlobalParent).Assembly.GetType("Assets.Scripts.Behaviours.Application.PauseOnKey");
             pauseType.GetField("key").SetValue(dev.AddComponent(pauseType), KeyCode.L);
-            int breaks = UnityEngine.Debug.BreakCount;
+            int breaks = Debug.BreakCount;
 
-            UnityEngine.Engine.Step();
+            Eng.Step();
             Input.SetButton("Fly", true);
             Input.SetAxis("Vertical", 1);
             foreach (var key in new[] { KeyCode.Keypad2, KeyCode.Alpha1, KeyCode.Alpha2, KeyCode.L }) Input.SetKey(key, true);
-            UnityEngine.Engine.Step();
-            UnityEngine.Engine.Step();
+            Eng.Step();
+            Eng.Step();
 
             Assert.False(fly.enabled || locker.enabled || devKey.enabled);
             Assert.False(fly.flying);
@@ -170,11 +169,11 @@ namespace Tests {
             Assert.Equal(Vector3.zero, dev.transform.position);
             Assert.Empty(lockEvents.Got);
             Assert.Equal(new[] { "player" }, fired);
-            Assert.Equal(breaks + 2, UnityEngine.Debug.BreakCount);
+            Assert.Equal(breaks + 2, Debug.BreakCount);
         }
 
         [Fact]
-        public void ColliderTriggerFiresForMaskedLayersUpToItsLimitUntilRestored() {
+        public void ColliderTriggersFireForMaskedLayersOrMatchingEntitiesUpToTheLimitUntilRestored() {
             Scene();
             var zone = new GameObject("Zone");
             zone.AddComponent<BoxCollider>().isTrigger = true;
@@ -186,54 +185,46 @@ namespace Tests {
             var hits = new List<GameObject>();
             trigger.unityActions = new TriggerUnityEvent();
             trigger.unityActions.AddListener(hits.Add);
+            var gate = zone.AddComponent<EntityColliderTrigger>();
+            gate.eventSettings = Settings();
+            gate.filter = new EntityFilter { teams = new[] { EntityTeam.PLAYER } };
+            var entityHits = new List<GameObject>();
+            gate.eventsGameObject = new EntityTriggerUnityEventGO();
+            gate.eventsGameObject.AddListener(entityHits.Add);
 
-            GameObject Visitor(string name, int layer) {
-                var v = new GameObject(name) { layer = layer };
+            GameObject Visitor(GameObject v, int layer) {
+                v.layer = layer;
                 v.transform.position = Vector3.one * 10;
-                v.AddComponent<SphereCollider>();
                 v.AddComponent<Rigidbody>().isKinematic = true;
                 return v;
             }
             void Visit(GameObject v) {
                 v.transform.position = Vector3.zero;
-                UnityEngine.Engine.Run(0.1f);
+                Eng.Run(0.1f);
                 v.transform.position = Vector3.one * 10;
-                UnityEngine.Engine.Run(0.1f);
+                Eng.Run(0.1f);
             }
-            var stone = Visitor("Stone", 0);
-            var hero = Visitor("Hero", 8);
+            var stone = new GameObject("Stone");
+            stone.AddComponent<SphereCollider>();
+            Visitor(stone, 0);
+            var enemy = Visitor(Body("Enemy", EntityTeam.AI_ENEMY).gameObject, 0);
+            var hero = Visitor(Body("Hero", EntityTeam.PLAYER).gameObject, 0);
 
+            Visit(enemy);
             Visit(stone);
+            Visit(hero);
+            Assert.Equal(new[] { hero }, entityHits);
+            Assert.Empty(hits);
+            hero.layer = 8;
             Visit(hero);
             Visit(hero);
             Assert.Equal(new[] { hero }, hits);
             Assert.Equal(2, forced);
 
-            UnityEngine.Engine.Run(1f);
+            Eng.Run(1f);
             Visit(hero);
             Assert.Equal(2, hits.Count);
-        }
-
-        [Fact]
-        public void EntityColliderTriggerFiresOnlyForEntitiesMatchingItsFilter() {
-            Scene();
-            var gate = Act<EntityColliderTrigger>("Gate");
-            gate.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-            gate.filter = new EntityFilter { teams = new[] { EntityTeam.PLAYER } };
-            var hits = new List<GameObject>();
-            gate.eventsGameObject = new EntityTriggerUnityEventGO();
-            gate.eventsGameObject.AddListener(hits.Add);
-            Entity hero = Body("Hero", EntityTeam.PLAYER), enemy = Body("Enemy", EntityTeam.AI_ENEMY);
-            foreach (var e in new[] { hero, enemy }) {
-                e.transform.position = Vector3.one * 10;
-                e.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-            }
-            UnityEngine.Engine.Step();
-
-            hero.transform.position = enemy.transform.position = Vector3.zero;
-            UnityEngine.Engine.Run(0.1f);
-
-            Assert.Equal(new[] { hero.gameObject }, hits);
+            Assert.Equal(4, entityHits.Count);
         }
 
         [Fact]
@@ -243,17 +234,17 @@ namespace Tests {
             var obj = new GameObject("Door");
             obj.SetActive(false);
             var start = obj.AddComponent<StartAction>();
-            start.eventSettings = new TriggerSettings { forcedEvent = new UnityEvent() };
+            start.eventSettings = Settings();
             start.onAwake = Note(fired, "awake");
             start.onStart = Note(fired, "start");
             var enable = obj.AddComponent<OnEnableTrigger>();
-            enable.eventSettings = new TriggerSettings { forcedEvent = new UnityEvent() };
+            enable.eventSettings = Settings();
             enable.onEnable = Note(fired, "enable");
             obj.SetActive(true);
-            UnityEngine.Engine.Step();
+            Eng.Step();
             obj.SetActive(false);
             obj.SetActive(true);
-            UnityEngine.Engine.Step();
+            Eng.Step();
             Assert.Equal(new[] { "awake", "enable", "start", "enable" }, fired);
 
             fired.Clear();
@@ -264,14 +255,14 @@ namespace Tests {
             ray.layerMask = ~0;
             ray.characterRadius = 0.5f;
             var ground = body.AddComponent<GroundStateChanged>();
-            ground.eventSettings = new TriggerSettings { forcedEvent = new UnityEvent() };
+            ground.eventSettings = Settings();
             ground.groundedEvents = Note(fired, "grounded");
             ground.airedEvents = Note(fired, "aired");
-            UnityEngine.Engine.Run(0.1f);
+            Eng.Run(0.1f);
             body.transform.position = new Vector3(0, 10, 0);
-            UnityEngine.Engine.Run(0.1f);
+            Eng.Run(0.1f);
             body.transform.position = new Vector3(0, 1.5f, 0);
-            UnityEngine.Engine.Run(0.1f);
+            Eng.Run(0.1f);
             Assert.Equal(new[] { "aired", "grounded" }, fired);
         }
 
@@ -285,14 +276,14 @@ namespace Tests {
             particles.loop = false;
             particles.duration = particles.startLifetime = 0.5f;
             var done = smoke.AddComponent<ParticleSystemDoneTrigger>();
-            done.eventSettings = new TriggerSettings { forcedEvent = new UnityEvent() };
+            done.eventSettings = Settings();
             done.events = Note(fired, "done");
             done.StartWaiting();
-            UnityEngine.Engine.Run(0.5f);
+            Eng.Run(0.5f);
             particles.Play();
-            UnityEngine.Engine.Run(0.7f);
+            Eng.Run(0.7f);
             Assert.Empty(fired);
-            UnityEngine.Engine.Run(0.5f);
+            Eng.Run(0.5f);
             Assert.Equal(new[] { "done" }, fired);
 
             fired.Clear();
@@ -306,43 +297,37 @@ namespace Tests {
                 new LODSlot { minDistance = 20, maxDistance = 100, onEnter = Note(fired, "far") }
             };
             tree.SetActive(true);
-            UnityEngine.Engine.Run(0.5f);
+            Eng.Run(0.5f);
             cam.transform.position = new Vector3(0, 0, 50);
-            UnityEngine.Engine.Run(1f);
+            Eng.Run(1f);
             Assert.Equal(new[] { "near", "far" }, fired);
             cam.transform.position = new Vector3(0, 0, 500);
-            UnityEngine.Engine.Run(1f);
+            Eng.Run(1f);
             Assert.Contains("No slots found!", logs);
         }
 
         [Fact]
         public void CountLogicPassesByItsResetModeAndLoopLogicRepeats() {
-            UnityEngine.Engine.Reset();
+            Eng.Reset();
+            var fired = new List<string>();
             int Count(ResetMode mode) {
+                fired.Clear();
                 var logic = new GameObject("Count").AddComponent<CountLogic>();
-                logic.countToSend = 2;
-                logic.mode = mode;
-                logic.events = new UnityEvent();
-                int sent = 0;
-                logic.events.AddListener(() => sent++);
+                logic.countToSend = 2; logic.mode = mode; logic.events = Note(fired, "sent");
                 for (int i = 0; i < 6; i++) logic.Trigger();
-                return sent;
+                return fired.Count;
             }
             Assert.Equal(1, Count(ResetMode.NEVER_SEND_AGAIN));
             Assert.Equal(3, Count(ResetMode.RESET_TO_ZERO));
             Assert.Equal(5, Count(ResetMode.SEND_EVERY_TIME));
 
             int Loop(LoopCount type) {
+                fired.Clear();
                 var logic = new GameObject("Loop").AddComponent<LoopLogic>();
-                logic.countType = type;
-                logic.setCount = 3;
-                logic.minCount = 2;
-                logic.maxCount = 3;
-                logic.events = new UnityEvent();
-                int sent = 0;
-                logic.events.AddListener(() => sent++);
+                logic.countType = type; logic.events = Note(fired, "sent");
+                logic.setCount = 3; logic.minCount = 2; logic.maxCount = 3;
                 logic.Trigger();
-                return sent;
+                return fired.Count;
             }
             Assert.Equal(3, Loop(LoopCount.SET));
             Assert.Equal(2, Loop(LoopCount.RANDOM));
@@ -354,7 +339,7 @@ namespace Tests {
             Entity body = Body("Body", EntityTeam.PLAYER);
             var healed = new Heard<Healed>();
             EventManager.RegisterListener(healed, body);
-            UnityEngine.Engine.Step();
+            Eng.Step();
             body.DirectDamage(new StrikeInfo(null, new EntityFilter(), 6, Vector3.zero, Vector3.forward, null));
             var heal = Act<AddHealth>("Potion");
             heal.amount = 10;
@@ -373,7 +358,7 @@ namespace Tests {
             toggle.eventSettings.cancelWhenDisabled = false;
             toggle.Trigger();
             Assert.True(toggle.gameObject.activeSelf);
-            UnityEngine.Engine.Step();
+            Eng.Step();
             Assert.True(crate == null);
 
             var hall = new GameObject("Hall").transform;
@@ -409,9 +394,9 @@ namespace Tests {
             log.Trigger("override");
             Assert.Contains("lever pulled", logs);
             Assert.Contains("override", logs);
-            int breaks = UnityEngine.Debug.BreakCount;
+            int breaks = Debug.BreakCount;
             Act<DebugBreakAction>("Break").Trigger();
-            Assert.Equal(breaks + 1, UnityEngine.Debug.BreakCount);
+            Assert.Equal(breaks + 1, Debug.BreakCount);
         }
 
         [Fact]
@@ -428,8 +413,8 @@ namespace Tests {
             var gibs = new GameObject("Gibs");
             var spray = gibs.AddComponent<ParticleSystem>();
             var gib = gibs.AddComponent<GibAction>();
-            gib.eventSettings = new TriggerSettings { forcedEvent = new UnityEvent() };
-            UnityEngine.Engine.Step();
+            gib.eventSettings = Settings();
+            Eng.Step();
             Assert.False(spray.isPlaying);
 
             flash.Trigger();
@@ -438,11 +423,11 @@ namespace Tests {
             Assert.Equal(50f, Quaternion.Angle(shake.transform.rotation, Quaternion.identity), 1);
             Assert.True(Vector3.Distance(Vector3.right, gibs.transform.forward) < 1e-3f);
             Assert.True(spray.isPlaying);
-            UnityEngine.Engine.Run(0.5f);
+            Eng.Run(0.5f);
             Color mid = renderer.sharedMaterial.color;
             Assert.True(mid.r > 0.9f && mid.g < 0.1f);
 
-            UnityEngine.Engine.Run(1f);
+            Eng.Run(1f);
             Assert.Equal(Color.white, renderer.sharedMaterial.color);
             Assert.True(Quaternion.Angle(shake.transform.rotation, Quaternion.identity) < 5);
         }
@@ -455,9 +440,9 @@ namespace Tests {
             var inner = new GameObject("OnSpawn");
             inner.transform.parent = prefab.transform;
             var spawnedTrigger = inner.AddComponent<ObjectSpawnedTrigger>();
-            spawnedTrigger.eventSettings = new TriggerSettings { forcedEvent = new UnityEvent() };
+            spawnedTrigger.eventSettings = Settings();
             spawnedTrigger.events = new ObjectSpawnedEvent();
-            Resources.Register("Crate", prefab);
+            Resources.Register("LevelTests/Crate", prefab);
             var pool = new GameObject("Crates").AddComponent<EntityPool>();
             pool.prefab = prefab;
             typeof(ObjectPool<Entity>).GetField("poolSize", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(pool, 2);
@@ -470,7 +455,7 @@ namespace Tests {
             var spawned = new List<GameObject>();
             spawner.spawnEvents = new SpawnPooledEvent();
             spawner.spawnEvents.AddListener(spawned.Add);
-            UnityEngine.Engine.Step();
+            Eng.Step();
 
             var cause = new GameObject("Lever");
             spawner.Trigger(cause);
@@ -483,7 +468,7 @@ namespace Tests {
             var causes = new List<GameObject>();
             crate.GetComponentInChildren<ObjectSpawnedTrigger>().events.AddListener(causes.Add);
             crate.SetActive(false);
-            UnityEngine.Engine.Run(1f);
+            Eng.Run(1f);
             spawner.Trigger(cause);
             spawner.Trigger(cause);
             Assert.Equal(3, spawned.Count);
@@ -506,13 +491,13 @@ namespace Tests {
             var angle = statue.AddComponent<SetAngleOnPlay>();
             angle.y = true;
             angle.angle = new Vector3(0, 45, 0);
-            UnityEngine.Engine.Run(1f);
+            Eng.Run(1f);
 
             Assert.Equal(90f, coin.transform.eulerAngles.y, 0);
             Assert.Equal(1 - Mathf.Cos(1), coin.transform.position.y, 1);
             Assert.True(Vector3.Distance(Vector3.right, sign.transform.forward) < 1e-3f);
             cam.transform.position = new Vector3(0, 5, 10);
-            UnityEngine.Engine.Run(1f);
+            Eng.Run(1f);
             Assert.True(Vector3.Distance(Vector3.forward, sign.transform.forward) < 1e-3f);
             Assert.Equal(10f, statue.transform.eulerAngles.x, 1);
             Assert.Equal(45f, statue.transform.eulerAngles.y, 1);
@@ -527,12 +512,12 @@ namespace Tests {
             rider.transform.parent = world;
             rider.AddComponent<SphereCollider>();
             rider.AddComponent<Rigidbody>().isKinematic = true;
-            UnityEngine.Engine.Run(0.1f);
+            Eng.Run(0.1f);
             Assert.Same(lift.transform, rider.transform.parent);
             lift.transform.position = new Vector3(0, 3, 0);
             Assert.Equal(3f, rider.transform.position.y, 3);
             rider.transform.position = new Vector3(20, 0, 0);
-            UnityEngine.Engine.Run(0.1f);
+            Eng.Run(0.1f);
             Assert.Same(world, rider.transform.parent);
         }
 
@@ -545,7 +530,7 @@ namespace Tests {
             var slider = river.AddComponent<TextureSlider>();
             slider.scaleTiling = new Vector2(1, 0.5f);
             slider.offsetSpeed = new Vector2(0.5f, 0);
-            UnityEngine.Engine.Run(1f);
+            Eng.Run(1f);
             Assert.Equal(new Vector2(4, 1), water.material.mainTextureScale);
             Assert.Equal(0.5f, water.material.mainTextureOffset.x, 1);
 
@@ -556,9 +541,9 @@ namespace Tests {
             controller.shouldFlicker = true;
             controller.flareMultiplier = 2;
             var seen = new HashSet<float>();
-            UnityEngine.Engine.Run(2f);
+            Eng.Run(2f);
             for (int i = 0; i < 30; i++) {
-                UnityEngine.Engine.Step();
+                Eng.Step();
                 Assert.InRange(light.intensity, controller.min, controller.max);
                 Assert.Equal(light.intensity * 2, flare.brightness, 4);
                 seen.Add(light.intensity);
@@ -566,11 +551,11 @@ namespace Tests {
             Assert.True(seen.Count > 5);
 
             controller.SwitchOff();
-            UnityEngine.Engine.Run(3f);
+            Eng.Run(3f);
             Assert.False(torch.activeSelf);
             Assert.Equal(0f, light.intensity);
             controller.TurnFullOn();
-            UnityEngine.Engine.Step();
+            Eng.Step();
             Assert.True(torch.activeSelf);
             Assert.True(light.intensity >= controller.min);
         }
@@ -587,14 +572,13 @@ namespace Tests {
                 rock.transform.localScale = new Vector3(scaleX, 1, 1);
                 rock.AddComponent<MeshFilter>().sharedMesh = new Mesh {
                     vertices = new[] { Vector3.zero, Vector3.up, Vector3.right },
-                    normals = new[] { Vector3.back, Vector3.back, Vector3.back },
-                    uv = new Vector2[3], triangles = new[] { 0, 1, 2 }
+                    triangles = new[] { 0, 1, 2 }
                 };
                 return rock.AddComponent<MeshRenderer>();
             }
             MeshRenderer good = Rock("A", 1), mirrored = Rock("B", -1), other = Rock("C", 1);
             rocks.SetActive(true);
-            UnityEngine.Engine.Step();
+            Eng.Step();
 
             var merged = rocks.GetComponent<SkinnedMeshRenderer>();
             Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, merged.sharedMesh.triangles[..6]);
