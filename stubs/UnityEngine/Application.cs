@@ -35,7 +35,7 @@ namespace UnityEngine {
 
         public static bool QuitRequested;                             // host side
         public static readonly List<string> OpenedURLs = new List<string>(); // host side
-        public static void Quit() { QuitRequested = true; PlayerPrefs.Save(); }
+        public static void Quit() { QuitRequested = true; Engine.Broadcast("OnApplicationQuit"); PlayerPrefs.Save(); }
         public static void OpenURL(string url) { OpenedURLs.Add(url); }
 
         public static void RegisterLogCallback(LogCallback handler) { registered = handler; }

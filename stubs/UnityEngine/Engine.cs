@@ -60,7 +60,7 @@ namespace UnityEngine {
             }
         }
 
-        static void Broadcast(string message) {
+        internal static void Broadcast(string message) {
             foreach (var b in Live().ToList())
                 if (b.started && b.enabledField && !b.destroyed && b.go.activeInHierarchy) Call(b, message);
         }

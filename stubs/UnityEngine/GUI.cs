@@ -91,6 +91,7 @@ namespace UnityEngine {
         public sealed class DrawnControl {
             public string kind, text;
             public Rect rect;
+            public GUIStyle style; // Box only: its look (e.g. a fade's background colour)
             public override string ToString() { return kind + " '" + text + "' " + rect; }
         }
 
@@ -166,7 +167,7 @@ namespace UnityEngine {
         internal static void PopOffset() { if (offsets.Count > 0) offset = offsets.Pop(); }
 
         public static void Label(Rect position, string text, GUIStyle style) { Record("Label", position, text); }
-        public static void Box(Rect position, GUIContent content, GUIStyle style) { Record("Box", position, content != null ? content.text : ""); }
+        public static void Box(Rect position, GUIContent content, GUIStyle style) { Record("Box", position, content != null ? content.text : ""); Drawn[Drawn.Count - 1].style = style; }
         public static bool Button(Rect position, string text) { return Clicked("Button", position, text); }
         public static bool Button(Rect position, string text, GUIStyle style) { return Clicked("Button", position, text); }
 
@@ -183,7 +184,7 @@ namespace UnityEngine {
 
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) {
             Record("ScrollView", position, null);
-            PushOffset(position.position - scrollPosition);
+            PushOffset(position.position - scrollPosition - viewRect.position); // as Unity: viewRect's origin shows at position's
             return scrollPosition;
         }
 

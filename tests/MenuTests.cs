@@ -1,0 +1,397 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Assets.Scripts.Behaviours.Application;
+using Assets.Scripts.Behaviours.Application.Event;
+using Assets.Scripts.Behaviours.Camera;
+using Assets.Scripts.Behaviours.CharacterUtils.CharacterMagic;
+using Assets.Scripts.Behaviours.Effects;
+using Assets.Scripts.Behaviours.Environment;
+using Assets.Scripts.Behaviours.GameAudio;
+using Assets.Scripts.Behaviours.Interaction;
+using Assets.Scripts.Behaviours.Interaction.Actions;
+using Assets.Scripts.Behaviours.PauseGUI;
+using Assets.Scripts.Behaviours.Player.Input;
+using Assets.Scripts.Behaviours.Player.Mechanics;
+using Assets.Scripts.Behaviours.Player.Pickups;
+using Assets.Scripts.Behaviours.Spells;
+using Assets.Scripts.Behaviours.Spells.SpellBuilding;
+using Assets.Scripts.Behaviours.UI;
+using Assets.Scripts.Behaviours.UI.Actions;
+using Assets.Scripts.Behaviours.UI.Framework;
+using Assets.Scripts.Behaviours.UI.Menus;
+using Assets.Scripts.Behaviours.UI.Other;
+using Assets.Scripts.Other.Application.Logging;
+using Assets.Scripts.Other.CharacterUtils.EntityAudio;
+using Assets.Scripts.Other.Player;
+using Assets.Scripts.Other.Spells.Definition;
+using Assets.Scripts.Other.UI;
+using Assets.Scripts.Serializable.PauseGUI;
+using UnityEngine;
+using UnityEngine.Events;
+using Xunit;
+using Button = Assets.Scripts.Behaviours.UI.Framework.Button;
+using Image = Assets.Scripts.Behaviours.UI.Framework.Image;
+
+namespace Tests {
+    public class MenuTests {
+        private class Item : Listable, SelfDrawingListable {
+            public string name;
+            public bool started;
+            public string GetName() { return name; }
+            public Texture2D GetIcon() { return new Texture2D(1, 1) { name = name + " icon" }; }
+            public Color GetIconTint() { return Color.white; }
+            public void Start() { started = true; }
+            public void Draw() { GUILayout.Label(name); }
+        }
+
+        private class Observer : ButtonObserver, LoggerObserver {
+            public readonly List<string> Seen = new List<string>();
+            public void Clicked(Button button) { Seen.Add("click " + button.text); }
+            public void MouseEnter(Button button) { Seen.Add("enter " + button.text); }
+            public void MouseExit(Button button) { Seen.Add("exit " + button.text); }
+            public void UpdateLog(Line line) { Seen.Add(line.GetMessage()); }
+        }
+
+        // The scene's application object: event bus, global parent, audio manager with GUI and effect groups.
+        private static GlobalRequirements App() {
+            Engine.Reset();
+            if (Pause.IsPaused) Pause.ResumeGame();
+            var app = new GameObject("App");
+            app.SetActive(false);
+            app.AddComponent<EventManager>();
+            app.AddComponent<GlobalParent>();
+            app.AddComponent<AudioClipManager>().groups = new[] {
+                new ClipGroup { name = AudioGroupName.GUI, maxClips = 2 },
+                new ClipGroup { name = AudioGroupName.SPELLS, maxClips = 50 }
+            };
+            var global = app.AddComponent<GlobalRequirements>();
+            global.checkForErrors = false;
+            app.SetActive(true);
+            return global;
+        }
+
+        private static GUITransform Gui(string name, Transform parent, Anchor anchor, Mode mode, Vector2 position, Vector2 size) {
+            var go = new GameObject(name);
+            go.transform.parent = parent;
+            var t = go.AddComponent<GUITransform>();
+            t.screenAnchor = t.objectAnchor = anchor;
+            t.positionMode = Mode.PIXEL;
+            t.dimensionsMode = mode;
+            t.userPosition = position;
+            t.userDimensions = size;
+            return t;
+        }
+
+        private static T MenuButton<T>(string text) where T : ButtonAction {
+            var t = Gui(text, null, Anchor.TOP_LEFT, Mode.PIXEL, Vector2.zero, new Vector2(100, 30));
+            var button = t.gameObject.AddComponent<Button>();
+            button.text = text;
+            button.skin = new GUISkin();
+            var action = t.gameObject.AddComponent<T>();
+            action.bEvent = ButtonEvent.MOUSE_CLICK;
+            return action;
+        }
+
+        private static void Click(string text) {
+            GUI.QueueClick(text);
+            Engine.Step();
+        }
+
+        private static IEnumerable<string> Heard() {
+            return Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying).Select(s => s.clip.name);
+        }
+
+        private static float FadeAlpha() {
+            return GUI.Drawn.Single(d => d.kind == "Box").style.normal.background.GetPixel(0, 0).a;
+        }
+
+        [Fact]
+        public void PauseButtonOpensMenuPausesTimeScriptsAndSpinsCameraUntilResumed() {
+            App().Player = new GameObject("Player");
+            var hud = new GameObject("HUD");
+            var menu = new GameObject("Pause Menu");
+            var map = new GameObject("Map");
+            menu.SetActive(false);
+            map.SetActive(false);
+            var cam = new GameObject("Camera");
+            cam.transform.position = new Vector3(0, 1.5f, -5);
+            var orbit = cam.AddComponent<CameraOrbit>();
+            var look = cam.AddComponent<CameraOrbitUserInput>();
+            cam.AddComponent<CameraOrbitSpinWhilePaused>().spinSpeed = new Vector2(5, 0);
+            cam.AddComponent<DisableScriptsOnPause>().scripts = new MonoBehaviour[] { look };
+            var manager = new GameObject("Pause GUI").AddComponent<PauseGUIManager>();
+            manager.defaultScene = hud;
+            manager.scenes = new[] {
+                new GUIScene { openButtons = new[] { "Pause" }, closeButtons = new[] { "Pause" }, sceneObject = menu, pauseTimeScale = 0.25f },
+                new GUIScene { openButtons = new[] { "Map" }, closeButtons = new[] { "Map" }, switchMode = SwitchMode.HOLD, sceneObject = map }
+            };
+            Engine.Step();
+
+            Input.SetButton("Pause", true);
+            Engine.Step();
+            Input.SetButton("Pause", false);
+            Engine.Step();
+            Assert.Equal(0.25f, Time.timeScale);
+            Assert.True(menu.activeSelf && !hud.activeSelf && !look.enabled);
+            float yaw = orbit.look.x;
+            Engine.Step();
+            Assert.Equal(5f, orbit.look.x - yaw, 3);
+
+            Input.SetButton("Pause", true);
+            Engine.Step();
+            Assert.Equal(1f, Time.timeScale);
+            Assert.True(!menu.activeSelf && hud.activeSelf && look.enabled);
+            yaw = orbit.look.x;
+            Engine.Step();
+            Assert.Equal(0f, Mathf.DeltaAngle(yaw, orbit.look.x), 2);
+
+            // HOLD: open while the button is held, closed on release
+            Input.SetButton("Map", true);
+            Engine.Run(0.5f);
+            Assert.True(map.activeSelf && Pause.IsPaused);
+            Input.SetButton("Map", false);
+            Engine.Step();
+            Assert.True(!map.activeSelf && !Pause.IsPaused && hud.activeSelf);
+
+            // A menu button's SetGameState action
+            var state = MenuButton<SetGameState>("Pause Game");
+            Engine.Step();
+            Click("Pause Game");
+            Assert.Equal(1e-10f, Time.timeScale);
+            Assert.False(look.enabled);
+            state.state = GameState.RESUME;
+            Click("Pause Game");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.True(look.enabled);
+        }
+
+        [Fact]
+        public void GuiTransformPlacesButtonByAnchorsAndButtonRunsClickAndHoverActions() {
+            Engine.Reset();
+            Transform panel = Gui("Panel", null, Anchor.CENTER, Mode.RATIO, Vector2.zero, new Vector2(0.5f, 0.5f)).transform;
+            GUITransform play = Gui("Play", panel, Anchor.BOTTOM_RIGHT, Mode.RATIO, new Vector2(-10, -10), new Vector2(0.5f, 0.2f));
+            var button = play.gameObject.AddComponent<Button>();
+            button.text = "Play";
+            button.skin = new GUISkin();
+            var observer = new Observer();
+            foreach (ButtonEvent e in new[] { ButtonEvent.MOUSE_CLICK, ButtonEvent.MOUSE_ENTER, ButtonEvent.MOUSE_EXIT }) {
+                var subject = play.gameObject.AddComponent<Subject>();
+                subject.bEvent = e;
+                subject.AddObserver(observer);
+            }
+            Input.mousePosition = new Vector3(10, 10);
+            Engine.Run(0.05f);
+
+            // panel: half the screen, centred (320,180 640x360); button: half its width, 20% of its height, 10 px in from its bottom right
+            Assert.Equal(new Rect(630, 458, 320, 72), GUI.Drawn.Single(d => d.text == "Play").rect);
+
+            Input.mousePosition = new Vector3(700, 720 - 500); // screen y is up
+            Engine.Step();
+            Click("Play");
+            Input.mousePosition = new Vector3(10, 10);
+            Engine.Step();
+            Assert.Equal(new[] { "enter Play", "click Play", "exit Play" }, observer.Seen);
+        }
+
+        [Fact]
+        public void ItemListKeepsToMaxItemsAndMovesTheClickedItemToAnotherList() {
+            Engine.Reset();
+            var elements = Gui("Elements", null, Anchor.TOP_LEFT, Mode.PIXEL, new Vector2(100, 100), new Vector2(200, 100))
+                .gameObject.AddComponent<ItemList>();
+            elements.maxItems = 3;
+            elements.clickAudio = new AudioClip("click", 1);
+            elements.tooManyItemsAudio = new AudioClip("buzz", 1);
+            var spell = new GameObject("Spell").AddComponent<ItemList>();
+            var mover = elements.gameObject.AddComponent<ItemListMover>();
+            mover.from = elements;
+            mover.to = spell;
+            mover.shouldAdd = mover.shouldRemove = true;
+            var scores = Gui("Scores", null, Anchor.TOP_LEFT, Mode.PIXEL, new Vector2(400, 100), new Vector2(300, 400))
+                .gameObject.AddComponent<SelfDrawingItemList>();
+            var first = new Item { name = "First" };
+            scores.AddObject(first);
+            scores.AddObject(new Item { name = "Second" });
+            foreach (string name in new[] { "Fire", "Water", "Earth", "Air" })
+                elements.AddObject(new Item { name = name });
+            Assert.Equal(3, elements.Count());
+            Assert.Equal(new[] { "buzz" }, Heard());
+            Engine.Step();
+
+            // 50 px items, 5 px apart, scrolled inside the list's rect; buttons beside their icons
+            Assert.Equal(new Rect(150, 155, 150, 50), GUI.Drawn.Single(d => d.text == "Water").rect);
+            Assert.Equal(new Rect(100, 155, 50, 50), GUI.Drawn.Single(d => d.text == "Water icon").rect);
+            Rect firstRect = GUI.Drawn.Single(d => d.text == "First").rect, secondRect = GUI.Drawn.Single(d => d.text == "Second").rect;
+            Assert.True(first.started);
+            Assert.Equal(new Vector2(400, 100), firstRect.position);
+            Assert.True(secondRect.y > firstRect.yMax && secondRect.yMax < 500);
+
+            Click("Water");
+            Assert.Equal(new[] { "Fire", "Earth" }, Names(elements));
+            Assert.Equal(new[] { "Water" }, Names(spell));
+            Assert.Contains("click", Heard());
+        }
+
+        private static IEnumerable<string> Names(ItemList list) {
+            var names = new List<string>();
+            using (IEnumerator<Listable> e = list.GetEnumerator())
+                while (e.MoveNext()) names.Add(e.Current.GetName());
+            return names;
+        }
+
+        [Fact]
+        public void TextFieldKeepsOnlyInputItsRegexesAllow() {
+            Engine.Reset();
+            var name = Gui("Name", null, Anchor.TOP_LEFT, Mode.PIXEL, Vector2.zero, new Vector2(200, 30)).gameObject.AddComponent<TextField>();
+            name.skin = new GUISkin();
+            name.text = "Bob";
+            name.useAllowRegex = true;
+            name.allowRegex = @"^\w*$";
+            Engine.Step();
+
+            GUI.QueueValue("Bob", "Bob!");
+            Engine.Step();
+            Assert.Equal("Bob", name.text);
+            GUI.QueueValue("Bob", "Bobby");
+            Engine.Step();
+            Assert.Equal("Bobby", name.text);
+
+            name.useAllowRegex = false;
+            name.useBanRegex = true;
+            name.banRegex = @"\d";
+            GUI.QueueValue("Bobby", "R2D2");
+            Engine.Step();
+            Assert.Equal("Bobby", name.text);
+        }
+
+        [Fact]
+        public void MenuButtonsSwitchMenusWithFadeShowMessagePlaySoundAndLoadScene() {
+            App();
+            var fader = new GameObject("Fader").AddComponent<ScreenTransitioner>();
+            fader.maps = new[] {
+                new TransitionMap { transition = TransitionValue.NORMAL, value = 0, speed = 10 },
+                new TransitionMap { transition = TransitionValue.TRANSITION, value = 1, speed = 10 },
+                new TransitionMap { transition = TransitionValue.MENU_TRANSITION_IN, value = 1, speed = 10 },
+                new TransitionMap { transition = TransitionValue.MENU_TRANSITION_OUT, value = 0, speed = 10 }
+            };
+            fader.startTransition = 0;
+            var main = new GameObject("Main Menu");
+            var options = new GameObject("Options Menu");
+            options.SetActive(false);
+            var swap = MenuButton<GameObjectActivity>("Options");
+            swap.activate = new[] { options };
+            swap.deactivate = new[] { main };
+            var message = MenuButton<DisplayMessage>("Credits");
+            message.message = "Made by horses";
+            message.displayTime = 1;
+            message.skin = new GUISkin();
+            var beep = MenuButton<PlayAudio>("Beep");
+            beep.clip = new AudioClip("beep", 5);
+            MenuButton<ChangeScene>("Play").sceneIndex = 2;
+            var music = new GameObject("Music").AddComponent<PlayAudio>();
+            music.clip = new AudioClip("theme", 60);
+            new GameObject("On Play").AddComponent<ActionOnPlay>().actions = new ButtonAction[] { music };
+            Engine.Step();
+            Assert.Equal(new[] { "theme" }, Heard());
+
+            Click("Options");
+            Engine.Run(0.2f);
+            Assert.True(main.activeSelf && !options.activeSelf); // still fading in
+            Engine.Run(1.5f);
+            Assert.True(!main.activeSelf && options.activeSelf);
+
+            Click("Credits");
+            Assert.Contains(GUI.Drawn, d => d.text == "Made by horses");
+            Engine.Run(1.2f);
+            Assert.DoesNotContain(GUI.Drawn, d => d.text == "Made by horses");
+
+            Click("Beep");
+            Assert.Contains("beep", Heard());
+
+            Click("Play");
+            Engine.Step();
+            Assert.Equal(2, Application.loadedLevel);
+            Assert.Equal(1f, FadeAlpha(), 3); // blacked out at once
+        }
+
+        [Fact]
+        public void ExitQuitsAndOpenUrlWaitsForQuitUnlessPressedTwice() {
+            App();
+            var site = MenuButton<OpenURL>("Website");
+            site.URL = "http://horse.example";
+            site.waitForExit = true;
+            MenuButton<Exit>("Quit");
+            Engine.Step();
+
+            Click("Website");
+            Assert.Empty(Application.OpenedURLs);
+            Assert.NotNull(GameObject.Find("URL Loader - On Quit"));
+            Click("Website");
+            Assert.Equal(new[] { site.URL }, Application.OpenedURLs);
+            Assert.Null(GameObject.Find("URL Loader - On Quit"));
+
+            site.waitForExit = true;
+            Click("Website");
+            Click("Quit");
+            Assert.True(Application.QuitRequested);
+            Assert.Equal(new[] { site.URL, site.URL }, Application.OpenedURLs);
+        }
+
+        [Fact]
+        public void ScreenFadeRunsOnUnscaledTimeCallsBackAndReturnsToNormal() {
+            Engine.Reset();
+            new GameObject("Events").AddComponent<EventManager>();
+            var fader = new GameObject("Fader").AddComponent<ScreenTransitioner>();
+            fader.maps = new[] {
+                new TransitionMap { transition = TransitionValue.NORMAL, value = 0, speed = 5 },
+                new TransitionMap { transition = TransitionValue.TRANSITION, value = 1, speed = 5 }
+            };
+            var errors = new List<string>();
+            Application.logMessageReceived += (text, trace, type) => errors.Add(text);
+            Engine.Step();
+            float alpha = FadeAlpha();
+            Assert.True(alpha > 0.8f && alpha < 1f, "fading in from black: " + alpha);
+            Assert.Equal(new Rect(0, 0, 1280, 720), GUI.Drawn.Single(d => d.kind == "Box").rect);
+            Engine.Run(2.5f);
+            Assert.Equal(0f, FadeAlpha(), 2);
+
+            Time.timeScale = 0;
+            int done = 0;
+            EventManager.Trigger(new ScreenTransition(TransitionValue.TRANSITION, false, () => done++, true));
+            Engine.Run(0.5f);
+            Assert.True(FadeAlpha() > 0.8f && done == 0);
+            Engine.Run(1.5f);
+            Assert.Equal(1, done);
+            Engine.Run(2.5f);
+            Assert.Equal(0f, FadeAlpha(), 2);
+
+            EventManager.Trigger(new ScreenTransition(TransitionValue.MENU_FOCUS, true));
+            Assert.Contains("No mapping for transition value: MENU_FOCUS", errors);
+        }
+
+        [Fact]
+        public void BackgroundQuadFillsTheViewportKeepingTextureAspect() {
+            Engine.Reset();
+            var cam = new GameObject("Menu Camera").AddComponent<Camera>();
+            cam.transform.position = new Vector3(0, 0, -10);
+            var effects = new GameObject("Effects Camera").AddComponent<EffectsCam>();
+            effects.transform.position = new Vector3(5, 5, -20);
+            var quad = new GameObject("Background");
+            quad.AddComponent<MeshRenderer>().material.mainTexture = new Texture2D(200, 100);
+            var background = quad.AddComponent<Background>();
+            background.cam = cam;
+            background.effects = effects;
+
+            foreach (int width in new[] { 1280, 960 }) {
+                Screen.SetResolution(width, 720, false);
+                Engine.Step();
+                Vector3 scale = quad.transform.localScale;
+                Assert.Equal(0f, cam.WorldToScreenPoint(new Vector3(-scale.x / 2, 0)).x, 1);
+                Assert.Equal(width, cam.WorldToScreenPoint(new Vector3(scale.x / 2, 0)).x, 1);
+                Assert.Equal(scale.x / 2, scale.y, 4);
+                Assert.Equal(new Vector3(0, 0, -20), effects.transform.position);
+                Assert.Equal(scale.y / 2, effects.GetComponent<Camera>().orthographicSize, 4);
+            }
+        }
+    }
+}
