@@ -16,6 +16,7 @@ using Assets.Scripts.Behaviours.Player.Mechanics;
 using Assets.Scripts.Behaviours.Player.Pickups;
 using Assets.Scripts.Behaviours.Spells;
 using Assets.Scripts.Behaviours.Spells.SpellBuilding;
+using Assets.Scripts.Behaviours.Spells.SpellControllers;
 using Assets.Scripts.Behaviours.UI;
 using Assets.Scripts.Behaviours.UI.Actions;
 using Assets.Scripts.Behaviours.UI.Framework;
@@ -24,6 +25,7 @@ using Assets.Scripts.Behaviours.UI.Other;
 using Assets.Scripts.Other.Application.Logging;
 using Assets.Scripts.Other.CharacterUtils.EntityAudio;
 using Assets.Scripts.Other.Player;
+using Assets.Scripts.Other.Spells;
 using Assets.Scripts.Other.Spells.Definition;
 using Assets.Scripts.Other.UI;
 using Assets.Scripts.Serializable.PauseGUI;
@@ -393,5 +395,239 @@ namespace Tests {
                 Assert.Equal(scale.y / 2, effects.GetComponent<Camera>().orthographicSize, 4);
             }
         }
-    }
+    
+        // The game's elements, as SpellDefinitions holds them; plays go into a fresh save.
+        private static void Elements(params string[] names) {
+            Application.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "menu-tests-" + System.Guid.NewGuid()));
+            var defs = new GameObject("Spell Definitions");
+            defs.SetActive(false);
+            defs.AddComponent<SpellDefinitions>().elementFiles =
+                names.Select(n => Resources.Load<ElementDefinition>("Magic/Elements/" + n)).ToArray();
+            defs.SetActive(true);
+            PlayerSave.RevertPlayData();
+        }
+
+        [Fact]
+        public void LoadedSpellsShowTheirElementIconsAndNumberKeysOrAxisSelectASlot() {
+            App().playerHUD = new GameObject("HUD").transform;
+            var cam = new GameObject("Camera");
+            cam.tag = "MainCamera";
+            cam.AddComponent<Camera>();
+            foreach (string color in System.Enum.GetNames(typeof(Assets.Scripts.Other.Colors.ClosestColor.ClosestColor)))
+                Resources.Register("Magic/Prefabs/Explosions/" + color, new GameObject(color));
+            foreach (System.Type type in new[] { typeof(ShieldController), typeof(BlinkController), typeof(CrescentController) }) {
+                var prefab = new GameObject(type.Name);
+                prefab.AddComponent<MeshRenderer>();
+                prefab.AddComponent<MeshFilter>();
+                prefab.AddComponent(type);
+                Resources.Register("Magic/Prefabs/" + type.Name.Replace("Controller", ""), prefab);
+            }
+            Elements("Shield", "Blink", "Crescent");
+            foreach (string name in new[] { "Shield", "Blink", "Crescent" })
+                PlayerSave.WriteAcquiredElement(name, true);
+            PlayerSave.WriteSpell(0, new[] { "Shield", "Blink" }.Select(n => new Element(SpellDefinitions.LoadDefinition(n))).ToArray());
+            PlayerSave.WriteSpell(1, new[] { new Element(SpellDefinitions.LoadDefinition("Crescent")) });
+
+            var player = new GameObject("Player");
+            player.SetActive(false);
+            var icon = Gui("Icon", null, Anchor.BOTTOM_LEFT, Mode.PIXEL, new Vector2(10, -10), new Vector2(50, 50));
+            icon.gameObject.AddComponent<Image>().skin = new GUISkin();
+            player.AddComponent<MagicGUI>().iconPrefab = icon.gameObject;
+            var control = player.AddComponent<MagicControl>();
+            control.selectSpellUpAudio = new AudioClip("up", 1);
+            control.selectSpellDownAudio = new AudioClip("down", 1);
+            player.AddComponent<SpellLoader>();
+            player.AddComponent<MagicUserInput>();
+            player.SetActive(true);
+            Engine.Run(0.05f);
+
+            // two icon slots under the HUD, spaced along x, showing spell 1's elements
+            Assert.Equal(new[] { "Shield", "Blink" }, IconsDrawn().Select(d => d.text));
+            Assert.True(IconsDrawn()[1].rect.x > IconsDrawn()[0].rect.xMax);
+            Assert.Same(GlobalRequirements.Instance.playerHUD, GameObject.Find("Spell Icons").transform.parent);
+
+            Input.SetKey(KeyCode.Alpha2, true);
+            Engine.Step();
+            Engine.Step();
+            Assert.Equal(1, control.GetCurrentSpellNum());
+            Assert.Equal(new[] { "Crescent" }, IconsDrawn().Select(d => d.text));
+            Assert.Equal(new[] { "up" }, Heard());
+
+            Input.SetKey(KeyCode.Alpha3, true); // no third spell
+            Engine.Step();
+            Assert.Equal(1, control.GetCurrentSpellNum());
+
+            Input.SetAxis("Spell Select", -1);
+            Engine.Run(0.2f);
+            Assert.Equal(0, control.GetCurrentSpellNum());
+            Assert.Equal(2, IconsDrawn().Count);
+            Assert.Contains("down", Heard());
+        }
+
+        private static List<GUI.DrawnControl> IconsDrawn() {
+            return GUI.Drawn.Where(d => d.kind == "Texture").ToList();
+        }
+
+        [Fact]
+        public void ExperienceOrbFliesToPlayerAndUnlocksNextElementWhenItsCostIsReached() {
+            GlobalRequirements global = App();
+            Elements("Projectile", "Flamethrower", "Shield");
+            global.nextElementPreview = new GameObject("Preview").AddComponent<UnityEngine.UI.Image>();
+            global.nextElementProgress = new GameObject("Progress").AddComponent<RadialGUI>();
+            global.elementAcquiredPopup = new GameObject("New Element!");
+            global.elementAcquiredPopup.SetActive(false);
+            var player = new GameObject("Player");
+            var tracker = player.AddComponent<PlayerExperienceTracker>();
+            tracker.completedIcon = new Texture2D(4, 4) { name = "All done" };
+            tracker.allowCheats = true;
+            var reloads = new List<string>();
+            var builder = new GameObject("Spell Builder").AddComponent<SpellBuildManager>();
+            builder.elementPanel = new GameObject("Elements").AddComponent<ItemList>();
+            builder.buildPanel = new GameObject("Build").AddComponent<ItemList>();
+            builder.spellPanel = new GameObject("Spells").AddComponent<ItemList>();
+            builder.spellButton = new GameObject("Make").AddComponent<Subject>();
+
+            var orb = new GameObject("Orb");
+            orb.transform.position = new Vector3(0, 0, 10);
+            var goober = orb.AddComponent<Goober>();
+            goober.moveSpeed = 10;
+            goober.turnSpeed = 20;
+            goober.onEnableCooldown = 1;
+            var add = orb.AddComponent<AddExperience>();
+            add.amount = 60;
+            add.eventSettings = new TriggerSettings { forcedEvent = new UnityEvent() };
+            goober.onAcquire = new GooberAcquireEvent();
+            goober.onAcquire.AddListener(add.Trigger);
+            Engine.Step();
+            Assert.Equal("Flamethrower", global.nextElementPreview.sprite.name);
+            Assert.Equal(0f, global.nextElementProgress.GetComponent<UnityEngine.UI.Image>().fillAmount);
+
+            goober.Activate(player);
+            Engine.Run(0.9f);
+            Assert.Equal(new Vector3(0, 0, 10), orb.transform.position); // cooling down
+            Engine.Run(3f);
+            Assert.Equal(60, PlayerSave.ReadCustom<int>("magic-experience"));
+            Assert.Equal(new[] { "Flamethrower" }, PlayerSave.GetAcquiredElements().Select(e => e.GetName()));
+            Assert.True(global.elementAcquiredPopup.activeSelf);
+            Assert.Equal("Shield", global.nextElementPreview.sprite.name);
+            Assert.Equal(0.1f, global.nextElementProgress.GetComponent<UnityEngine.UI.Image>().fillAmount, 4);
+            Assert.Equal(new[] { "Flamethrower" }, Names(builder.elementPanel)); // crafting panel reloaded
+
+            Input.SetKey(KeyCode.L, true);
+            Engine.Step();
+            Assert.Equal(new[] { "Flamethrower", "Shield" }, PlayerSave.GetAcquiredElements().Select(e => e.GetName()));
+            Assert.Equal("All done", global.nextElementPreview.sprite.name);
+            Assert.Equal(1f, global.nextElementProgress.GetComponent<UnityEngine.UI.Image>().fillAmount);
+        }
+
+        [Fact]
+        public void ElementPickupHidesWhenOwnedElseShowsIconAndGivesElement() {
+            App();
+            Elements("Projectile", "Beam");
+            PlayerSave.WriteAcquiredElement("Projectile", true);
+            var builder = new GameObject("Spell Builder").AddComponent<SpellBuildManager>();
+            builder.elementPanel = new GameObject("Elements").AddComponent<ItemList>();
+            builder.buildPanel = new GameObject("Build").AddComponent<ItemList>();
+            builder.spellPanel = new GameObject("Spells").AddComponent<ItemList>();
+            builder.spellButton = new GameObject("Make").AddComponent<Subject>();
+            ElementPickup Pickup(string element) {
+                var go = new GameObject(element + " Pickup");
+                go.AddComponent<MeshRenderer>();
+                var pickup = go.AddComponent<ElementPickup>();
+                pickup.element = SpellDefinitions.LoadDefinition(element);
+                pickup.spellBuilder = builder;
+                return pickup;
+            }
+            ElementPickup owned = Pickup("Projectile"), beam = Pickup("Beam");
+            Engine.Step();
+            Assert.False(owned.gameObject.activeSelf);
+            Assert.Equal("Beam", beam.GetComponent<MeshRenderer>().material.mainTexture.name);
+
+            beam.temporaryElement = true;
+            beam.Trigger();
+            Assert.Equal(new[] { "Projectile", "Beam" }, Names(builder.elementPanel));
+            Assert.Equal(new[] { "Projectile" }, PlayerSave.GetAcquiredElements().Select(e => e.GetName()));
+
+            beam.temporaryElement = false;
+            beam.Trigger();
+            Assert.Equal(new[] { "Projectile", "Beam" }, PlayerSave.GetAcquiredElements().Select(e => e.GetName()));
+            Assert.Equal(new[] { "Projectile", "Beam" }, Names(builder.elementPanel)); // rebuilt from the save
+        }
+
+        [Fact]
+        public void AudioGroupsLimitPlaysAndReuseFinishedSources() {
+            App();
+            var observer = new Observer();
+            Logger.AddObserver(observer);
+            Engine.Step();
+            AudioClipManager audio = GlobalRequirements.Instance.AudioManager;
+            var click = new AudioClip("click", 0.3f);
+            var tuple = new ClipTuple { group = AudioGroupName.GUI, clip = click, settings = new AProps { Volume = 0.5f } };
+
+            AudioSource first = tuple.Use2D();
+            Assert.Null(tuple.Use2D()); // same clip again within minimumTimeDifference
+            Engine.Run(0.1f);
+            Assert.NotNull(audio.PlayClip2D(click, AudioGroupName.GUI, new AProps()));
+            Engine.Run(0.1f);
+            Assert.Null(audio.PlayClip2D(click, AudioGroupName.GUI, new AProps())); // group holds 2
+            Assert.NotNull(audio.PlayClip2D(click, AudioGroupName.GUI, new AProps { mandatory = true }));
+            Assert.Equal(0.5f, first.volume);
+            Assert.Equal("2D Audio Player", first.gameObject.name);
+
+            audio.SetGroupVolume(AudioGroupName.GUI, 0.2f, true);
+            Assert.Equal(0.2f, first.volume);
+            Engine.Run(1f);
+            Assert.Same(first, tuple.Use2D()); // finished sources are reused
+            Assert.Equal(0.2f * 0.5f, first.volume, 4);
+            Assert.Equal(3, first.gameObject.GetComponents<AudioSource>().Length);
+
+            Assert.Null(audio.PlayClip2D(new AudioClip("song", 1), AudioGroupName.MUSIC, new AProps()));
+            Logger.RemoveObserver(observer);
+            Assert.Contains("Audio clip group was not defined in inspector array: MUSIC", observer.Seen);
+        }
+
+        [Fact]
+        public void EntityGroupPlaysThroughSurrogateThatOutlivesTheEntity() {
+            App();
+            Engine.Step();
+            var goblin = new GameObject("Goblin");
+            goblin.transform.position = new Vector3(3, 0, 4);
+            var group = new EntityAudioGroup {
+                clipGroupName = AudioGroupName.SPELLS, clips = new[] { new AudioClip("grunt", 2) }, settings = new AProps(), useSurrogate = true
+            };
+            new GroupPlayer(group).PlayOnce(goblin);
+            Object.Destroy(goblin);
+            Engine.Run(1f);
+
+            AudioSource source = Object.FindObjectsOfType<AudioSource>().Single();
+            Assert.True(source.isPlaying);
+            Assert.Equal("Audio Surrogates", source.transform.parent.name);
+            Assert.Equal(new Vector3(3, 0, 4), source.transform.position);
+        }
+
+        [Fact]
+        public void RandomClipPlayerNeverRepeatsRecentClipsAndPausesEveryFewPlays() {
+            App();
+            var speaker = new GameObject("Speaker");
+            var player = speaker.AddComponent<RandomAudioClipPlayer>();
+            player.enable = true;
+            player.playNextClip = PlayMode.AFTER_X_SECONDS;
+            player.afterSecondsInterval = 0.5f;
+            player.autoPauseEveryXPlays = 3;
+            player.autoPauseTime = 2;
+            player.minClipsBetweenRepeats = 2;
+            player.settings = new AProps();
+            player.group = AudioGroupName.SPELLS;
+            player.clips = new[] { "a", "b", "c" }.Select(n => new AudioClip(n, 10)).ToArray();
+
+            Engine.Run(3f);
+            Assert.Equal(3, speaker.GetComponents<AudioSource>().Length);
+            Engine.Run(1.7f);
+            string[] played = speaker.GetComponents<AudioSource>().Select(s => s.clip.name).ToArray();
+            Assert.Equal(6, played.Length);
+            for (int i = 3; i < 6; i++)
+                Assert.Equal(played[i - 3], played[i]);
+            Assert.Equal(3, played.Take(3).Distinct().Count());
+        }
+}
 }
