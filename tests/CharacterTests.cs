@@ -1,0 +1,189 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Assets.Scripts.Behaviours.Application;
+using Assets.Scripts.Behaviours.Application.Event;
+using Assets.Scripts.Behaviours.Camera;
+using Assets.Scripts.Behaviours.CharacterUtils.Actions;
+using Assets.Scripts.Behaviours.CharacterUtils.Effects;
+using Assets.Scripts.Behaviours.CharacterUtils.Helpers;
+using Assets.Scripts.Behaviours.CharacterUtils.Transformation;
+using Assets.Scripts.Behaviours.Player.Input;
+using Assets.Scripts.Behaviours.Player.Mechanics;
+using Assets.Scripts.Behaviours.Player.Movement;
+using Assets.Scripts.Other.Application.Event;
+using Assets.Scripts.Other.CharacterUtils.ActionExecutorOther;
+using Assets.Scripts.Other.CharacterUtils.ActionExecutorOther.Effects;
+using Assets.Scripts.Other.CharacterUtils.ActionExecutorOther.Events;
+using Assets.Scripts.Other.Player;
+using Assets.Scripts.Serializable.CharacterUtils;
+using Assets.Scripts.Serializable.CharacterUtils.MotionTypes;
+using Assets.Scripts.Serializable.Properties;
+using UnityEngine;
+using Xunit;
+using Motion = Assets.Scripts.Behaviours.CharacterUtils.Transformation.Motion;
+
+namespace Tests {
+    public class CharacterTests {
+
+        static void Scene() {
+            Engine.Reset();
+            new GameObject("Events").AddComponent<EventManager>();
+        }
+
+        static GameObject Floor(Vector3 at, Vector3 size, string tag = null) {
+            var floor = new GameObject("Floor");
+            floor.AddComponent<BoxCollider>().size = size;
+            floor.transform.position = at;
+            if (tag != null) floor.tag = tag;
+            return floor;
+        }
+
+        static GameObject MainCamera(Vector3 at) {
+            var cam = new GameObject("Main Camera");
+            cam.tag = "MainCamera";
+            cam.AddComponent<Camera>();
+            cam.transform.position = at;
+            return cam;
+        }
+
+        static void Global(GameObject cam, GameObject player) {
+            var global = new GameObject("Global").AddComponent<GlobalRequirements>();
+            global.mainCamera = cam;
+            global.Player = player;
+            GlobalRequirements.Instance = global;
+        }
+
+        // The HUD's stamina bar the Stamina component scales
+        static Transform StaminaBar() {
+            var canvas = new GameObject("Canvas", typeof(RectTransform));
+            canvas.AddComponent<Canvas>();
+            var bar = new GameObject("Stamina Bar", typeof(RectTransform));
+            bar.transform.parent = canvas.transform;
+            var fill = new GameObject("Stamina", typeof(RectTransform));
+            fill.transform.parent = bar.transform;
+            return fill.transform;
+        }
+
+        static ActionProperties Action(string id, Motion motion = null) {
+            return new ActionProperties {
+                uniqueID = id, mecanimName = id, motion = motion, startEffects = new EffectSelector[0],
+                endEffects = new EffectSelector[0], transitionBreakPoints = new BreakPoint[0]
+            };
+        }
+
+        static AnimationCurve Pulse(float value, float until) {
+            return new AnimationCurve(new Keyframe(0, value), new Keyframe(until, value), new Keyframe(until + .01f, 0));
+        }
+
+        // A Motion on the character: rises (and goes forward) for a while
+        static Motion AddMotion(GameObject character, float up, float forward, float time) {
+            var motion = character.AddComponent<Motion>();
+            motion.maxTime = 2f;
+            motion.height = new HeightMotion { enable = up != 0, multiplier = 1, curve = Pulse(up, time) };
+            motion.distance = new DistanceMotion { enable = forward != 0, multiplier = 1, curve = Pulse(forward, time) };
+            motion.rotation = new RotationMotion();
+            return motion;
+        }
+
+        // A player on the ground that walks and jumps under the user's input
+        static GameObject JumpingPlayer(out Stamina stamina) {
+            Floor(new Vector3(0, -.5f, 0), new Vector3(200, 1, 200));
+            MainCamera(new Vector3(0, 2, -6));
+            var player = new GameObject("Player");
+            player.transform.position = new Vector3(0, 1, 0);
+            player.AddComponent<LocomotionUserInput>();
+            player.AddComponent<JumpUserInput>();
+            var jumps = player.GetComponent<Jumps>();
+            var motion = AddMotion(player, 12f, 0f, .3f);
+            jumps.highJump = Action("HighJump", motion);
+            jumps.dodge = Action("Dodge", motion);
+            jumps.staminaUseage = 40;
+            jumps.setMidairTime = .2f;
+            player.GetComponent<MidairTester>().timeToBeConsideredMidair = .1f;
+            stamina = player.GetComponent<Stamina>();
+            stamina.startStamina = 100;
+            stamina.regenerationSpeed = 50;
+            return player;
+        }
+
+        static float Jump(GameObject player) {
+            float ground = player.transform.position.y, top = ground;
+            Input.SetButton("Jump", true);
+            Engine.Step();
+            Input.SetButton("Jump", false);
+            for (int i = 0; i < 120; i++) {
+                Engine.Step();
+                top = Mathf.Max(top, player.transform.position.y);
+            }
+            return top - ground;
+        }
+
+        [Fact]
+        public void JumpButtonJumpsAndDodgesWhileSprintingUntilStaminaRunsOut() {
+            Scene();
+            Stamina stamina;
+            var player = JumpingPlayer(out stamina);
+            var bar = StaminaBar();
+            Engine.Run(.5f);
+
+            Assert.True(Jump(player) > 1f, "high jump");
+            Assert.Equal(1f, bar.localScale.x, 3);
+
+            Input.SetAxis("Keyboard Vertical", 1f);
+            Input.SetButton("Sprint", true);
+            Engine.Run(.3f);
+            Assert.True(Jump(player) > 1f, "first dodge");
+            Assert.Equal(.6f, bar.localScale.x, 3);
+            Assert.True(Jump(player) > 1f, "second dodge");
+            Assert.Equal(.2f, bar.localScale.x, 3);
+            Assert.True(Jump(player) < .1f, "no stamina left for a third dodge");
+            Assert.Equal(.2f, bar.localScale.x, 3);
+            Assert.True(player.transform.position.z > 5f, "walked on meanwhile");
+        }
+
+        [Fact]
+        public void GallopSpeedsUpWidensViewAndHoldsStaminaRegenUntilReleased() {
+            Scene();
+            Application.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "character-tests-" + System.Guid.NewGuid()));
+            PlayerSave.RevertPlayData();
+            Stamina stamina;
+            var player = JumpingPlayer(out stamina);
+            var bar = StaminaBar();
+            var cam = Camera.main;
+            cam.gameObject.AddComponent<FieldOfViewManager>();
+            Global(cam.gameObject, player);
+            var gallop = player.AddComponent<Gallop>();
+            gallop.gallopLerp = 5f;
+            gallop.animationSpeed = 1f;
+            var locomotion = player.GetComponent<PlayerLocomotion>();
+            Engine.Step();
+            stamina.TryUseStamina(50);
+
+            Input.SetAxis("Keyboard Vertical", 1f);
+            Engine.Run(1f);
+            float walkStart = player.transform.position.z;
+            Engine.Run(1f);
+            float walked = player.transform.position.z - walkStart;
+
+            Input.SetButton("Gallop", true);
+            Engine.Run(2f);
+            float gallopStart = player.transform.position.z;
+            Engine.Run(1f);
+            float galloped = player.transform.position.z - gallopStart;
+            Assert.InRange(locomotion.currentTargetMoveSpeed, 10.3f, 10.5f);
+            Assert.True(galloped > walked * 1.4f, walked + " then " + galloped);
+            Assert.InRange(cam.fieldOfView, 93f, 95f);
+            Assert.InRange(player.GetComponent<Animator>().speed, 1.48f, 1.5f);
+            Assert.Equal(.5f, bar.localScale.x, 3);
+
+            Input.SetButton("Gallop", false);
+            Engine.Run(.5f);
+            Assert.True(bar.localScale.x > .7f, "stamina regenerates: " + bar.localScale.x);
+            Engine.Run(2.5f);
+            Assert.Equal(1f, bar.localScale.x, 3);
+            Assert.InRange(locomotion.currentTargetMoveSpeed, 7f, 7.1f);
+            Assert.InRange(cam.fieldOfView, 60f, 60.5f);
+        }
+    }
+}
