@@ -11,6 +11,7 @@ using Assets.Scripts.Behaviours.CharacterUtils.Transformation;
 using Assets.Scripts.Behaviours.Player.Input;
 using Assets.Scripts.Behaviours.Player.Mechanics;
 using Assets.Scripts.Behaviours.Player.Movement;
+using Assets.Scripts.Behaviours.Utilities;
 using Assets.Scripts.Other.Application.Event;
 using Assets.Scripts.Other.CharacterUtils.ActionExecutorOther;
 using Assets.Scripts.Other.CharacterUtils.ActionExecutorOther.Effects;
@@ -184,6 +185,101 @@ namespace Tests {
             Assert.Equal(1f, bar.localScale.x, 3);
             Assert.InRange(locomotion.currentTargetMoveSpeed, 7f, 7.1f);
             Assert.InRange(cam.fieldOfView, 60f, 60.5f);
+        }
+
+        class EventLog : EventListener<ActionBegun>, EventListener<ActionEnded>, EventListener<ActionTimedOut>, EventListener<ActionCouldNotExecute> {
+            public readonly List<string> seen = new List<string>();
+            public EventLog(object context) {
+                EventManager.RegisterListener<ActionBegun>(this, context);
+                EventManager.RegisterListener<ActionEnded>(this, context);
+                EventManager.RegisterListener<ActionTimedOut>(this, context);
+                EventManager.RegisterListener<ActionCouldNotExecute>(this, context);
+            }
+            public void HandleEvent(ActionBegun evt) { seen.Add("begun " + evt.Action.uniqueID); }
+            public void HandleEvent(ActionEnded evt) { seen.Add("ended " + evt.Action.uniqueID); }
+            public void HandleEvent(ActionTimedOut evt) { seen.Add("timed out"); }
+            public void HandleEvent(ActionCouldNotExecute evt) { seen.Add("could not execute"); }
+        }
+
+        static ActionExecutor Actor(out Animator animator) {
+            Floor(new Vector3(0, -.5f, 0), new Vector3(50, 1, 50));
+            var actor = new GameObject("Actor");
+            actor.transform.position = new Vector3(0, 1, 0);
+            var executor = actor.AddComponent<ActionExecutor>();
+            actor.AddComponent<CharacterMover>();
+            animator = actor.GetComponent<Animator>();
+            return executor;
+        }
+
+        [Fact]
+        public void ActionRunsItsMotionAndEffectsAndHandsOverThroughItsBreakPoint() {
+            Scene();
+            Animator animator;
+            var executor = Actor(out animator);
+            var actor = executor.gameObject;
+            var pitch = actor.AddComponent<AudioPitchRandomizer>();
+            var dust = new GameObject("Dust").AddComponent<ParticleSystem>();
+            dust.playOnAwake = false;
+            var swing = Action("Swing", AddMotion(actor, 0f, 3f, .4f));
+            swing.startEffects = new[] { new EffectSelector { select = ActionExecutorEffects.PARTICLES, particleEffect = new ParticleEffect { particles = dust, delay = .1f } } };
+            swing.transitionBreakPoints = new[] { new BreakPoint { window = new MinMaxSlider(.5f, 1f, 0f, 1f), transitions = new[] { "Kick" } } };
+            var kick = Action("Kick");
+            var context = new object();
+            var own = new EventLog(actor);
+            var theirs = new EventLog(context);
+            Engine.Step();
+
+            executor.EnqueueAction(swing, false, 1f, context);
+            Assert.True(animator.GetBool("Swing"));
+            Assert.NotEqual(1f, actor.GetComponent<AudioSource>().pitch);
+            Assert.False(dust.isPlaying);
+            Engine.Step();
+            animator.SetCurrentState(0, "Swing", 0f, 1f);
+            Engine.Run(.2f);
+            Assert.False(animator.GetBool("Swing"));
+            Assert.True(dust.isPlaying);
+
+            executor.EnqueueAction(kick, false, 5f, context);
+            Engine.Run(.2f);
+            Assert.Same(swing, executor.GetCurrentAction());
+            Engine.Run(.2f);
+            Assert.Same(kick, executor.GetCurrentAction());
+            Assert.True(animator.GetBool("Kick"));
+            Assert.InRange(actor.transform.position.z, 1.1f, 1.3f);
+
+            animator.SetCurrentState(0, "Kick");
+            Engine.Step();
+            animator.SetCurrentState(0, "Idle");
+            Engine.Step();
+            Assert.False(executor.IsInAction());
+            var expected = new[] { "begun Swing", "ended Swing", "begun Kick", "ended Kick" };
+            Assert.Equal(expected, own.seen);
+            Assert.Equal(expected, theirs.seen);
+        }
+
+        [Fact]
+        public void ActionsThatMissTheirBreakPointOrTimeOutAreDropped() {
+            Scene();
+            Animator animator;
+            var executor = Actor(out animator);
+            var hold = Action("Hold");
+            var combo = Action("Combo");
+            combo.mustStartThroughBreakPoint = true;
+            var late = Action("Late");
+            var context = new object();
+            var log = new EventLog(context);
+            Engine.Step();
+
+            executor.EnqueueAction(combo, false, 1f, context);
+            executor.EnqueueAction(hold, true, 1f, context);
+            executor.EnqueueAction(late, false, .1f, context);
+            Engine.Run(.1f);
+            Assert.False(executor.TryManualEnd());
+            Engine.Run(.2f);
+            Assert.True(executor.TryManualEnd());
+            Engine.Step();
+            Assert.False(executor.IsInAction());
+            Assert.Equal(new[] { "could not execute", "begun Hold", "ended Hold", "timed out" }, log.seen);
         }
     }
 }
