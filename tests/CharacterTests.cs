@@ -281,5 +281,105 @@ namespace Tests {
             Assert.False(executor.IsInAction());
             Assert.Equal(new[] { "could not execute", "begun Hold", "ended Hold", "timed out" }, log.seen);
         }
+
+        static GameObject Walker(string name, Vector3 at) {
+            var body = new GameObject(name);
+            body.transform.position = at;
+            body.AddComponent<CharacterMover>();
+            return body;
+        }
+
+        [Fact]
+        public void CharacterSlidesDownSteepSlopeAndSplashesOrRipplesIntoWater() {
+            Scene();
+            var ramp = Floor(new Vector3(0, 0, 0), new Vector3(20, 1, 20));
+            ramp.transform.rotation = Quaternion.Euler(0, 0, 50);
+            var slider = Walker("Slider", new Vector3(0, 3, 0));
+            var ground = slider.AddComponent<SlopeSlider>().GetComponent<FlatGroundTester>();
+
+            Floor(new Vector3(40, -3, 0), new Vector3(20, 1, 20));
+            var water = Floor(new Vector3(40, -1.5f, 0), new Vector3(20, 2, 20), "Water");
+            water.GetComponent<BoxCollider>().isTrigger = true;
+            var splash = new GameObject("Splash");
+            var ripple = new GameObject("Ripple");
+            var diver = Walker("Diver", new Vector3(40, 8, 0));
+            var wader = Walker("Wader", new Vector3(45, .3f, 0));
+            foreach (var body in new[] { diver, wader }) {
+                var effects = body.AddComponent<WaterEffects>();
+                effects.splashEffect = splash;
+                effects.rippleEffect = ripple;
+                effects.splashThreshold = 3f;
+                body.AddComponent<MidairTester>().timeToBeConsideredMidair = .1f;
+            }
+            var midair = diver.GetComponent<MidairTester>();
+            Engine.Run(.5f);
+            Assert.True(midair.IsMidair);
+            Assert.InRange(midair.AirTime, .4f, .6f);
+            Assert.False(diver.GetComponent<WaterTester>().IsSwimming);
+            Assert.True(wader.GetComponent<WaterTester>().IsSwimming);
+            Assert.True(ground.OnSlope);
+            Assert.InRange(ground.SlopeAngle, 49f, 51f);
+            float x = slider.transform.position.x;
+            Engine.Run(1f);
+
+            Assert.True(slider.transform.position.x < x - 2f, "slid downhill: " + slider.transform.position);
+            Assert.True(diver.GetComponent<WaterTester>().IsSwimming);
+            var clones = Object.FindObjectsOfType<Transform>().Select(t => t.name).ToList();
+            Assert.Equal(1, clones.Count(n => n == "Splash(Clone)"));
+            Assert.Equal(1, clones.Count(n => n == "Ripple(Clone)"));
+            Assert.Equal(-1.5f, Object.FindObjectsOfType<Transform>().First(t => t.name == "Splash(Clone)").position.y, 3);
+        }
+
+        [Fact]
+        public void TiltPredictFollowAndRaySenseTrackTheirTargets() {
+            Scene();
+            var ramp = Floor(new Vector3(0, 0, 0), new Vector3(20, 1, 20), "Walkable");
+            ramp.transform.rotation = Quaternion.Euler(15, 0, 0);
+            var rock = Floor(new Vector3(30, 0, 0), new Vector3(20, 1, 20));
+            rock.transform.rotation = Quaternion.Euler(15, 0, 0);
+            var tilted = new GameObject("Tilted");
+            var upright = new GameObject("Upright");
+            upright.transform.position = new Vector3(30, 2, 0);
+            tilted.transform.position = new Vector3(0, 2, 0);
+            foreach (var t in new[] { tilted, upright }) {
+                var tilt = t.AddComponent<TiltToGround>();
+                tilt.walkableTag = "Walkable";
+                tilt.maxAngleFromUp = 40f;
+            }
+            var ray = tilted.AddComponent<RayMidairTester>();
+            ray.layerMask = -1;
+            ray.raycastDistance = 1.5f;
+            ray.characterRadius = .3f;
+            ray.timeToBeConsideredMidair = .2f;
+
+            var mover = new GameObject("Mover");
+            var predictor = mover.AddComponent<MotionPredictor>();
+            predictor.samplePeriod = .25f;
+            var follower = new GameObject("Follower").AddComponent<FollowTransform>();
+            follower.target = mover.transform;
+            follower.positionSpeed = 2f;
+            follower.rotationSpeed = 2f;
+            Engine.Step();
+            Assert.InRange(Vector3.Angle(tilted.transform.up, ramp.transform.up), 0f, 1f);
+            Assert.Equal(Vector3.up, upright.transform.up);
+
+            for (int i = 0; i < 60; i++) {
+                mover.transform.position += new Vector3(3f / 60, 0, 0);
+                mover.transform.Rotate(0, 90f / 60, 0);
+                Engine.Step();
+            }
+            Assert.InRange(predictor.AverageMovePerSecond.x, 2.9f, 3.1f);
+            Assert.InRange(predictor.AverageRotatePerSecond, 88f, 92f);
+            Assert.InRange(follower.transform.position.x, 1f, 2.5f);
+            follower.StartInfiniteFollow();
+            Engine.Step();
+            Assert.Equal(mover.transform.position, follower.transform.position);
+            Assert.False(ray.IsMidair);
+            Assert.True(ray.GroundTime > .9f);
+
+            tilted.transform.position += Vector3.up * 10f;
+            Engine.Run(.3f);
+            Assert.True(ray.IsMidair);
+        }
     }
 }
