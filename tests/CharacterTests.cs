@@ -8,6 +8,7 @@ using Assets.Scripts.Behaviours.CharacterUtils.Actions;
 using Assets.Scripts.Behaviours.CharacterUtils.Effects;
 using Assets.Scripts.Behaviours.CharacterUtils.Helpers;
 using Assets.Scripts.Behaviours.CharacterUtils.Transformation;
+using Assets.Scripts.Behaviours.Player.Effects;
 using Assets.Scripts.Behaviours.Player.Input;
 using Assets.Scripts.Behaviours.Player.Mechanics;
 using Assets.Scripts.Behaviours.Player.Movement;
@@ -380,6 +381,56 @@ namespace Tests {
             tilted.transform.position += Vector3.up * 10f;
             Engine.Run(.3f);
             Assert.True(ray.IsMidair);
+        }
+
+        static void Prop(string name, Vector3 at) {
+            var prop = new GameObject(name);
+            prop.AddComponent<SphereCollider>().radius = .5f;
+            prop.transform.position = at;
+        }
+
+        [Fact]
+        public void HeadFollowsTheCameraLooksBackForSelfieAndGlancesAtNearbyThingsWhenIdle() {
+            Scene();
+            var player = new GameObject("Player");
+            var head = new GameObject("Head").transform;
+            head.parent = player.transform;
+            head.localPosition = new Vector3(0, 1.5f, 0);
+            var look = player.AddComponent<LookManager>();
+            look.headPosition = head;
+            player.AddComponent<PlayerLook>().lookAtCameraDot = -.5f;
+            var idle = player.AddComponent<PlayerIdleLook>();
+            idle.timeStillToBeIdle = 1f;
+            idle.layersOfInterest = -1;
+            player.GetComponent<MotionPredictor>().samplePeriod = .1f;
+            var cam = MainCamera(new Vector3(0, 2, -5));
+            cam.AddComponent<CameraOrbit>();
+            Global(cam, player);
+            Prop("Statue", new Vector3(6, 1, 5));
+            Prop("Tree", new Vector3(-2, 1, 8.5f));
+            Prop("Behind", new Vector3(2, 1, -4));
+            Prop("Too Close", new Vector3(0, 1, 2));
+            Engine.Run(.5f);
+            Assert.InRange(Vector3.Angle(look.direction, cam.transform.forward), 0f, .1f);
+            Assert.InRange(Vector3.Angle(head.forward, cam.transform.forward), 0f, 1f);
+
+            Input.SetButton("Selfie", true);
+            Engine.Step();
+            Assert.InRange(Vector3.Angle(look.direction, cam.transform.position - head.position), 0f, .1f);
+            Input.SetButton("Selfie", false);
+
+            Engine.Run(1f);
+            var statue = new Vector3(6, 1, 5);
+            Assert.InRange(Vector3.Angle(look.direction, statue), 0f, .1f);
+            Engine.Run(.5f);
+            Assert.InRange(Vector3.Angle(head.forward, statue), 0f, 1f);
+
+            for (int i = 0; i < 10; i++) {
+                player.transform.position += new Vector3(.1f, 0, 0);
+                Engine.Step();
+            }
+            Assert.InRange(Vector3.Angle(look.direction, cam.transform.forward), 0f, 3f);
+            Assert.True(Vector3.Angle(look.direction, statue - player.transform.position) > 20f);
         }
     }
 }
