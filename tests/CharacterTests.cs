@@ -4,6 +4,7 @@ using System.Linq;
 using Assets.Scripts.Behaviours.Application;
 using Assets.Scripts.Behaviours.Application.Event;
 using Assets.Scripts.Behaviours.Camera;
+using Assets.Scripts.Behaviours.GameAudio;
 using Assets.Scripts.Behaviours.CharacterUtils.Actions;
 using Assets.Scripts.Behaviours.CharacterUtils.Effects;
 using Assets.Scripts.Behaviours.CharacterUtils.Helpers;
@@ -431,6 +432,63 @@ namespace Tests {
             }
             Assert.InRange(Vector3.Angle(look.direction, cam.transform.forward), 0f, 3f);
             Assert.True(Vector3.Angle(look.direction, statue - player.transform.position) > 20f);
+        }
+
+        [Fact]
+        public void FootstepsAndDustFollowTheCharactersSpeedAndStopInTheAir() {
+            Scene();
+            var app = new GameObject("App");
+            app.SetActive(false);
+            app.AddComponent<AudioClipManager>().groups = new[] { new ClipGroup { name = AudioGroupName.CHARACTER_STEPS, maxClips = 5 } };
+            app.AddComponent<GlobalRequirements>();
+            app.SetActive(true);
+            Floor(new Vector3(0, -.5f, 0), new Vector3(200, 1, 200));
+            var walker = Walker("Walker", new Vector3(0, 1, 0));
+            walker.AddComponent<MidairTester>().timeToBeConsideredMidair = .1f;
+            var steps = walker.AddComponent<RandomAudioClipPlayer>();
+            steps.playNextClip = PlayMode.AFTER_X_SECONDS;
+            steps.group = AudioGroupName.CHARACTER_STEPS;
+            steps.settings = new AProps();
+            var step = new AudioClip("step", .05f);
+            steps.clips = new[] { step };
+            var adjust = walker.AddComponent<AdjustAudioToMovement>();
+            adjust.player = steps;
+            adjust.motion = walker.AddComponent<MotionPredictor>();
+            adjust.motion.samplePeriod = .1f;
+            adjust.maxExpectedSpeed = 7f;
+            adjust.volumeMultiplier = 1f;
+            adjust.volumeLerp = 5f;
+            var dust = new GameObject("Dust").AddComponent<DustControl>();
+            dust.transform.parent = walker.transform;
+            var mover = walker.GetComponent<CharacterMover>();
+            System.Func<float, int> walk = speed => {
+                int played = 0;
+                for (int i = 0; i < 60; i++) {
+                    mover.AddMove(Vector3.forward * speed / 60);
+                    Engine.Step();
+                    played += walker.GetComponents<AudioSource>().Count(a => a.isPlaying && a.time == 0f);
+                }
+                return played;
+            };
+            walk(0);
+            Assert.False(steps.enable);
+            Assert.Equal(10f, dust.GetComponent<ParticleSystem>().emissionRate);
+
+            int walking = walk(3.5f);
+            Assert.True(steps.enable);
+            Assert.InRange(steps.settings.Volume, .49f, .51f);
+            Assert.InRange(walking, 6, 9);
+            Assert.InRange(dust.GetComponent<ParticleSystem>().emissionRate, 13.9f, 14.1f);
+            int running = walk(10.5f);
+            Assert.InRange(steps.settings.Volume, 1.49f, 1.51f);
+            Assert.InRange(steps.afterSecondsInterval, .079f, .081f);
+            Assert.InRange(running, 11, 13);
+            Assert.Equal(35f, dust.GetComponent<ParticleSystem>().emissionRate);
+
+            walker.GetComponent<MidairTester>().SetMidair(3f);
+            walk(10.5f);
+            Assert.False(steps.enable);
+            Assert.Equal(0, walk(10.5f));
         }
     }
 }
