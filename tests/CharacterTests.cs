@@ -6,7 +6,13 @@ using Assets.Scripts.Behaviours.Application.Event;
 using Assets.Scripts.Behaviours.Camera;
 using Assets.Scripts.Behaviours.GameAudio;
 using Assets.Scripts.Behaviours.CharacterUtils.Actions;
+using Assets.Scripts.Behaviours.CharacterUtils.Clothing;
+using Assets.Scripts.Behaviours.CharacterUtils.Clothing.Applicators;
+using Assets.Scripts.Behaviours.CharacterUtils.Clothing.ArticleTypes;
 using Assets.Scripts.Behaviours.CharacterUtils.Effects;
+using Assets.Scripts.Behaviours.CharacterUtils.Outfit;
+using Assets.Scripts.Behaviours.Interaction;
+using Assets.Scripts.Behaviours.Interaction.Actions;
 using Assets.Scripts.Behaviours.CharacterUtils.Helpers;
 using Assets.Scripts.Behaviours.CharacterUtils.Transformation;
 using Assets.Scripts.Behaviours.Player.Effects;
@@ -16,6 +22,7 @@ using Assets.Scripts.Behaviours.Player.Movement;
 using Assets.Scripts.Behaviours.Utilities;
 using Assets.Scripts.Other.Application.Event;
 using Assets.Scripts.Other.CharacterUtils.ActionExecutorOther;
+using Assets.Scripts.Other.Colors;
 using Assets.Scripts.Other.CharacterUtils.ActionExecutorOther.Effects;
 using Assets.Scripts.Other.CharacterUtils.ActionExecutorOther.Events;
 using Assets.Scripts.Other.Player;
@@ -23,6 +30,7 @@ using Assets.Scripts.Serializable.CharacterUtils;
 using Assets.Scripts.Serializable.CharacterUtils.MotionTypes;
 using Assets.Scripts.Serializable.Properties;
 using UnityEngine;
+using UnityEngine.Events;
 using Xunit;
 using Motion = Assets.Scripts.Behaviours.CharacterUtils.Transformation.Motion;
 
@@ -489,6 +497,98 @@ namespace Tests {
             walk(10.5f);
             Assert.False(steps.enable);
             Assert.Equal(0, walk(10.5f));
+        }
+
+        static GameObject Pony(string name, out Renderer body) {
+            var pony = new GameObject(name);
+            var skeleton = new GameObject("Skeleton").transform;
+            skeleton.parent = pony.transform;
+            var mounts = pony.AddComponent<ClothingMountList>();
+            mounts.mountPoints = new[] { ClothingType.HAT, ClothingType.TIE, ClothingType.SOCKS }.Select(type => {
+                var bone = new GameObject(type + " Bone").transform;
+                bone.parent = skeleton;
+                bone.localPosition = new Vector3(0, (int)type, 1);
+                return new MountPoint { type = type, mount = bone };
+            }).ToArray();
+            pony.AddComponent<ClothingManager>().root = skeleton.gameObject;
+            body = pony.AddComponent<SkinnedMeshRenderer>();
+            body.sharedMaterials = new[] { new Material(Shader.Find("Diffuse")), new Material(Shader.Find("Diffuse")) };
+            return pony;
+        }
+
+        static GameObject Article<T>(string name, ClothingType type) where T : ClothingArticle {
+            var prefab = new GameObject(name);
+            prefab.transform.position = new Vector3(100, 0, 0);
+            prefab.AddComponent<T>().type = type;
+            return prefab;
+        }
+
+        [Fact]
+        public void CharactersAreDressedByDefaultByOutfitsRandomlyAndByPickingClothingUp() {
+            Scene();
+            new GameObject("Global Parent").AddComponent<GlobalParent>();
+            var topHat = Article<MountedClothing>("Top Hat", ClothingType.HAT);
+            var cap = Article<MountedClothing>("Cap", ClothingType.HAT);
+            cap.AddComponent<MeshRenderer>();
+            var socks = Article<SkinnedMeshClothing>("Socks", ClothingType.SOCKS);
+            var sockBone = new GameObject("SOCKS Bone").transform;
+            sockBone.parent = socks.transform;
+            socks.AddComponent<SkinnedMeshRenderer>().bones = new[] { sockBone };
+            var tie = Article<MountedClothing>("Tie", ClothingType.TIE);
+            tie.transform.localPosition = new Vector3(0, .1f, 0);
+            tie.AddComponent<MeshRenderer>();
+            Renderer body;
+            var pony = Pony("Pony", out body);
+            pony.AddComponent<DefaultClothing>().clothing = new[] { topHat };
+            var texture = new Texture2D(2, 2);
+            var red = new Color(.8f, .2f, .2f);
+            var outfit = ScriptableObject.CreateInstance<CharacterOutfit>();
+            outfit.clothing = new[] { new OutfitClothing { prefab = cap, textureOverride = texture }, new OutfitClothing { prefab = socks } };
+            outfit.characterColours = new[] { new MaterialColorOverride { material = 1, key = "_Color", colour = red } };
+            var pickup = new GameObject("Tie Pickup").AddComponent<ApplyClothing>();
+            pickup.prefab = tie;
+            pickup.eventSettings = new TriggerSettings { forcedEvent = new UnityEvent() };
+            pickup.materialOverride = new Material(Shader.Find("Diffuse"));
+            Engine.Step();
+            var hat = pony.transform.Find("Skeleton/HAT Bone");
+            Assert.Equal(new[] { "Top Hat(Clone)" }, hat.Cast<Transform>().Select(t => t.name));
+            Assert.False(GlobalParent.GetSubParent("Clothing Pool").Find("Tie(Clone)").gameObject.activeSelf);
+
+            var manager = pony.AddComponent<OutfitManager>();
+            manager.characterRenderer = body;
+            manager.ApplyOutfit(outfit);
+            pickup.Trigger(pony);
+            Engine.Step();
+            Assert.Equal(new[] { "Cap(Clone)" }, hat.Cast<Transform>().Select(t => t.name));
+            Assert.Same(texture, hat.GetChild(0).GetComponent<Renderer>().sharedMaterial.mainTexture);
+            var sockClone = pony.transform.Find("Skeleton/Socks(Clone)");
+            Assert.Same(pony.transform.Find("Skeleton/SOCKS Bone"), sockClone.GetComponent<SkinnedMeshRenderer>().bones[0]);
+            Assert.Equal(red, body.sharedMaterials[1].GetColor("_Color"));
+            var wornTie = pony.transform.Find("Skeleton/TIE Bone/Tie(Clone)");
+            Assert.True(wornTie.gameObject.activeSelf);
+            Assert.Equal(new Vector3(0, .1f, 0), wornTie.localPosition);
+            Assert.Same(pickup.materialOverride, wornTie.GetComponent<Renderer>().sharedMaterial);
+
+            Renderer ragdollBody;
+            var ragdoll = Pony("Ragdoll", out ragdollBody);
+            ragdoll.AddComponent<OutfitManager>().characterRenderer = ragdollBody;
+            EventManager.Trigger(new RagdollEvent(ragdoll), pony);
+            Assert.NotNull(ragdoll.transform.Find("Skeleton/HAT Bone/Cap(Clone)"));
+            Assert.Equal(red, ragdollBody.sharedMaterials[1].GetColor("_Color"));
+
+            Renderer randomBody;
+            var stranger = Pony("Stranger", out randomBody);
+            stranger.SetActive(false);
+            stranger.AddComponent<OutfitManager>().characterRenderer = randomBody;
+            var randomOutfitter = stranger.AddComponent<RandomOutfitter>();
+            randomOutfitter.outfits = new[] { outfit };
+            randomOutfitter.hueRandomness = 20f;
+            stranger.SetActive(true);
+            Engine.Step();
+            Assert.NotNull(stranger.transform.Find("Skeleton/HAT Bone/Cap(Clone)"));
+            var hue = HSLColor.FromRGBA(randomBody.sharedMaterials[1].GetColor("_Color")).h;
+            Assert.True(hue <= 20.01f || hue >= 339.99f, "hue " + hue);
+            Assert.Equal(red, outfit.characterColours[0].colour);
         }
     }
 }
