@@ -227,7 +227,7 @@ namespace Tests {
             Animator animator;
             var executor = Actor(out animator);
             var actor = executor.gameObject;
-            var pitch = actor.AddComponent<AudioPitchRandomizer>();
+            actor.AddComponent<AudioPitchRandomizer>();
             var dust = new GameObject("Dust").AddComponent<ParticleSystem>();
             dust.playOnAwake = false;
             var swing = Action("Swing", AddMotion(actor, 0f, 3f, .4f));
@@ -334,10 +334,9 @@ namespace Tests {
 
             Assert.True(slider.transform.position.x < x - 2f, "slid downhill: " + slider.transform.position);
             Assert.True(diver.GetComponent<WaterTester>().IsSwimming);
-            var clones = Object.FindObjectsOfType<Transform>().Select(t => t.name).ToList();
-            Assert.Equal(1, clones.Count(n => n == "Splash(Clone)"));
-            Assert.Equal(1, clones.Count(n => n == "Ripple(Clone)"));
-            Assert.Equal(-1.5f, Object.FindObjectsOfType<Transform>().First(t => t.name == "Splash(Clone)").position.y, 3);
+            var clones = Object.FindObjectsOfType<Transform>().Where(t => t.name.EndsWith("(Clone)")).OrderBy(t => t.name).ToList();
+            Assert.Equal(new[] { "Ripple(Clone)", "Splash(Clone)" }, clones.Select(t => t.name));
+            Assert.Equal(-1.5f, clones[1].position.y, 3);
         }
 
         [Fact]
