@@ -1,5 +1,14 @@
 using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts.Behaviours.Application;
 using Assets.Scripts.Behaviours.Application.Event;
+using Assets.Scripts.Behaviours.Camera;
+using Assets.Scripts.Behaviours.Entities;
+using Assets.Scripts.Behaviours.Environment;
+using Assets.Scripts.Behaviours.GameAudio;
+using Assets.Scripts.Behaviours.GameplayScripting.AI.Serpent;
+using Assets.Scripts.Other.Utilities.HorseTag;
+using Assets.Scripts.Serializable.TeamDamage;
 using Assets.Scripts.Behaviours.CharacterUtils.Helpers;
 using Assets.Scripts.Behaviours.Interaction;
 using Assets.Scripts.Behaviours.Interaction.Actions;
@@ -9,7 +18,7 @@ using Assets.Scripts.Other.RainMotors;
 using Assets.Scripts.Other.RainNavigators;
 using Assets.Scripts.RainActions;
 using RAIN.Core;
-using RAIN.Entities;
+using EntityRig = RAIN.Entities.EntityRig;
 using RAIN.Representation;
 using UnityEngine;
 using UnityEngine.Events;
@@ -143,6 +152,108 @@ namespace Tests {
             Assert.True(top > 1.5f);
             Assert.Equal(32f, frog.transform.eulerAngles.y, 0);
             Assert.InRange(Vector3.Distance(frog.transform.position, prey.transform.position), 0, 1f);
+        }
+
+        // The serpent prefab: a head moved by the AI's SerpentMotor, an animated jaw, and a bone following the head.
+        private static GameObject SerpentPrefab() {
+            var serpent = new GameObject("Serpent");
+            serpent.SetActive(false);
+            serpent.AddComponent<AIRig>().AI.Motor = new SerpentMotor { turnSpeed = 2, minDistance = 1 };
+            var jaw = new GameObject("Jaw");
+            jaw.transform.parent = serpent.transform;
+            jaw.AddComponent<Animator>();
+            var bone = new GameObject("Bone");
+            bone.transform.parent = serpent.transform;
+            bone.transform.localPosition = new Vector3(0, 0, -2);
+            var nodes = serpent.AddComponent<SerpentNodeManager>();
+            nodes.nodes = new[] { bone.AddComponent<SerpentNode>() };
+            nodes.initialTarget = serpent.transform;
+            nodes.amplitudeOverLength = AnimationCurve.Linear(0, 0, 1, 0);
+            return serpent;
+        }
+
+        [Fact]
+        public void LeavingTheLevelSummonsTheSerpentThatEatsAndKillsThePlayer() {
+            World();
+            var cam = new GameObject("Main Camera");
+            cam.tag = "MainCamera";
+            cam.AddComponent<Camera>();
+            var orbit = cam.AddComponent<CameraOrbit>();
+            var app = new GameObject("App");
+            app.SetActive(false);
+            app.AddComponent<GlobalParent>();
+            app.AddComponent<AudioClipManager>().groups = new[] { new ClipGroup { name = AudioGroupName.OTHER } };
+            var global = app.AddComponent<GlobalRequirements>();
+            global.mainCamera = cam;
+            global.checkForErrors = false;
+            app.SetActive(true);
+
+            var player = new GameObject("Player");
+            player.SetActive(false);
+            player.tag = "Player";
+            player.transform.position = new Vector3(0, 1, 0);
+            player.AddComponent<CharacterController>();
+            var entity = player.AddComponent<Entity>();
+            entity.maxHealth = 100;
+            entity.deffensiveTeams = new[] { EntityTeam.PLAYER };
+            entity.damageFilter = new DamageTypeFilter();
+            entity.events = new EntityEvents { damagedEvents = new EntityEvent(), killedEvents = new EntityEvent() };
+            bool killed = false;
+            entity.events.killedEvents.AddListener(info => killed = true);
+            var mesh = new GameObject("Body").AddComponent<SkinnedMeshRenderer>();
+            mesh.transform.parent = player.transform;
+            var eat = player.AddComponent<SerpentEat>();
+            eat.serpentPrefab = SerpentPrefab();
+            eat.distanceBehind = -15;
+            eat.speed = 8;
+            eat.cameraDistanceMultiplier = 3;
+            eat.cameraDistanceSpeedMultipler = 0.5f;
+            eat.eatClip = new AudioClip("Gulp", 1);
+            eat.clipGroup = AudioGroupName.OTHER;
+            eat.clipSettings = new AProps();
+            eat.damageType = DamageType.GetDefaultType();
+            player.SetActive(true);
+            global.Player = player;
+
+            var bound = new GameObject("Level Bound");
+            bound.transform.position = new Vector3(0, 1, 30);
+            var box = bound.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = new Vector3(100, 10, 2);
+            bound.AddComponent<LevelBound>().detectTags = new[] { HorseTagEnum.Player };
+            Engine.Step();
+
+            // The player walks off the level's edge
+            player.transform.position = new Vector3(0, 1, 30);
+            Engine.Step();
+            GameObject serpent = Object.FindObjectsOfType<AIRig>().Single(r => r.gameObject != eat.serpentPrefab).gameObject;
+            AI ai = serpent.GetComponent<AIRig>().AI;
+            Assert.True(serpent.activeInHierarchy);
+            Assert.InRange(Vector3.Distance(new Vector3(0, 1, 15), serpent.transform.position), 0, 0.2f);
+            Assert.Equal("EAT_PLAYER", ai.WorkingMemory.GetItem<string>("mode"));
+            Assert.Same(player, ai.WorkingMemory.GetItem<GameObject>("eat_target"));
+            Assert.True(serpent.GetComponentInChildren<Animator>().GetBool("Open"));
+            Assert.Equal(15f, orbit.targetDistance);
+
+            // Its tree chases the eat target; only the first hit summons it
+            ai.Motor.MoveTarget.ObjectTarget = player;
+            Vector3 bone = serpent.GetComponentInChildren<SerpentNode>().transform.position;
+            Engine.Run(1);
+            Assert.InRange(serpent.transform.position.z, 22.5f, 23.5f);
+            Assert.True(serpent.GetComponentInChildren<SerpentNode>().transform.position.z > bone.z + 7);
+            Vector3 at = serpent.transform.position;
+            EventManager.Trigger(new LevelBoundHit(player.GetComponent<Collider>()));
+            Assert.Equal(at, serpent.transform.position);
+
+            // When the tree has it eaten: a gulp, the player vanishes, then dies
+            ai.WorkingMemory.SetItem("eaten", true);
+            Engine.Step();
+            Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.clip == eat.eatClip && a.isPlaying);
+            Engine.Run(0.5f);
+            Assert.False(mesh.enabled);
+            Assert.False(killed);
+            Engine.Run(2.5f);
+            Assert.True(killed);
         }
     }
 
