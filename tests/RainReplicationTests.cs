@@ -3,7 +3,21 @@ using System.Linq;
 using Assets.Scripts.Behaviours.Application;
 using Assets.Scripts.Behaviours.Application.Event;
 using Assets.Scripts.Behaviours.Camera;
+using Assets.Scripts.Behaviours.CharacterUtils.CharacterMagic;
+using Assets.Scripts.Behaviours.CharacterUtils.Effects;
+using Assets.Scripts.Behaviours.CharacterUtils.Transformation;
+using Assets.Scripts.Behaviours.Player;
+using Assets.Scripts.Behaviours.Player.Input;
+using Assets.Scripts.Behaviours.Player.Mechanics;
+using Assets.Scripts.Behaviours.Player.Network;
+using Assets.Scripts.Behaviours.Spells;
+using Assets.Scripts.Other.Player;
+using Assets.Scripts.Other.Spells;
+using Assets.Scripts.Other.Spells.Definition;
+using UiImage = Assets.Scripts.Behaviours.UI.Framework.Image;
 using Assets.Scripts.Behaviours.Entities;
+using Assets.Scripts.Behaviours.Entities.Network;
+using Assets.Scripts.Other.Entities;
 using Assets.Scripts.Behaviours.Environment;
 using Assets.Scripts.Behaviours.GameAudio;
 using Assets.Scripts.Behaviours.GameplayScripting.AI.Serpent;
@@ -26,6 +40,9 @@ using Xunit;
 
 namespace Tests {
     public class RainReplicationTests {
+        // internal to the game
+        private static readonly System.Type ProjectileController =
+            typeof(Magic).Assembly.GetType("Assets.Scripts.Behaviours.Spells.SpellControllers.ProjectileController");
 
         private static void World() {
             Engine.Reset();
@@ -110,7 +127,9 @@ namespace Tests {
             Assert.InRange(troll.transform.position.z, 8f, 11f);
             Assert.InRange(troll.transform.position.x, -0.5f, 0.5f);
 
-            new CallUnityEvents { eventKey = new Expression("\"attack\""), optionalObject = new Expression("target") }.Run(ai);
+            var call = new CallUnityEvents { eventKey = new Expression("\"attack\""), optionalObject = new Expression("target") };
+            call.Start(ai);
+            call.Execute(ai);
             Assert.Equal(new[] { model }, attacked);
 
             // A wall between them blocks the line of sight
@@ -119,6 +138,40 @@ namespace Tests {
             wall.transform.position = (eyes.transform.position + model.transform.position) / 2;
             canHit.Execute(ai);
             Assert.False(ai.WorkingMemory.GetItem<bool>("canHit"));
+        }
+
+        [Fact]
+        public void LookAtTargetTurnsTheHeadToTheTargetAndMecanimTriggerSetsTheTrigger() {
+            World();
+            var prey = new GameObject("Prey");
+            prey.transform.position = new Vector3(10, 1.5f, 20);
+            var npc = new GameObject("Npc");
+            npc.SetActive(false);
+            npc.transform.position = new Vector3(10, 0, 10);
+            var head = new GameObject("Head").transform;
+            head.parent = npc.transform;
+            head.localPosition = new Vector3(0, 1.5f, 0);
+            npc.AddComponent<LookManager>().headPosition = head;
+            var animator = npc.AddComponent<Animator>();
+            AI ai = npc.AddComponent<AIRig>().AI;
+            npc.SetActive(true);
+            ai.WorkingMemory.SetItem("prey", prey);
+            ai.WorkingMemory.SetItem("self", npc);
+
+            // internal to the game: RAIN finds its actions by reflection
+            var look = (RAIN.Action.RAINAction)System.Activator.CreateInstance(typeof(CanHitTarget).Assembly.GetType("Assets.Scripts.RainActions.LookAtTarget"));
+            look.GetType().GetField("target").SetValue(look, new Expression("prey"));
+            look.Start(ai);
+            for (int i = 0; i < 60; i++) {
+                Assert.Equal(RAIN.Action.RAINAction.ActionResult.RUNNING, look.Execute(ai));
+                Engine.Step();
+            }
+            Assert.True(Vector3.Angle(head.forward, Vector3.forward) < 1, "head looks along " + head.forward);
+
+            var trigger = new MecanimTrigger { parameterName = new Expression("'Roar'"), animatorGameObject = new Expression("self") };
+            trigger.Start(ai);
+            trigger.Execute(ai);
+            Assert.True(animator.GetBool("Roar"));
         }
 
         [Fact]
@@ -255,13 +308,119 @@ namespace Tests {
             Engine.Run(2.5f);
             Assert.True(killed);
         }
-    }
 
-    internal static class RainActionRun {
-        // As the behaviour tree does: start the action, then execute it.
-        public static RAIN.Action.RAINAction.ActionResult Run(this RAIN.Action.RAINAction action, AI ai) {
-            action.Start(ai);
-            return action.Execute(ai);
+        // One player prefab as the network spawns it: this machine's (owner 0) or another's copy of it (same uid).
+        private static GameObject NetworkedPlayer(string name, Vector3 at, int ownerID) {
+            var player = new GameObject(name);
+            player.SetActive(false);
+            player.transform.position = at;
+            var tno = player.AddComponent<TNObject>();
+            tno.uid = 7;
+            tno.ownerID = ownerID;
+            player.AddComponent<PlayerLoadedEventCaller>();
+            player.AddComponent<PhysicalEffects>();
+            player.AddComponent<Magic>().offensiveFilter = new EntityFilter { teams = new[] { EntityTeam.AI_ENEMY } };
+            player.AddComponent<MagicGUI>().iconPrefab = new GameObject("Icon").AddComponent<UiImage>().gameObject;
+            player.AddComponent<SpellLoaderNetwork>();
+            player.AddComponent<SpellLoader>();
+            player.AddComponent<MagicUserInput>().castPosition = player.transform;
+            player.AddComponent<MagicSelectUserInputNetwork>();
+            player.AddComponent<MagicCastUserInputNetwork>();
+            player.SetActive(true);
+            return player;
+        }
+
+        [Fact]
+        public void SavedSpellsSelectionAndCastsOfThePlayerReplicateToItsRemoteCopy() {
+            World();
+            Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "rain-tests-" + System.Guid.NewGuid()));
+            PlayerSave.RevertPlayData();
+            var shot = new GameObject("Projectile");
+            shot.AddComponent<MeshRenderer>();
+            shot.AddComponent(ProjectileController);
+            new GameObject("Trail").AddComponent<TrailRenderer>().transform.parent = shot.transform;
+            Resources.Register("Magic/Prefabs/Projectile", shot);
+            foreach (string color in System.Enum.GetNames(typeof(Assets.Scripts.Other.Colors.ClosestColor.ClosestColor)))
+                Resources.Register("Magic/Prefabs/Explosions/" + color, new GameObject(color));
+            var cam = new GameObject("Main Camera");
+            cam.tag = "MainCamera";
+            cam.AddComponent<Camera>();
+            cam.AddComponent<CameraShake>();
+            var app = new GameObject("App");
+            app.SetActive(false);
+            app.AddComponent<GlobalParent>();
+            app.AddComponent<Surrogator>();
+            app.AddComponent<AudioClipManager>().groups = new[] { new ClipGroup { name = AudioGroupName.SPELLS, maxClips = 50 } };
+            var global = app.AddComponent<GlobalRequirements>();
+            global.mainCamera = cam;
+            global.checkForErrors = false;
+            var defs = app.AddComponent<SpellDefinitions>();
+            defs.elementFiles = new[] { Resources.Load<ElementDefinition>("Magic/Elements/Projectile") };
+            app.SetActive(true);
+            PlayerSave.WriteAcquiredElement("Projectile", true);
+            var projectile = new Element(SpellDefinitions.LoadDefinition("Projectile"));
+            PlayerSave.WriteSpell(0, new[] { projectile });
+            PlayerSave.WriteSpell(1, new[] { projectile });
+
+            // Only this machine's player reads the save and the input; the copy gets the spells over the network
+            GameObject mine = NetworkedPlayer("Mine", Vector3.zero, 0);
+            GameObject theirs = NetworkedPlayer("Theirs", new Vector3(5, 0, 0), 2);
+            Engine.Step();
+            Assert.False(theirs.GetComponent<SpellLoader>().enabled);
+            Assert.Equal(0, theirs.GetComponent<MagicControl>().GetCurrentSpellNum());
+
+            Input.SetKey(KeyCode.Alpha2, true);
+            Engine.Step();
+            Assert.Equal(1, mine.GetComponent<MagicControl>().GetCurrentSpellNum());
+            Assert.Equal(1, theirs.GetComponent<MagicControl>().GetCurrentSpellNum());
+
+            // A press casts on both; the copy holds until the release arrives
+            Input.SetButton("Cast Spell", true);
+            Engine.Step();
+            var shots = Object.FindObjectsOfType(ProjectileController).Cast<Component>()
+                .Where(c => c.gameObject.activeSelf && c.gameObject != shot).Select(c => c.transform.position.x).ToList();
+            Assert.Equal(2, shots.Count);
+            Assert.Contains(shots, x => x > 4);
+        }
+
+        private static List<int> Golem(string name, int ownerID) {
+            var golem = new GameObject(name);
+            golem.SetActive(false);
+            var tno = golem.AddComponent<TNObject>();
+            tno.uid = 9;
+            tno.ownerID = ownerID;
+            var entity = golem.AddComponent<Entity>();
+            entity.maxHealth = 100;
+            entity.invincibilityAfterStruck = 0;
+            entity.deffensiveTeams = new[] { EntityTeam.AI_ENEMY };
+            entity.damageFilter = new DamageTypeFilter();
+            entity.events = new EntityEvents { damagedEvents = new EntityEvent(), killedEvents = new EntityEvent() };
+            var damage = new List<int>();
+            entity.events.damagedEvents.AddListener(info => damage.Add(info.Damage));
+            golem.AddComponent<AuthoritativeEntitySyncNetwork>();
+            golem.SetActive(true);
+            return damage;
+        }
+
+        [Fact]
+        public void DamageTheHostDealsIsDealtToTheRemoteCopyOnlyWhenConnected() {
+            World();
+            List<int> hosted = Golem("Golem", 0), copy = Golem("Golem copy", 2);
+            var strike = new StrikeInfo(null, new EntityFilter { teams = new[] { EntityTeam.AI_ENEMY } }, 10, Vector3.zero, Vector3.forward, DamageType.GetDefaultType());
+            Engine.Step();
+            Entity golem = Object.FindObjectsOfType<Entity>().Single(e => e.GetComponent<TNObject>().isMine);
+
+            // Single player: nobody to tell
+            golem.Damage(strike);
+            Assert.Equal(new[] { 10 }, hosted);
+            Assert.Empty(copy);
+
+            TNServerInstance.Start(5127, 5129, null, 15526);
+            TNManager.Connect("127.0.0.1", 5127);
+            Engine.Step();
+            golem.Damage(strike);
+            Assert.Equal(new[] { 10, 10 }, hosted);
+            Assert.Equal(new[] { 10 }, copy);
         }
     }
 }

@@ -33,7 +33,8 @@ public class TNManager : MonoBehaviour {
 
     public static bool isConnected { get { return instance != null && instance.connected; } }
     public static bool isInChannel { get { return instance != null && instance.inChannel; } }
-    public static bool isHosting { get { return !isConnected || TNServerInstance.isActive; } }
+    internal static int remoteCalls; // > 0 while another machine's copy runs a call it received (see TNObject.Call)
+    public static bool isHosting { get { return remoteCalls == 0 && (!isConnected || TNServerInstance.isActive); } }
 
     // The result arrives on the next frame as the message OnNetworkConnect(bool success, string message) to every MonoBehaviour.
     public static void Connect(string address, int port) {

@@ -27,7 +27,13 @@ public class TNObject : MonoBehaviour {
             if (o == this ? !others : uid != 0 && o.uid == uid) o.Call(rfcID, objs);
     }
 
+    // A copy owned by another machine's player runs the call as that machine would, which is not the host.
     private void Call(byte rfcID, object[] args) {
+        if (!isMine) TNManager.remoteCalls++;
+        try { CallHere(rfcID, args); } finally { if (!isMine) TNManager.remoteCalls--; }
+    }
+
+    private void CallHere(byte rfcID, object[] args) {
         foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
             for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (MethodInfo method in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {

@@ -21,17 +21,17 @@ namespace Assets.Scripts.Behaviours.CharacterUtils.Effects
     /// </summary>
     public Vector3 direction;
 
-    private Vector3 targetDirection;
+    private Vector3 targetPoint;
     private bool hasTarget;
     private int disableCount;
     private float weight;
 
     /// <summary>
-    /// Turns the look direction towards dir over time
+    /// Turns the look direction over time towards the world position its caller (LookAtTarget) passes
     /// </summary>
-    public void SetTargetDirection(Vector3 dir)
+    public void SetTargetDirection(Vector3 lookAt)
     {
-      targetDirection = dir;
+      targetPoint = lookAt;
       hasTarget = true;
     }
 
@@ -48,6 +48,7 @@ namespace Assets.Scripts.Behaviours.CharacterUtils.Effects
 
     private void Update()
     {
+      var targetDirection = targetPoint - (headPosition != null ? headPosition.position : transform.position);
       if (hasTarget && targetDirection.sqrMagnitude > 0f)
       {
         var from = direction.sqrMagnitude > 0f ? direction.normalized : transform.forward;
