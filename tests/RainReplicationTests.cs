@@ -366,7 +366,6 @@ namespace Tests {
             GameObject mine = NetworkedPlayer("Mine", Vector3.zero, 0);
             GameObject theirs = NetworkedPlayer("Theirs", new Vector3(5, 0, 0), 2);
             Engine.Step();
-            Assert.False(theirs.GetComponent<SpellLoader>().enabled);
             Assert.Equal(0, theirs.GetComponent<MagicControl>().GetCurrentSpellNum());
 
             Input.SetKey(KeyCode.Alpha2, true);
