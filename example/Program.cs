@@ -7,26 +7,38 @@ using System.Linq;
 using Assets.Scripts.Behaviours.Application;
 using Assets.Scripts.Behaviours.Application.Event;
 using Assets.Scripts.Behaviours.Camera;
+using Assets.Scripts.Behaviours.CharacterUtils.Actions;
 using Assets.Scripts.Behaviours.CharacterUtils.CharacterMagic;
+using Assets.Scripts.Behaviours.CharacterUtils.Effects;
+using Assets.Scripts.Behaviours.CharacterUtils.Melee;
+using Assets.Scripts.Behaviours.CharacterUtils.Melee.MeleeActions;
+using Assets.Scripts.Behaviours.CharacterUtils.Transformation;
 using Assets.Scripts.Behaviours.Entities;
 using Assets.Scripts.Behaviours.GameAudio;
 using Assets.Scripts.Behaviours.Player;
 using Assets.Scripts.Behaviours.Player.Input;
 using Assets.Scripts.Behaviours.Player.Mechanics;
+using Assets.Scripts.Behaviours.Player.Movement;
 using Assets.Scripts.Behaviours.Spells;
 using Assets.Scripts.Behaviours.Utilities;
+using Assets.Scripts.Other.CharacterUtils.ActionExecutorOther;
 using Assets.Scripts.Other.Colors.ClosestColor;
+using Assets.Scripts.Other.Application.Logging;
 using Assets.Scripts.Other.Player;
 using Assets.Scripts.Other.Spells;
 using Assets.Scripts.Other.Spells.Definition;
+using Assets.Scripts.Serializable.CharacterUtils;
+using Assets.Scripts.Serializable.CharacterUtils.MotionTypes;
 using Assets.Scripts.Serializable.TeamDamage;
 using UnityEngine;
 using Image = Assets.Scripts.Behaviours.UI.Framework.Image;
+using Motion = Assets.Scripts.Behaviours.CharacterUtils.Transformation.Motion;
 
 public static class Program {
 
     public static void Main(string[] args) {
         Application.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "pony-example"));
+        UnityEngine.Random.seed = 7;
         if (args.Length > 0 && args[0] == "profiler")
             Profiler();
         else
@@ -63,8 +75,13 @@ public static class Program {
         app.AddComponent<AudioClipManager>().groups = new[] { new ClipGroup { name = AudioGroupName.SPELLS, maxClips = 50 } };
         var global = app.AddComponent<GlobalRequirements>();
         global.mainCamera = camera;
-        global.checkForErrors = false;
         app.SetActive(true);
+
+        // The HUD's stamina bar
+        var hud = new GameObject("HUD", typeof(RectTransform), typeof(Canvas));
+        var bar = new GameObject("Stamina Bar", typeof(RectTransform));
+        bar.transform.parent = hud.transform;
+        new GameObject("Stamina", typeof(RectTransform)).transform.parent = bar.transform;
 
         var floor = new GameObject("Floor");
         floor.AddComponent<BoxCollider>().size = new Vector3(100, 1, 100);
@@ -88,8 +105,8 @@ public static class Program {
         PlayerSave.WriteSpell(0, new[] { new Element(SpellDefinitions.LoadDefinition("Projectile")) });
 
         var target = new GameObject("Target");
-        target.transform.position = new Vector3(0, 1, 12);
-        target.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+        target.transform.position = new Vector3(0, 1.5f, 12);
+        target.AddComponent<BoxCollider>().size = new Vector3(2, 3, 2);
         target.AddComponent<EntityHitBox>();
         var entity = target.AddComponent<Entity>();
         entity.maxHealth = 100;
@@ -113,6 +130,8 @@ public static class Program {
         player.AddComponent<SpellLoader>();
         player.AddComponent<MagicUserInput>().castPosition = source;
         player.AddComponent<PlayerLoadedEventCaller>();
+        AddJump(player);
+        var shoulder = AddMelee(player);
         player.SetActive(true);
         Engine.Step();
 
@@ -128,5 +147,105 @@ public static class Program {
         Input.SetButton("Cast Spell", false);
         Engine.Run(2);
         Console.WriteLine("target took " + damage + " damage of its " + entity.maxHealth + " health");
+
+        Console.WriteLine("-- jumping");
+        float ground = player.transform.position.y, top = ground;
+        Input.SetButton("Jump", true);
+        Engine.Step();
+        Input.SetButton("Jump", false);
+        for (int i = 0; i < 90; i++, Engine.Step())
+            top = Mathf.Max(top, player.transform.position.y);
+        Console.WriteLine("jumped " + (top - ground).ToString("0.00") + " m high, landed at " + player.transform.position);
+
+        Console.WriteLine("-- swinging the sword at a training dummy");
+        var dummy = new GameObject("Training Dummy");
+        dummy.transform.position = player.transform.position + new Vector3(0, 1, 1);
+        dummy.AddComponent<SphereCollider>().radius = .3f;
+        dummy.AddComponent<EntityHitBox>();
+        var dummyEntity = dummy.AddComponent<Entity>();
+        dummyEntity.maxHealth = 20;
+        dummyEntity.deffensiveTeams = new[] { EntityTeam.AI_ENEMY };
+        dummyEntity.SetToMaxHealth();
+        dummyEntity.events.damagedEvents.AddListener(info => Console.WriteLine("dummy struck for " + info.Damage + " by " + info.Cause.name));
+        shoulder.localRotation = Quaternion.Euler(0, 80, 0);
+        Engine.Step();
+        Input.SetButton("Melee", true);
+        Engine.Step();
+        Input.SetButton("Melee", false);
+        var animator = player.GetComponent<Animator>();
+        animator.SetCurrentState(0, "Slash"); // the animator controller would enter the attack's state
+        for (int i = 0; i <= 20; i++, Engine.Step())   // and its animation swing the sword across
+            shoulder.localRotation = Quaternion.Euler(0, Mathf.Lerp(80, -80, i / 20f), 0);
+        animator.SetCurrentState(0, "Idle");
+        Engine.Run(.5f);
+    }
+
+    private static ActionProperties Action(string name, Motion motion) {
+        return new ActionProperties {
+            uniqueID = name, mecanimName = name, motion = motion, transitionBreakPoints = new BreakPoint[0],
+            startEffects = new EffectSelector[0], endEffects = new EffectSelector[0]
+        };
+    }
+
+    // Jumps rising by a motion curve, as the jump animation's data would hold it.
+    private static void AddJump(GameObject player) {
+        player.AddComponent<JumpUserInput>();
+        var motion = player.AddComponent<Motion>();
+        motion.maxTime = 2f;
+        motion.height = new HeightMotion { enable = true, multiplier = 1,
+            curve = new AnimationCurve(new Keyframe(0, 12), new Keyframe(.3f, 12), new Keyframe(.31f, 0)) };
+        motion.distance = new DistanceMotion();
+        motion.rotation = new RotationMotion();
+        var jumps = player.GetComponent<Jumps>();
+        jumps.highJump = jumps.dodge = Action("Jump", motion);
+        jumps.setMidairTime = .2f;
+    }
+
+    // A sword mounted on the shoulder, swung by the "Melee" button.
+    private static Transform AddMelee(GameObject player) {
+        var team = player.AddComponent<Entity>();
+        team.maxHealth = 10;
+        team.deffensiveTeams = new[] { EntityTeam.PLAYER };
+        team.SetToMaxHealth();
+        var shoulder = new GameObject("Shoulder").transform;
+        shoulder.parent = player.transform;
+        shoulder.localPosition = Vector3.up;
+
+        var sword = new GameObject("Sword");
+        sword.AddComponent<ActionExecutor>();
+        var follow = sword.AddComponent<FollowTransform>();
+        follow.positionSpeed = follow.rotationSpeed = 1000;
+        var weapon = sword.AddComponent<MeleeWeapon>();
+        weapon.damage = 4;
+        weapon.offensiveFilter = new EntityFilter { teams = new[] { EntityTeam.AI_ENEMY } };
+        var nodes = new GameObject("Nodes").transform;
+        nodes.parent = sword.transform;
+        for (int i = 1; i <= 3; i++) {
+            var node = new GameObject("Node" + i).transform;
+            node.parent = nodes;
+            node.localPosition = new Vector3(0, 0, .5f * i);
+        }
+        var collider = sword.GetComponent<MeleeCollider>();
+        collider.raycasterParent = nodes;
+        collider.castRadius = .1f;
+        collider.layerMask = -1;
+        sword.AddComponent<MeleeDamage>();
+        var slash = new GameObject("Slash");
+        slash.transform.parent = sword.transform;
+        slash.AddComponent<MeshRenderer>();
+        slash.AddComponent<AnimateTiledTexture>().scriptControl = true;
+        sword.AddComponent<WeaponPartGetter>().slashEffectObject = slash.transform;
+        Resources.Register("Example/Sword", sword);
+
+        var system = player.AddComponent<MeleeSystem>();
+        system.attacks = new[] { new MeleeAttackProperties { timeToContinueCombo = 2, enqueuedActionTimeout = 1,
+            infiniteWeaponFollow = true, character = Action("Slash", null), weapon = Action("SlashWeapon", null) } };
+        system.jumpAttack = system.attacks[0];
+        system.jumpAttackAirTime = 3;
+        var loader = player.AddComponent<WeaponLoader>();
+        loader.weaponPrefab = sword;
+        loader.mountPoint = shoulder;
+        player.AddComponent<MeleeWeaponUserInput>().button = "Melee";
+        return shoulder;
     }
 }
