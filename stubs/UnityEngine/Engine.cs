@@ -49,7 +49,7 @@ namespace UnityEngine {
             foreach (var go in Objects.ToArray()) if (go.transform.parentT == null) DestroyNow(go);
             Objects.Clear(); routines.Clear(); invokes.Clear(); destroyQueue.Clear(); destroyLater.Clear();
             Time.Reset(); Input.Reset(); GUI.Reset(); Physics.Reset(); Screen.SetResolution(1280, 720, false); Screen.lockCursor = false;
-            Application.Reset(); Resources.ClearCache(); PlayerPrefs.Unload(); Debug.BreakCount = 0;
+            Application.Reset(); Resources.ClearCache(); PlayerPrefs.Unload(); Debug.BreakCount = 0; Random.seed = 0;
         }
 
         // ---- messages ----
