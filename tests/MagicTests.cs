@@ -33,7 +33,7 @@ namespace Tests {
             typeof(Magic).Assembly.GetType("Assets.Scripts.Behaviours.Spells.SpellControllers.ProjectileController");
 
         // The scene objects every spell needs: events, global parent, surrogates, audio, shaking camera.
-        private static void World(params string[] elementNames) {
+        internal static void World(params string[] elementNames) {
             Engine.Reset();
             Application.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "magic-tests-" + System.Guid.NewGuid()));
 
@@ -93,7 +93,7 @@ namespace Tests {
         }
 
         // An enemy 10 m ahead; returns the list its damage events are recorded in.
-        private static List<int> Target() {
+        internal static List<int> Target() {
             var target = new GameObject("Target");
             target.transform.position = new Vector3(0, 1, 10);
             target.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
@@ -111,7 +111,7 @@ namespace Tests {
         }
 
         // The player as a scene holds it: its saved spells are loaded by SpellLoader, cast by MagicUserInput.
-        private static void Player() {
+        internal static void Player() {
             var player = new GameObject("Player");
             player.SetActive(false);
             var source = new GameObject("Spell Source").transform;
@@ -131,7 +131,7 @@ namespace Tests {
             player.SetActive(true);
         }
 
-        private static void SaveSpell(params string[] elementNames) {
+        internal static void SaveSpell(params string[] elementNames) {
             foreach (string name in elementNames)
                 PlayerSave.WriteAcquiredElement(name, true);
             PlayerSave.WriteSpell(0, elementNames.Select(n => new Element(SpellDefinitions.LoadDefinition(n))).ToArray());

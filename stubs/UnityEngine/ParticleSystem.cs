@@ -25,6 +25,9 @@ namespace UnityEngine {
         public float playbackSpeed = 1f;
         public int maxParticles = 1000;
         public bool enableEmission = true;
+        public bool sendCollisionMessages; // host side: the inspector's Collision module with "Send Collision Messages"
+
+        readonly List<GameObject> collided = new List<GameObject>();
 
         readonly List<Particle> particles = new List<Particle>();
         readonly float created = Time.time;
@@ -40,7 +43,9 @@ namespace UnityEngine {
                 var p = particles[i];
                 p.lifetime -= dt;
                 if (p.lifetime <= 0f) { particles.RemoveAt(i); continue; }
+                Vector3 from = p.position; RaycastHit hit;
                 p.velocity += g * dt; p.position += p.velocity * dt; p.rotation += p.angularVelocity * dt;
+                if (sendCollisionMessages && Physics.Linecast(from, p.position, out hit)) { particles.RemoveAt(i); collided.Add(hit.collider.gameObject); continue; }
                 particles[i] = p;
             }
             if (playing && enableEmission) {
@@ -80,6 +85,13 @@ namespace UnityEngine {
         public bool IsAlive(bool withChildren) {
             foreach (var ps in With(withChildren)) { ps.Sim(); if ((ps.Emitting && !ps.paused) || ps.particles.Count > 0) return true; }
             return false;
+        }
+
+        // Physics.Simulate: particles that met a collider die and send OnParticleCollision(other) to this GameObject
+        internal void SendCollisions() {
+            Sim();
+            foreach (GameObject other in collided.ToArray()) gameObject.SendMessage("OnParticleCollision", other, SendMessageOptions.DontRequireReceiver);
+            collided.Clear();
         }
 
         public void Emit(int count) {

@@ -321,6 +321,8 @@ namespace UnityEngine {
             pairs.Clear();
             foreach (var kv in now) pairs[kv.Key] = kv.Value;
             foreach (Action e in events) e();
+            foreach (GameObject go in Engine.Objects.ToArray())
+                if (go != null && go.activeInHierarchy) foreach (ParticleSystem ps in go.GetComponents<ParticleSystem>()) if (ps.sendCollisionMessages) ps.SendCollisions();
         }
 
         static void Send(Collider to, string message, object arg) {

@@ -78,8 +78,7 @@ namespace Assets.Scripts.Other.Application
             XPathExpression expression = nav.Compile(xPath);
             XPathNodeIterator iterator = nav.Select(expression);
 
-            iterator.MoveNext();
-            if (iterator.Current == null || iterator.Current.Value == null)
+            if (!iterator.MoveNext() || iterator.Current == null || iterator.Current.Value == null)
             {
                 Debug.LogError("Invalid xPath to XML config file: '" + xPath + "'");
                 return null;
