@@ -79,6 +79,7 @@ namespace Tests {
             Assert.Contains("Error: Invalid xPath to XML config file: 'config/application/missing'", logs);
             Assert.Equal(-1f, Config.GetFloat("application/missing"));
         }
+
         [Fact]
         public void ElementPropertiesMergeByTheirTypesRules() {
             World();
@@ -97,8 +98,11 @@ namespace Tests {
             Assert.Equal(11f / 3, props.MaxContinuousCastTime, 4);    // (3 + 5 + 3) / 3
             Assert.Same(clip, props.CastAudio.GetClip());             // audio: the first element's
 
-            // a property kept from merging stays the first element's
-            Assert.Equal(10, new FastAccessPropertyList(PropertyList.MergeElements(Lists("Projectile", "Beam"), new List<PropertyName> { PropertyName.DAMAGE })).Damage);
+            // a property kept from merging stays the first element's; a colour mixed with itself (through Lab) stays the same
+            var twice = new FastAccessPropertyList(PropertyList.MergeElements(Lists("Projectile", "Projectile"), new List<PropertyName> { PropertyName.DAMAGE }));
+            Assert.Equal(10, twice.Damage);
+            Color tint = twice.Tint.Primary;
+            Assert.True(Mathf.Abs(tint.r - 1) + Mathf.Abs(tint.g - 0.3f) + Mathf.Abs(tint.b) < 0.02f, "mixed " + tint);
 
             var logs = new List<string>();
             Application.logMessageReceived += (text, stack, type) => logs.Add(text);
