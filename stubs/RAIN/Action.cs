@@ -11,6 +11,5 @@ namespace RAIN.Action {
 
         public virtual void Start(AI ai) { }
         public virtual ActionResult Execute(AI ai) { return ActionResult.SUCCESS; }
-        public virtual void Stop(AI ai) { }
     }
 }

@@ -21,16 +21,6 @@ namespace UnityEngine {
         public int length { get { return keys == null ? 0 : keys.Length; } }
         public Keyframe this[int index] { get { return keys[index]; } }
 
-        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-        public int AddKey(Keyframe key) {
-            var l = new List<Keyframe>(keys ?? new Keyframe[0]);
-            int i = 0;
-            while (i < l.Count && l[i].time < key.time) i++;
-            if (i < l.Count && l[i].time == key.time) return -1;
-            l.Insert(i, key); keys = l.ToArray();
-            return i;
-        }
-
         public float Evaluate(float time) {
             int n = length;
             if (n == 0) return 0f;
@@ -50,9 +40,6 @@ namespace UnityEngine {
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) {
             float s = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, s), new Keyframe(timeEnd, valueEnd, s, 0f));
-        }
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
         }
     }
 }

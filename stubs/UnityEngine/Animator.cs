@@ -8,8 +8,6 @@ namespace UnityEngine {
         public float normalizedTime;
         public float length;
         internal int shortHash;
-
-        public bool IsName(string name) { int h = Animator.StringToHash(name); return h == nameHash || h == shortHash; }
     }
 
     public class Animator : Behaviour {
@@ -17,25 +15,17 @@ namespace UnityEngine {
         // Host side: the layer names of the controller (Unity's first layer is "Base Layer").
         public string[] layerNames = { "Base Layer" };
 
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         readonly HashSet<string> triggers = new HashSet<string>();
         readonly Dictionary<int, State> states = new Dictionary<int, State>();
 
         class State { public int hash, shortHash; public float start, startNorm, length; }
 
-        public int layerCount { get { return layerNames.Length; } }
         public string GetLayerName(int layerIndex) { return layerIndex >= 0 && layerIndex < layerNames.Length ? layerNames[layerIndex] : ""; }
 
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
-        public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) { int v; return ints.TryGetValue(name, out v) ? v : 0; }
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) ? v : triggers.Contains(name); }
         public void SetTrigger(string name) { triggers.Add(name); }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
         // Host side: whether a trigger is set; consuming it (as a transition would) is ResetTrigger.
         public bool IsTriggerSet(string name) { return triggers.Contains(name); }
 

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine {
-    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, LinuxPlayer = 13 }
-
     public sealed class Application {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
@@ -15,9 +13,6 @@ namespace UnityEngine {
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
         public static bool isWebPlayer { get { return false; } }
-        public static RuntimePlatform platform {
-            get { return OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer; }
-        }
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
         public static string persistentDataPath {
             get {
@@ -31,7 +26,6 @@ namespace UnityEngine {
         public static int loadedLevel { get; private set; }
         public static string loadedLevelName { get; private set; } = "";
         public static void LoadLevel(int index) { loadedLevel = index; loadedLevelName = ""; }
-        public static void LoadLevel(string name) { loadedLevelName = name; }
 
         public static bool QuitRequested;                             // host side
         public static readonly List<string> OpenedURLs = new List<string>(); // host side

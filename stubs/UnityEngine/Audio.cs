@@ -15,8 +15,6 @@ namespace UnityEngine {
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
-        public bool playOnAwake = true;
         public float minDistance = 1f;
         public float maxDistance = 500f;
         public float panLevel = 1f;
@@ -44,8 +42,6 @@ namespace UnityEngine {
         public void Play() { playing = true; paused = false; startTime = Time.time; }
         public void Stop() { playing = false; paused = false; oneShotEnd = float.NegativeInfinity; }
         public void Pause() { if (playing && !paused) { paused = true; pausedAt = Time.time; } }
-        public void UnPause() { if (paused) { paused = false; startTime += Time.time - pausedAt; } }
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { if (clip != null) oneShotEnd = Math.Max(oneShotEnd, Time.time + Duration(clip)); }
 
         // As Unity: a temporary "One shot audio" object plays the clip and is destroyed when it ends.
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) {
@@ -57,10 +53,5 @@ namespace UnityEngine {
             src.Play();
             Destroy(go, clip.length * Math.Max(Time.timeScale, 0.01f));
         }
-    }
-
-    public class AudioListener : Behaviour {
-        public static float volume = 1f;
-        public static bool pause;
     }
 }

@@ -4,8 +4,6 @@ using System;
 namespace UnityEngine {
     public class Camera : Behaviour {
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public float depth;
         public bool orthographic;
         public float orthographicSize = 5f;
@@ -37,19 +35,5 @@ namespace UnityEngine {
             Vector3 v = WorldToViewportPoint(position);
             return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         }
-        public Vector3 ViewportToWorldPoint(Vector3 position) {
-            float f = orthographic ? 1f / orthographicSize : Focal / position.z;
-            Vector3 l = new Vector3((position.x * 2f - 1f) * aspect / f, (position.y * 2f - 1f) / f, position.z);
-            return transform.position + transform.rotation * l;
-        }
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
-        public Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z); }
-        public Vector3 ViewportToScreenPoint(Vector3 position) { return new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z); }
-        public Ray ViewportPointToRay(Vector3 position) {
-            Vector3 p = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-            if (orthographic) return new Ray(p, transform.forward);
-            return new Ray(transform.position, p - transform.position);
-        }
-        public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
     }
 }

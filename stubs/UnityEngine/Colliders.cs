@@ -68,16 +68,6 @@ namespace UnityEngine {
         }
     }
 
-    public class MeshCollider : Collider {
-        public Mesh sharedMesh { get; set; }
-
-        internal override Shape GetShape() {
-            if (sharedMesh == null) return BoxShape(Vector3.zero, Vector3.one);
-            Bounds b = sharedMesh.bounds;
-            return BoxShape(b.center, b.size);
-        }
-    }
-
     public class CharacterController : Collider {
         public float height { get; set; } = 2f;
         public float radius { get; set; } = 0.5f;

@@ -138,14 +138,6 @@ namespace UnityEngine {
             return result;
         }
 
-        // For StartCoroutine(string): returns the method's result
-        internal static object CallMethod(MonoBehaviour b, string name, object[] args) {
-            var m = Pick(Methods(b.GetType(), name), args);
-            if (m == null) { Debug.LogError("Coroutine '" + name + "' couldn't be started!"); return null; }
-            try { return m.Invoke(b, m.GetParameters().Length == 0 ? null : args); }
-            catch (TargetInvocationException e) { Debug.Exception(e.InnerException ?? e); return null; }
-        }
-
         internal static void Send(IEnumerable<GameObject> targets, string name, object value, SendMessageOptions options) {
             bool received = false;
             var args = value == null ? new object[0] : new[] { value };
@@ -220,9 +212,6 @@ namespace UnityEngine {
         }
         internal static void CancelInvoke(MonoBehaviour owner, string method) {
             invokes.RemoveAll(t => ReferenceEquals(t.owner, owner) && (method == null || t.method == method));
-        }
-        internal static bool IsInvoking(MonoBehaviour owner, string method) {
-            return invokes.Any(t => ReferenceEquals(t.owner, owner) && t.method == method);
         }
         static void RunInvokes() {
             foreach (var t in invokes.OrderBy(x => x.due).ToList()) {

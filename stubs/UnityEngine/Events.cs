@@ -23,15 +23,8 @@ namespace UnityEngine.Events {
 
         public int GetPersistentEventCount() { return persistentCalls.Count; }
         public Object GetPersistentTarget(int index) { return persistentCalls[index].target; }
-        public string GetPersistentMethodName(int index) { return persistentCalls[index].methodName; }
-
-        // host side: what wiring a listener in the inspector does
-        public void AddPersistentListener(Object target, string methodName, object argument = null) {
-            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
-        }
 
         protected void AddDelegate(Delegate d) { listeners.Add(d); }
-        protected void RemoveDelegate(Delegate d) { listeners.Remove(d); }
 
         protected void InvokeAll(object[] args) {
             foreach (var call in persistentCalls.ToArray()) {
@@ -60,14 +53,12 @@ namespace UnityEngine.Events {
     [Serializable]
     public class UnityEvent : UnityEventBase {
         public void AddListener(UnityAction call) { AddDelegate(call); }
-        public void RemoveListener(UnityAction call) { RemoveDelegate(call); }
         public void Invoke() { InvokeAll(new object[0]); }
     }
 
     [Serializable]
     public abstract class UnityEvent<T0> : UnityEventBase {
         public void AddListener(UnityAction<T0> call) { AddDelegate(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveDelegate(call); }
         public void Invoke(T0 arg0) { InvokeAll(new object[] { arg0 }); }
     }
 }

@@ -16,8 +16,6 @@ namespace UnityEngine {
         // Relative to the current group, as in Unity; the host gives screen GUI coordinates (y down).
         public Vector2 mousePosition { get { return screenMouse - GUI.offset; } set { screenMouse = value + GUI.offset; } }
 
-        public void Use() { type = EventType.Used; }
-
         // Host side: the event that a coming frame's OnGUI sees (one per frame, in order; Repaint when none is queued).
         public static void Queue(EventType type, Vector2 mousePosition) {
             queued.Enqueue(new Event { type = type, screenMouse = mousePosition });
@@ -75,7 +73,6 @@ namespace UnityEngine {
 
     public class GUIContent {
         public string text = "";
-        public Texture image;
         public static GUIContent none { get { return new GUIContent(); } }
         public GUIContent() { }
         public GUIContent(string text) { this.text = text; }
@@ -104,7 +101,6 @@ namespace UnityEngine {
         // The next Button/Toggle whose text matches returns true (toggles once).
         public static void QueueClick(string text) { clicks.Add(text); }
         // The next Button/Toggle whose rect contains the point (screen GUI coordinates) returns true.
-        public static void QueueClickAt(Vector2 point) { clickPoints.Add(point); }
         // The next slider/text field/text area named key (its own text, or the text of the label drawn just before it; null = any) returns value.
         public static void QueueValue(string key, object value) { values.Add(new KeyValuePair<string, object>(key, value)); }
 

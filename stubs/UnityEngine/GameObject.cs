@@ -24,10 +24,8 @@ namespace UnityEngine {
         }
 
         public Transform transform { get { return transformField; } }
-        public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
         public string tag { get { return tagField; } set { tagField = value ?? "Untagged"; } }
-        public bool CompareTag(string tag) { return tagField == tag; }
 
         public bool activeSelf { get { return activeSelfField; } }
         public bool activeInHierarchy { get { return activeSelfField && (transformField.parentT == null || transformField.parentT.gameObject.activeInHierarchy); } }
@@ -72,11 +70,6 @@ namespace UnityEngine {
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) {
             return Tree(includeInactive).SelectMany(g => g.components.Where(type.IsInstanceOfType)).ToArray();
         }
-        public T GetComponentInParent<T>() {
-            for (var t = transformField; t != null; t = t.parentT)
-                if (t.gameObject.activeInHierarchy) { var c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
-            return default(T);
-        }
 
         // This object and its descendants, depth first.
         internal IEnumerable<GameObject> Tree(bool includeInactive = true) {
@@ -102,22 +95,12 @@ namespace UnityEngine {
             }
             return Engine.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.Objects.Where(g => g.tagField == tag && g.activeInHierarchy).ToArray(); }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
             Engine.Send(new[] { this }, methodName, value, options);
         }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-            var list = new List<GameObject>();
-            for (var t = transformField; t != null; t = t.parentT) list.Add(t.gameObject);
-            Engine.Send(list, methodName, value, options);
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-            Engine.Send(Tree(false).ToList(), methodName, value, options);
-        }
     }
 
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }

@@ -26,7 +26,6 @@ namespace UnityEngine {
         public static bool GetButtonUp(string buttonName) { return up.Contains("b:" + buttonName); }
         public static bool GetKey(KeyCode key) { return held.Contains("k:" + key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains("k:" + key); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains("k:" + key); }
         public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
 
         // Unity key names: "0".."9" for the digit row, "[2]" for keypad keys, lower-case letters

@@ -11,16 +11,10 @@ namespace UnityEngine {
 
         public static void SetLayerName(int layer, string name) { s_Names[layer] = name ?? ""; }
 
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? s_Names[layer] : ""; }
         public static int NameToLayer(string layerName) {
             if (string.IsNullOrEmpty(layerName)) return -1;
             for (int i = 0; i < 32; i++) if (s_Names[i] == layerName) return i;
             return -1;
-        }
-        public static int GetMask(params string[] layerNames) {
-            int m = 0;
-            foreach (string n in layerNames) { int l = NameToLayer(n); if (l != -1) m |= 1 << l; }
-            return m;
         }
 
         public static implicit operator int(LayerMask mask) { return mask.value; }

@@ -28,7 +28,6 @@ namespace UnityEngine {
 
         public static void Destroy(Object obj, float t = 0f) { Engine.QueueDestroy(obj, t); }
         public static void DestroyObject(Object obj, float t = 0f) { Engine.QueueDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) { if (!Dead(target)) target.dontDestroyOnLoad = true; }
 
         public static Object Instantiate(Object original) { return Cloner.Clone(original, false, default(Vector3), default(Quaternion)); }

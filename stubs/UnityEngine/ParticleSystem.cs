@@ -8,7 +8,6 @@ namespace UnityEngine {
             public Vector3 position, velocity;
             public float lifetime, startLifetime, size, rotation, angularVelocity;
             public Color32 color;
-            public uint randomSeed;
         }
 
         public bool loop = true;
@@ -59,9 +58,6 @@ namespace UnityEngine {
         bool Emitting { get { return playing && (loop || Time.time - playStart - startDelay < duration); } }
 
         public bool isPlaying { get { Sim(); return playing && !paused && (Emitting || particles.Count > 0); } }
-        public bool isPaused { get { Sim(); return paused; } }
-        public bool isStopped { get { return !isPlaying && !paused; } }
-        public float time { get { Sim(); return playing ? Time.time - playStart : 0f; } }
         public int particleCount { get { Sim(); return particles.Count; } }
 
         IEnumerable<ParticleSystem> With(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this }; }
@@ -82,10 +78,6 @@ namespace UnityEngine {
             return false;
         }
 
-        public void Emit(int count) {
-            if (!started) Sim();
-            for (int i = 0; i < count; i++) Spawn(0f);
-        }
         void Spawn(float age) {
             if (particles.Count >= maxParticles || startLifetime - age <= 0f) return;
             Vector3 v = transform.forward * startSpeed;

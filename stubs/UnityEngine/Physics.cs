@@ -16,7 +16,6 @@ namespace UnityEngine {
         public Collider collider { get; internal set; }
         public Vector3 barycentricCoordinate { get; internal set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
     public struct ContactPoint {
@@ -31,8 +30,6 @@ namespace UnityEngine {
         public ContactPoint[] contacts { get; internal set; }
         public Vector3 relativeVelocity { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public class ControllerColliderHit {
@@ -42,9 +39,6 @@ namespace UnityEngine {
         public Vector3 normal { get; internal set; }
         public Vector3 moveDirection { get; internal set; }
         public float moveLength { get; internal set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     // World-space shape: a box (center, rotation, half extents) or a segment a-b swept by radius r (sphere when a == b).

@@ -20,13 +20,7 @@ namespace UnityEngine {
 
         static string Get(string key, string kind) { string[] v; return Prefs.TryGetValue(key, out v) && v[0] == kind ? v[1] : null; }
         public static string GetString(string key, string defaultValue = "") { return Get(key, "s") ?? defaultValue; }
-        public static int GetInt(string key, int defaultValue = 0) { var s = Get(key, "i"); return s == null ? defaultValue : int.Parse(s, CultureInfo.InvariantCulture); }
-        public static float GetFloat(string key, float defaultValue = 0f) { var s = Get(key, "f"); return s == null ? defaultValue : float.Parse(s, CultureInfo.InvariantCulture); }
         public static void SetString(string key, string value) { Prefs[key] = new[] { "s", value ?? "" }; }
-        public static void SetInt(string key, int value) { Prefs[key] = new[] { "i", value.ToString(CultureInfo.InvariantCulture) }; }
-        public static void SetFloat(string key, float value) { Prefs[key] = new[] { "f", value.ToString("R", CultureInfo.InvariantCulture) }; }
-        public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { Prefs.Remove(key); }
         public static void Save() { if (prefs != null) File.WriteAllText(FilePath, JsonSerializer.Serialize(prefs)); }
     }
 }

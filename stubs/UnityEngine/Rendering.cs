@@ -10,7 +10,6 @@ namespace UnityEngine {
         public bool receiveShadows = true;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
 
         public Material sharedMaterial {
             get { return sharedMaterials.Length > 0 ? sharedMaterials[0] : null; }
@@ -34,23 +33,12 @@ namespace UnityEngine {
         }
 
         internal virtual Mesh BoundsMesh { get { var f = GetComponent<MeshFilter>(); return f == null ? null : f.sharedMesh; } }
-        public Bounds bounds {
-            get {
-                Mesh m = BoundsMesh;
-                if (m == null) return new Bounds(transform.position, Vector3.zero);
-                Bounds lb = m.bounds; Vector3 mn = lb.min, mx = lb.max;
-                Bounds b = new Bounds(transform.TransformPoint(mn), Vector3.zero);
-                for (int i = 1; i < 8; i++) b.Encapsulate(transform.TransformPoint(new Vector3((i & 1) != 0 ? mx.x : mn.x, (i & 2) != 0 ? mx.y : mn.y, (i & 4) != 0 ? mx.z : mn.z)));
-                return b;
-            }
-        }
     }
 
     public class MeshRenderer : Renderer { }
 
     public class SkinnedMeshRenderer : Renderer {
         public Transform[] bones = new Transform[0];
-        public Transform rootBone;
         public Mesh sharedMesh;
         internal override Mesh BoundsMesh { get { return sharedMesh; } }
     }
@@ -58,8 +46,6 @@ namespace UnityEngine {
     public class TrailRenderer : Renderer {
         public float time = 5f;
         public float startWidth = 1f;
-        public float endWidth = 1f;
-        public bool autodestruct;
     }
 
     public class Shader : Object {
@@ -94,17 +80,10 @@ namespace UnityEngine {
         public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
         public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
-        public bool HasProperty(string name) { return HasProperty(Id(name)); }
-        public bool HasProperty(int id) { return colors.ContainsKey(id) || floats.ContainsKey(id) || textures.ContainsKey(id) || id == Id("_Color") || id == Id("_MainTex"); }
-
         public void SetColor(string name, Color value) { colors[Id(name)] = value; }
         public void SetColor(int nameID, Color value) { colors[nameID] = value; }
         public Color GetColor(string name) { return GetColor(Id(name)); }
         public Color GetColor(int nameID) { Color c; return colors.TryGetValue(nameID, out c) ? c : Color.white; }
-        public void SetFloat(string name, float value) { floats[Id(name)] = value; }
-        public void SetFloat(int nameID, float value) { floats[nameID] = value; }
-        public float GetFloat(string name) { return GetFloat(Id(name)); }
-        public float GetFloat(int nameID) { float f; return floats.TryGetValue(nameID, out f) ? f : 0f; }
         public void SetTexture(string name, Texture value) { textures[Id(name)] = value; }
         public Texture GetTexture(string name) { Texture t; return textures.TryGetValue(Id(name), out t) ? t : null; }
         public void SetTextureOffset(string name, Vector2 value) { offsets[Id(name)] = value; }
@@ -115,21 +94,13 @@ namespace UnityEngine {
 
     [Serializable]
     public struct BoneWeight {
-        public int boneIndex0, boneIndex1, boneIndex2, boneIndex3;
-        public float weight0, weight1, weight2, weight3;
-    }
-
-    public struct CombineInstance {
-        public Mesh mesh;
-        public int subMeshIndex;
-        public Matrix4x4 transform;
+        public int boneIndex0;
+        public float weight0;
     }
 
     public class Mesh : Object {
         Vector3[] m_Vertices = new Vector3[0], m_Normals = new Vector3[0];
-        Vector4[] m_Tangents = new Vector4[0];
-        Vector2[] m_UV = new Vector2[0], m_UV2 = new Vector2[0];
-        Color[] m_Colors = new Color[0];
+        Vector2[] m_UV = new Vector2[0];
         int[] m_Triangles = new int[0];
         BoneWeight[] m_BoneWeights = new BoneWeight[0];
         Matrix4x4[] m_Bindposes = new Matrix4x4[0];
@@ -143,58 +114,17 @@ namespace UnityEngine {
         // As Unity: the arrays are copies; assigning vertices recalculates the bounds.
         public Vector3[] vertices { get { return Copy(m_Vertices); } set { m_Vertices = Copy(value); RecalculateBounds(); } }
         public Vector3[] normals { get { return Copy(m_Normals); } set { m_Normals = Copy(value); } }
-        public Vector4[] tangents { get { return Copy(m_Tangents); } set { m_Tangents = Copy(value); } }
         public Vector2[] uv { get { return Copy(m_UV); } set { m_UV = Copy(value); } }
-        public Vector2[] uv2 { get { return Copy(m_UV2); } set { m_UV2 = Copy(value); } }
-        public Color[] colors { get { return Copy(m_Colors); } set { m_Colors = Copy(value); } }
         public int[] triangles { get { return Copy(m_Triangles); } set { m_Triangles = Copy(value); } }
         public BoneWeight[] boneWeights { get { return Copy(m_BoneWeights); } set { m_BoneWeights = Copy(value); } }
         public Matrix4x4[] bindposes { get { return Copy(m_Bindposes); } set { m_Bindposes = Copy(value); } }
         public Bounds bounds { get { return m_Bounds; } set { m_Bounds = value; } }
-        public int vertexCount { get { return m_Vertices.Length; } }
-        public int subMeshCount { get { return 1; } set { } }
-
-        public void Clear() {
-            m_Vertices = new Vector3[0]; m_Normals = new Vector3[0]; m_Tangents = new Vector4[0]; m_UV = new Vector2[0]; m_UV2 = new Vector2[0];
-            m_Colors = new Color[0]; m_Triangles = new int[0]; m_BoneWeights = new BoneWeight[0]; m_Bounds = new Bounds();
-        }
 
         public void RecalculateBounds() {
             if (m_Vertices.Length == 0) { m_Bounds = new Bounds(); return; }
             Vector3 mn = m_Vertices[0], mx = m_Vertices[0];
             foreach (var v in m_Vertices) { mn = Vector3.Min(mn, v); mx = Vector3.Max(mx, v); }
             m_Bounds = new Bounds((mn + mx) * 0.5f, mx - mn);
-        }
-
-        public void RecalculateNormals() {
-            var n = new Vector3[m_Vertices.Length];
-            for (int i = 0; i + 2 < m_Triangles.Length; i += 3) {
-                int a = m_Triangles[i], b = m_Triangles[i + 1], c = m_Triangles[i + 2];
-                Vector3 f = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
-                n[a] += f; n[b] += f; n[c] += f;
-            }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            m_Normals = n;
-        }
-
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true) {
-            var v = new List<Vector3>(); var nr = new List<Vector3>(); var uv = new List<Vector2>(); var uv2 = new List<Vector2>();
-            var col = new List<Color>(); var tri = new List<int>();
-            foreach (var ci in combine) {
-                if (ci.mesh == null) continue;
-                var m = ci.mesh; int baseIndex = v.Count;
-                foreach (var p in m.m_Vertices) v.Add(useMatrices ? ci.transform.MultiplyPoint3x4(p) : p);
-                foreach (var p in m.m_Normals) nr.Add(useMatrices ? ci.transform.MultiplyVector(p).normalized : p);
-                uv.AddRange(m.m_UV); uv2.AddRange(m.m_UV2); col.AddRange(m.m_Colors);
-                foreach (int t in m.m_Triangles) tri.Add(t + baseIndex);
-            }
-            Clear();
-            m_Vertices = v.ToArray(); m_Triangles = tri.ToArray();
-            if (nr.Count == v.Count) m_Normals = nr.ToArray();
-            if (uv.Count == v.Count) m_UV = uv.ToArray();
-            if (uv2.Count == v.Count) m_UV2 = uv2.ToArray();
-            if (col.Count == v.Count) m_Colors = col.ToArray();
-            RecalculateBounds();
         }
     }
 
@@ -270,8 +200,6 @@ namespace UnityEngine {
     public class Light : Behaviour {
         public float intensity = 1f;
         public Color color = Color.white;
-        public float range = 10f;
-        public float spotAngle = 30f;
     }
 
     public class LensFlare : Behaviour {
@@ -281,9 +209,6 @@ namespace UnityEngine {
 
     public class TextMesh : Component {
         public string text = "";
-        public Color color = Color.white;
-        public int fontSize;
-        public float characterSize = 1f;
     }
 
     public class Canvas : Behaviour { }

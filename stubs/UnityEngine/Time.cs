@@ -9,8 +9,6 @@ namespace UnityEngine {
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : dtScaled; } }
         public static float unscaledTime { get { return (float)unscaledTimeD; } }
         public static float unscaledDeltaTime { get { return dtUnscaled; } }
-        public static float realtimeSinceStartup { get { return (float)unscaledTimeD; } }
-        public static float fixedTime { get { return (float)fixedTimeD; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get { return scale; } set { scale = value < 0 ? 0 : value; } }
         public static int frameCount { get; private set; }

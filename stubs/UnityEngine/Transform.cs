@@ -12,7 +12,6 @@ namespace UnityEngine {
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
         public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
         public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 
         public Vector3 position {
             get { return parentT == null ? localPos : parentT.TransformPoint(localPos); }
@@ -38,16 +37,11 @@ namespace UnityEngine {
             if (parentT != null) p = parentT.InverseTransformPoint(p);
             return Div(Quaternion.Inverse(localRot) * (p - localPos), localScl);
         }
-        public Vector3 TransformVector(Vector3 v) {
-            v = localRot * Vector3.Scale(localScl, v);
-            return parentT == null ? v : parentT.TransformVector(v);
-        }
         public Vector3 InverseTransformVector(Vector3 v) {
             if (parentT != null) v = parentT.InverseTransformVector(v);
             return Div(Quaternion.Inverse(localRot) * v, localScl);
         }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
         static Vector3 Div(Vector3 a, Vector3 s) { return new Vector3(s.x != 0 ? a.x / s.x : 0, s.y != 0 ? a.y / s.y : 0, s.z != 0 ? a.z / s.z : 0); }
 
         public void Translate(Vector3 translation, Space relativeTo = Space.Self) {
@@ -71,10 +65,8 @@ namespace UnityEngine {
             var dir = worldPosition - position;
             if (dir.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(dir, worldUp);
         }
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
-        public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays) {
             if (ReferenceEquals(p, parentT)) return;
             Vector3 pos = position, scale = lossyScale; Quaternion rot = rotation;
@@ -91,7 +83,6 @@ namespace UnityEngine {
         }
         public void DetachChildren() { foreach (var c in children.ToArray()) c.parent = null; }
 
-        public Transform root { get { return parentT == null ? this : parentT.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public bool IsChildOf(Transform parent) {
