@@ -6,8 +6,6 @@ namespace UnityEngine {
     public struct AnimatorStateInfo {
         public int nameHash;
         public float normalizedTime;
-        public float length;
-        internal int shortHash;
     }
 
     public class Animator : Behaviour {
@@ -46,9 +44,9 @@ namespace UnityEngine {
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) {
             State s;
-            if (!states.TryGetValue(layerIndex, out s)) return new AnimatorStateInfo { length = 1f };
+            if (!states.TryGetValue(layerIndex, out s)) return new AnimatorStateInfo();
             float n = s.startNorm + (s.length > 0f ? (Time.time - s.start) * speed / s.length : 0f);
-            return new AnimatorStateInfo { nameHash = s.hash, shortHash = s.shortHash, normalizedTime = n, length = s.length };
+            return new AnimatorStateInfo { nameHash = s.hash, normalizedTime = n };
         }
 
         static readonly uint[] crcTable = MakeTable();

@@ -24,8 +24,7 @@ namespace UnityEngine {
         public static void SetPersistentDataPath(string path) { Directory.CreateDirectory(path); persistent = path; PlayerPrefs.Unload(); }
 
         public static int loadedLevel { get; private set; }
-        public static string loadedLevelName { get; private set; } = "";
-        public static void LoadLevel(int index) { loadedLevel = index; loadedLevelName = ""; }
+        public static void LoadLevel(int index) { loadedLevel = index; }
 
         public static bool QuitRequested;                             // host side
         public static readonly List<string> OpenedURLs = new List<string>(); // host side
@@ -41,7 +40,7 @@ namespace UnityEngine {
         }
 
         internal static void Reset() {
-            loadedLevel = 0; loadedLevelName = ""; QuitRequested = false; OpenedURLs.Clear();
+            loadedLevel = 0; QuitRequested = false; OpenedURLs.Clear();
             registered = null; logMessageReceived = null;
         }
     }

@@ -18,7 +18,6 @@ namespace UnityEngine {
         public float minDistance = 1f;
         public float maxDistance = 500f;
         public float panLevel = 1f;
-        public float spatialBlend;
 
         bool playing, paused;
         float startTime, pausedAt, oneShotEnd = float.NegativeInfinity;
@@ -49,7 +48,7 @@ namespace UnityEngine {
             var go = new GameObject("One shot audio");
             go.transform.position = position;
             var src = go.AddComponent<AudioSource>();
-            src.clip = clip; src.volume = volume; src.spatialBlend = 1f;
+            src.clip = clip; src.volume = volume;
             src.Play();
             Destroy(go, clip.length * Math.Max(Time.timeScale, 0.01f));
         }

@@ -73,8 +73,6 @@ namespace UnityEngine {
         public float radius { get; set; } = 0.5f;
         public Vector3 center { get; set; }
         public bool isGrounded { get; private set; }
-        public Vector3 velocity { get; private set; }
-        public CollisionFlags collisionFlags { get; private set; }
 
         // Always upright (world Y), as Unity's controller ignores rotation.
         internal override Shape GetShape() {
@@ -85,7 +83,6 @@ namespace UnityEngine {
         }
 
         public CollisionFlags Move(Vector3 motion) {
-            Vector3 start = transform.position;
             var solids = new List<Collider>();
             foreach (Collider c in Physics.Colliders())
                 if (c != this && !c.isTrigger && !Within(c.transform)) solids.Add(c);
@@ -106,14 +103,12 @@ namespace UnityEngine {
                         moved = true;
                         flags |= n.y > 0.3f ? CollisionFlags.Below : n.y < -0.3f ? CollisionFlags.Above : CollisionFlags.Sides;
                         if (hits.Find(h => h.collider == c) == null)
-                            hits.Add(new ControllerColliderHit { controller = this, collider = c, point = p, normal = n, moveDirection = motion.normalized, moveLength = motion.magnitude });
+                            hits.Add(new ControllerColliderHit { collider = c, normal = n });
                     }
                     if (!moved) break;
                 }
             }
             isGrounded = (flags & CollisionFlags.Below) != 0;
-            collisionFlags = flags;
-            velocity = Time.deltaTime > 0 ? (transform.position - start) / Time.deltaTime : Vector3.zero;
             foreach (ControllerColliderHit h in hits) gameObject.SendMessage("OnControllerColliderHit", h, SendMessageOptions.DontRequireReceiver);
             return flags;
         }

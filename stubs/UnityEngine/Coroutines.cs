@@ -7,7 +7,6 @@ namespace UnityEngine {
     public sealed class Coroutine : YieldInstruction {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
         internal bool done;
         internal Wait wait;
         internal int frame, phase, fixedStep;

@@ -134,7 +134,7 @@ namespace UnityEngine {
             object result;
             try { result = m.Invoke(b, m.GetParameters().Length == 0 ? null : args); }
             catch (TargetInvocationException e) { Debug.Exception(e.InnerException ?? e); return null; }
-            if (result is IEnumerator e2 && b is MonoBehaviour mb && m.ReturnType == typeof(IEnumerator)) { StartCoroutine(mb, e2, null); return null; }
+            if (result is IEnumerator e2 && b is MonoBehaviour mb && m.ReturnType == typeof(IEnumerator)) { StartCoroutine(mb, e2); return null; }
             return result;
         }
 
@@ -149,13 +149,13 @@ namespace UnityEngine {
         }
 
         // ---- coroutines ----
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName) {
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine) {
             if (routine == null) return null;
             if (owner.destroyed || !owner.go.activeInHierarchy) {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            var co = new Coroutine { owner = owner, routine = routine };
             routines.Add(co);
             Advance(co);
             return co;
@@ -175,7 +175,7 @@ namespace UnityEngine {
             else if (current is WaitForEndOfFrame) co.wait = Wait.EndOfFrame;
             else if (current is Coroutine c && !c.done) { co.wait = Wait.Child; co.child = c; }
             else if (current is IEnumerator nested) {
-                var c2 = StartCoroutine(co.owner, nested, null);
+                var c2 = StartCoroutine(co.owner, nested);
                 if (c2 != null && !c2.done) { co.wait = Wait.Child; co.child = c2; } else co.wait = Wait.Frame;
             } else co.wait = Wait.Frame;
         }

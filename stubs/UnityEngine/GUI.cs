@@ -33,20 +33,18 @@ namespace UnityEngine {
 
     [Serializable]
     public class GUIStyle {
-        public string name = "";
-        public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(), active = new GUIStyleState(), focused = new GUIStyleState();
+        public GUIStyleState normal = new GUIStyleState();
         public int fontSize;
         public TextAnchor alignment;
-        public bool wordWrap;
         public float fixedWidth, fixedHeight;
 
         public GUIStyle() { }
 
         public GUIStyle(GUIStyle other) {
             if (other == null) return;
-            name = other.name; fontSize = other.fontSize; alignment = other.alignment; wordWrap = other.wordWrap;
+            fontSize = other.fontSize; alignment = other.alignment;
             fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight;
-            normal = Copy(other.normal); hover = Copy(other.hover); active = Copy(other.active); focused = Copy(other.focused);
+            normal = Copy(other.normal);
         }
 
         static GUIStyleState Copy(GUIStyleState s) { return s == null ? new GUIStyleState() : new GUIStyleState { background = s.background, textColor = s.textColor }; }
@@ -59,9 +57,9 @@ namespace UnityEngine {
     }
 
     public class GUISkin : ScriptableObject {
-        public GUIStyle box = new GUIStyle { name = "box" }, label = new GUIStyle { name = "label" }, button = new GUIStyle { name = "button" };
-        public GUIStyle toggle = new GUIStyle { name = "toggle" }, textField = new GUIStyle { name = "textfield" }, textArea = new GUIStyle { name = "textarea" };
-        public GUIStyle horizontalSlider = new GUIStyle { name = "horizontalslider" }, verticalScrollbar = new GUIStyle { name = "verticalscrollbar" };
+        public GUIStyle box = new GUIStyle(), label = new GUIStyle(), button = new GUIStyle();
+        public GUIStyle toggle = new GUIStyle(), textField = new GUIStyle(), textArea = new GUIStyle();
+        public GUIStyle horizontalSlider = new GUIStyle(), verticalScrollbar = new GUIStyle();
 
         public GUIStyle GetStyle(string styleName) {
             foreach (var f in GetType().GetFields())
@@ -95,12 +93,10 @@ namespace UnityEngine {
         // Host side: what OnGUI drew this frame (screen GUI coordinates), and queued input for controls.
         public static readonly List<DrawnControl> Drawn = new List<DrawnControl>();
         static readonly List<string> clicks = new List<string>();
-        static readonly List<Vector2> clickPoints = new List<Vector2>();
         static readonly List<KeyValuePair<string, object>> values = new List<KeyValuePair<string, object>>();
 
         // The next Button/Toggle whose text matches returns true (toggles once).
         public static void QueueClick(string text) { clicks.Add(text); }
-        // The next Button/Toggle whose rect contains the point (screen GUI coordinates) returns true.
         // The next slider/text field/text area named key (its own text, or the text of the label drawn just before it; null = any) returns value.
         public static void QueueValue(string key, object value) { values.Add(new KeyValuePair<string, object>(key, value)); }
 
@@ -127,7 +123,7 @@ namespace UnityEngine {
         }
 
         internal static void Reset() {
-            clicks.Clear(); clickPoints.Clear(); values.Clear();
+            clicks.Clear(); values.Clear();
             Event.Reset();
             BeginFrame();
             Drawn.Clear();
@@ -141,11 +137,9 @@ namespace UnityEngine {
         }
 
         internal static bool Clicked(string kind, Rect local, string text) {
-            Rect r = Record(kind, local, text);
+            Record(kind, local, text);
             int i = clicks.IndexOf(text);
             if (i >= 0) { clicks.RemoveAt(i); return true; }
-            i = clickPoints.FindIndex(p => r.Contains(p));
-            if (i >= 0) { clickPoints.RemoveAt(i); return true; }
             return false;
         }
 

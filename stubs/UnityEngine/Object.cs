@@ -12,7 +12,6 @@ namespace UnityEngine {
         int id;
         string objName = "";
         internal bool destroyed;
-        internal bool dontDestroyOnLoad;
 
         public virtual string name { get { return objName; } set { objName = value; } }
 
@@ -28,7 +27,7 @@ namespace UnityEngine {
 
         public static void Destroy(Object obj, float t = 0f) { Engine.QueueDestroy(obj, t); }
         public static void DestroyObject(Object obj, float t = 0f) { Engine.QueueDestroy(obj, t); }
-        public static void DontDestroyOnLoad(Object target) { if (!Dead(target)) target.dontDestroyOnLoad = true; }
+        public static void DontDestroyOnLoad(Object target) { }
 
         public static Object Instantiate(Object original) { return Cloner.Clone(original, false, default(Vector3), default(Quaternion)); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, true, position, rotation); }

@@ -6,8 +6,7 @@ namespace UnityEngine {
     public class ParticleSystem : Component {
         public struct Particle {
             public Vector3 position, velocity;
-            public float lifetime, startLifetime, size, rotation, angularVelocity;
-            public Color32 color;
+            public float lifetime;
         }
 
         public bool loop = true;
@@ -39,7 +38,7 @@ namespace UnityEngine {
                 var p = particles[i];
                 p.lifetime -= dt;
                 if (p.lifetime <= 0f) { particles.RemoveAt(i); continue; }
-                p.velocity += g * dt; p.position += p.velocity * dt; p.rotation += p.angularVelocity * dt;
+                p.velocity += g * dt; p.position += p.velocity * dt;
                 particles[i] = p;
             }
             if (playing && enableEmission) {
@@ -81,7 +80,7 @@ namespace UnityEngine {
         void Spawn(float age) {
             if (particles.Count >= maxParticles || startLifetime - age <= 0f) return;
             Vector3 v = transform.forward * startSpeed;
-            particles.Add(new Particle { position = transform.position + v * age, velocity = v, lifetime = startLifetime - age, startLifetime = startLifetime, size = startSize, rotation = startRotation, color = startColor });
+            particles.Add(new Particle { position = transform.position + v * age, velocity = v, lifetime = startLifetime - age });
         }
 
         public int GetParticles(Particle[] particles) {

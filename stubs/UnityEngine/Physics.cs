@@ -21,24 +21,17 @@ namespace UnityEngine {
     public struct ContactPoint {
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
     }
 
     public class Collision {
         public Collider collider { get; internal set; }
         public ContactPoint[] contacts { get; internal set; }
-        public Vector3 relativeVelocity { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
     }
 
     public class ControllerColliderHit {
-        public CharacterController controller { get; internal set; }
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
-        public Vector3 moveDirection { get; internal set; }
-        public float moveLength { get; internal set; }
     }
 
     // World-space shape: a box (center, rotation, half extents) or a segment a-b swept by radius r (sphere when a == b).
@@ -270,11 +263,9 @@ namespace UnityEngine {
         // Called by Engine once per fixed step, after FixedUpdate.
         internal static void Simulate(float dt) {
             List<Collider> all = Colliders();
-            var before = new Dictionary<Rigidbody, Vector3>();
             foreach (GameObject go in Engine.Objects.ToArray()) {
                 Rigidbody rb = go != null && go.activeInHierarchy ? go.GetComponent<Rigidbody>() : null;
                 if (rb == null) continue;
-                before[rb] = rb.velocity;
                 if (!rb.isKinematic) Integrate(rb, all, dt);
             }
 
@@ -298,10 +289,8 @@ namespace UnityEngine {
                         string msg = was ? "OnTriggerStay" : "OnTriggerEnter";
                         events.Add(() => { Send(a, msg, b); Send(b, msg, a); });
                     } else if (!was) {
-                        Vector3 va = ra != null && before.ContainsKey(ra) ? before[ra] : Vector3.zero;
-                        Vector3 vb = rb != null && before.ContainsKey(rb) ? before[rb] : Vector3.zero;
-                        var toA = new Collision { collider = b, relativeVelocity = vb - va, contacts = new[] { new ContactPoint { point = p, normal = n, thisCollider = a, otherCollider = b } } };
-                        var toB = new Collision { collider = a, relativeVelocity = va - vb, contacts = new[] { new ContactPoint { point = p, normal = -n, thisCollider = b, otherCollider = a } } };
+                        var toA = new Collision { collider = b, contacts = new[] { new ContactPoint { point = p, normal = n } } };
+                        var toB = new Collision { collider = a, contacts = new[] { new ContactPoint { point = p, normal = -n } } };
                         events.Add(() => { Send(a, "OnCollisionEnter", toA); Send(b, "OnCollisionEnter", toB); });
                     }
                 }

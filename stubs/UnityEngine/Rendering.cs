@@ -57,19 +57,17 @@ namespace UnityEngine {
     }
 
     public class Material : Object {
-        public Shader shader;
         internal Renderer owner;
         Dictionary<int, Color> colors = new Dictionary<int, Color>();
-        Dictionary<int, float> floats = new Dictionary<int, float>();
         Dictionary<int, Texture> textures = new Dictionary<int, Texture>();
         Dictionary<int, Vector2> offsets = new Dictionary<int, Vector2>();
         Dictionary<int, Vector2> scales = new Dictionary<int, Vector2>();
 
         Material() { }
-        public Material(Shader shader) { this.shader = shader; name = ""; }
+        public Material(Shader shader) { name = ""; }
         public Material(Material source) {
-            shader = source.shader; name = source.name;
-            colors = new Dictionary<int, Color>(source.colors); floats = new Dictionary<int, float>(source.floats);
+            name = source.name;
+            colors = new Dictionary<int, Color>(source.colors);
             textures = new Dictionary<int, Texture>(source.textures); offsets = new Dictionary<int, Vector2>(source.offsets); scales = new Dictionary<int, Vector2>(source.scales);
         }
 
@@ -187,13 +185,8 @@ namespace UnityEngine {
     }
 
     public class Sprite : Object {
-        public Texture2D texture;
-        public Rect rect;
-        public Vector2 pivot;
-        public float pixelsPerUnit = 100f;
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+            return new Sprite { name = texture != null ? texture.name : "" };
         }
     }
 
