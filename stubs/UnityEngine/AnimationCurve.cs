@@ -1,6 +1,5 @@
 // Stand-in for Unity (UnityEngine): AnimationCurve, Keyframe (Hermite curve, clamped outside its keys)
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine {
     [Serializable]

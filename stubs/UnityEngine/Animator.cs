@@ -1,5 +1,4 @@
 // Stand-in for Unity (UnityEngine): Animator (parameters and a current state per layer; no animation is played)
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -24,7 +23,7 @@ namespace UnityEngine {
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) ? v : triggers.Contains(name); }
         public void SetTrigger(string name) { triggers.Add(name); }
-        // Host side: whether a trigger is set; consuming it (as a transition would) is ResetTrigger.
+        // Host side: whether a trigger is set.
         public bool IsTriggerSet(string name) { return triggers.Contains(name); }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) {

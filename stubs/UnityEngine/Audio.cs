@@ -1,4 +1,4 @@
-// Stand-in for Unity (UnityEngine): AudioClip, AudioSource, AudioListener (nothing is heard; play state follows game time)
+// Stand-in for Unity (UnityEngine): AudioClip, AudioSource (nothing is heard; play state follows game time)
 using System;
 
 namespace UnityEngine {

@@ -1,4 +1,4 @@
-// Stand-in for Unity (UnityEngine): Collider, Sphere/Box/Capsule/MeshCollider, CharacterController and Rigidbody
+// Stand-in for Unity (UnityEngine): Collider, Sphere/Box/CapsuleCollider, CharacterController and Rigidbody
 using System;
 using System.Collections.Generic;
 

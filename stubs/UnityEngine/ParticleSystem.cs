@@ -16,7 +16,6 @@ namespace UnityEngine {
         public float startLifetime = 5f;
         public float startSpeed = 5f;
         public float startSize = 1f;
-        public float startRotation;
         public Color startColor = Color.white;
         public float startDelay;
         public float gravityModifier;

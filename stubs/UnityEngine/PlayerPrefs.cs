@@ -1,6 +1,5 @@
 // Stand-in for Unity (UnityEngine): PlayerPrefs kept in memory, saved to PlayerPrefs.json in Application.persistentDataPath
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text.Json;
 
