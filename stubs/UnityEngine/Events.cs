@@ -24,6 +24,11 @@ namespace UnityEngine.Events {
         public int GetPersistentEventCount() { return persistentCalls.Count; }
         public Object GetPersistentTarget(int index) { return persistentCalls[index].target; }
 
+        // host side: what wiring a listener in the inspector does
+        public void AddPersistentListener(Object target, string methodName, object argument = null) {
+            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
+        }
+
         protected void AddDelegate(Delegate d) { listeners.Add(d); }
 
         protected void InvokeAll(object[] args) {
