@@ -1,15 +1,10 @@
 // Stand-in for Unity (UnityEngine): Animator (parameters and a current state per layer; no animation is played)
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
     public struct AnimatorStateInfo {
         public int nameHash;
         public float normalizedTime;
-        public float length;
-        internal int shortHash;
-
-        public bool IsName(string name) { int h = Animator.StringToHash(name); return h == nameHash || h == shortHash; }
     }
 
     public class Animator : Behaviour {
@@ -17,26 +12,18 @@ namespace UnityEngine {
         // Host side: the layer names of the controller (Unity's first layer is "Base Layer").
         public string[] layerNames = { "Base Layer" };
 
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         readonly HashSet<string> triggers = new HashSet<string>();
         readonly Dictionary<int, State> states = new Dictionary<int, State>();
 
         class State { public int hash, shortHash; public float start, startNorm, length; }
 
-        public int layerCount { get { return layerNames.Length; } }
         public string GetLayerName(int layerIndex) { return layerIndex >= 0 && layerIndex < layerNames.Length ? layerNames[layerIndex] : ""; }
 
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
-        public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) { int v; return ints.TryGetValue(name, out v) ? v : 0; }
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) ? v : triggers.Contains(name); }
         public void SetTrigger(string name) { triggers.Add(name); }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
-        // Host side: whether a trigger is set; consuming it (as a transition would) is ResetTrigger.
+        // Host side: whether a trigger is set.
         public bool IsTriggerSet(string name) { return triggers.Contains(name); }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) {
@@ -56,9 +43,9 @@ namespace UnityEngine {
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) {
             State s;
-            if (!states.TryGetValue(layerIndex, out s)) return new AnimatorStateInfo { length = 1f };
+            if (!states.TryGetValue(layerIndex, out s)) return new AnimatorStateInfo();
             float n = s.startNorm + (s.length > 0f ? (Time.time - s.start) * speed / s.length : 0f);
-            return new AnimatorStateInfo { nameHash = s.hash, shortHash = s.shortHash, normalizedTime = n, length = s.length };
+            return new AnimatorStateInfo { nameHash = s.hash, normalizedTime = n };
         }
 
         static readonly uint[] crcTable = MakeTable();

@@ -134,16 +134,8 @@ namespace UnityEngine {
             object result;
             try { result = m.Invoke(b, m.GetParameters().Length == 0 ? null : args); }
             catch (TargetInvocationException e) { Debug.Exception(e.InnerException ?? e); return null; }
-            if (result is IEnumerator e2 && b is MonoBehaviour mb && m.ReturnType == typeof(IEnumerator)) { StartCoroutine(mb, e2, null); return null; }
+            if (result is IEnumerator e2 && b is MonoBehaviour mb && m.ReturnType == typeof(IEnumerator)) { StartCoroutine(mb, e2); return null; }
             return result;
-        }
-
-        // For StartCoroutine(string): returns the method's result
-        internal static object CallMethod(MonoBehaviour b, string name, object[] args) {
-            var m = Pick(Methods(b.GetType(), name), args);
-            if (m == null) { Debug.LogError("Coroutine '" + name + "' couldn't be started!"); return null; }
-            try { return m.Invoke(b, m.GetParameters().Length == 0 ? null : args); }
-            catch (TargetInvocationException e) { Debug.Exception(e.InnerException ?? e); return null; }
         }
 
         internal static void Send(IEnumerable<GameObject> targets, string name, object value, SendMessageOptions options) {
@@ -157,13 +149,13 @@ namespace UnityEngine {
         }
 
         // ---- coroutines ----
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName) {
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine) {
             if (routine == null) return null;
             if (owner.destroyed || !owner.go.activeInHierarchy) {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            var co = new Coroutine { owner = owner, routine = routine };
             routines.Add(co);
             Advance(co);
             return co;
@@ -183,7 +175,7 @@ namespace UnityEngine {
             else if (current is WaitForEndOfFrame) co.wait = Wait.EndOfFrame;
             else if (current is Coroutine c && !c.done) { co.wait = Wait.Child; co.child = c; }
             else if (current is IEnumerator nested) {
-                var c2 = StartCoroutine(co.owner, nested, null);
+                var c2 = StartCoroutine(co.owner, nested);
                 if (c2 != null && !c2.done) { co.wait = Wait.Child; co.child = c2; } else co.wait = Wait.Frame;
             } else co.wait = Wait.Frame;
         }
@@ -220,9 +212,6 @@ namespace UnityEngine {
         }
         internal static void CancelInvoke(MonoBehaviour owner, string method) {
             invokes.RemoveAll(t => ReferenceEquals(t.owner, owner) && (method == null || t.method == method));
-        }
-        internal static bool IsInvoking(MonoBehaviour owner, string method) {
-            return invokes.Any(t => ReferenceEquals(t.owner, owner) && t.method == method);
         }
         static void RunInvokes() {
             foreach (var t in invokes.OrderBy(x => x.due).ToList()) {

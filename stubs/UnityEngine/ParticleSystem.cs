@@ -6,9 +6,7 @@ namespace UnityEngine {
     public class ParticleSystem : Component {
         public struct Particle {
             public Vector3 position, velocity;
-            public float lifetime, startLifetime, size, rotation, angularVelocity;
-            public Color32 color;
-            public uint randomSeed;
+            public float lifetime;
         }
 
         public bool loop = true;
@@ -18,7 +16,6 @@ namespace UnityEngine {
         public float startLifetime = 5f;
         public float startSpeed = 5f;
         public float startSize = 1f;
-        public float startRotation;
         public Color startColor = Color.white;
         public float startDelay;
         public float gravityModifier;
@@ -44,7 +41,7 @@ namespace UnityEngine {
                 p.lifetime -= dt;
                 if (p.lifetime <= 0f) { particles.RemoveAt(i); continue; }
                 Vector3 from = p.position; RaycastHit hit;
-                p.velocity += g * dt; p.position += p.velocity * dt; p.rotation += p.angularVelocity * dt;
+                p.velocity += g * dt; p.position += p.velocity * dt;
                 if (sendCollisionMessages && Physics.Linecast(from, p.position, out hit)) { particles.RemoveAt(i); collided.Add(hit.collider.gameObject); continue; }
                 particles[i] = p;
             }
@@ -64,9 +61,6 @@ namespace UnityEngine {
         bool Emitting { get { return playing && (loop || Time.time - playStart - startDelay < duration); } }
 
         public bool isPlaying { get { Sim(); return playing && !paused && (Emitting || particles.Count > 0); } }
-        public bool isPaused { get { Sim(); return paused; } }
-        public bool isStopped { get { return !isPlaying && !paused; } }
-        public float time { get { Sim(); return playing ? Time.time - playStart : 0f; } }
         public int particleCount { get { Sim(); return particles.Count; } }
 
         IEnumerable<ParticleSystem> With(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this }; }
@@ -94,14 +88,10 @@ namespace UnityEngine {
             collided.Clear();
         }
 
-        public void Emit(int count) {
-            if (!started) Sim();
-            for (int i = 0; i < count; i++) Spawn(0f);
-        }
         void Spawn(float age) {
             if (particles.Count >= maxParticles || startLifetime - age <= 0f) return;
             Vector3 v = transform.forward * startSpeed;
-            particles.Add(new Particle { position = transform.position + v * age, velocity = v, lifetime = startLifetime - age, startLifetime = startLifetime, size = startSize, rotation = startRotation, color = startColor });
+            particles.Add(new Particle { position = transform.position + v * age, velocity = v, lifetime = startLifetime - age });
         }
 
         public int GetParticles(Particle[] particles) {
