@@ -183,6 +183,16 @@ namespace Tests {
             Assert.True(Vector3.Distance(cam.transform.position, ends[3]) < .01f, "at end: " + cam.transform.position);
             Assert.True(furthest <= 20.5f);
             Assert.True(orbit.enabled);
+
+            // a SplineAction sends an object along the same kind of path
+            Object.Destroy(cinematic);
+            var platform = new GameObject("Platform").transform;
+            var move = path.AddComponent<SplineAction>();
+            move.eventSettings = Settings();
+            UnityEngine.Engine.Step();
+            move.Trigger_Targeted(platform);
+            UnityEngine.Engine.Run(3.5f);
+            Assert.True(Vector3.Distance(platform.position, ends[3]) < .01f, "platform at end: " + platform.position);
         }
     }
 }

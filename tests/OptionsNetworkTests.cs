@@ -180,6 +180,10 @@ namespace Tests {
             hostNetwork.bEvent = ButtonEvent.MOUSE_CLICK;
             hostNetwork.portText = connect.portText;
             host.GetComponent<Button>().text = "Host";
+            var leave = new GameObject("Leave");
+            leave.AddComponent<GUITransform>();
+            leave.AddComponent<Button>().text = "Leave";
+            leave.AddComponent<DisconnectFromNetwork>().bEvent = ButtonEvent.MOUSE_CLICK;
             Skins();
             Engine.Step();
 
@@ -197,6 +201,10 @@ namespace Tests {
             Assert.True(TNManager.isConnected);
             Assert.Equal("Loading...", message.text);
             Assert.True(connect.loadingObject.activeSelf);
+
+            GUI.QueueClick("Leave");
+            Engine.Step();
+            Assert.False(TNManager.isConnected);
         }
 
         private static GameObject NetworkedPlayer(string name, uint uid, int ownerID) {
