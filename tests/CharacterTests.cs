@@ -37,34 +37,6 @@ using Motion = Assets.Scripts.Behaviours.CharacterUtils.Transformation.Motion;
 namespace Tests {
     public class CharacterTests {
 
-        static void Scene() {
-            Engine.Reset();
-            new GameObject("Events").AddComponent<EventManager>();
-        }
-
-        static GameObject Floor(Vector3 at, Vector3 size, string tag = null) {
-            var floor = new GameObject("Floor");
-            floor.AddComponent<BoxCollider>().size = size;
-            floor.transform.position = at;
-            if (tag != null) floor.tag = tag;
-            return floor;
-        }
-
-        static GameObject MainCamera(Vector3 at) {
-            var cam = new GameObject("Main Camera");
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
-            cam.transform.position = at;
-            return cam;
-        }
-
-        static void Global(GameObject cam, GameObject player) {
-            var global = new GameObject("Global").AddComponent<GlobalRequirements>();
-            global.mainCamera = cam;
-            global.Player = player;
-            GlobalRequirements.Instance = global;
-        }
-
         // The HUD's stamina bar the Stamina component scales
         static Transform StaminaBar() {
             var canvas = new GameObject("Canvas", typeof(RectTransform));
@@ -99,8 +71,8 @@ namespace Tests {
 
         // A player on the ground that walks and jumps under the user's input
         static GameObject JumpingPlayer(out Stamina stamina) {
-            Floor(new Vector3(0, -.5f, 0), new Vector3(200, 1, 200));
-            MainCamera(new Vector3(0, 2, -6));
+            Scene.Floor(new Vector3(0, -.5f, 0), new Vector3(200, 1, 200));
+            Scene.MainCamera(new Vector3(0, 2, -6));
             var player = new GameObject("Player");
             player.transform.position = new Vector3(0, 1, 0);
             player.AddComponent<LocomotionUserInput>();
@@ -132,7 +104,7 @@ namespace Tests {
 
         [Fact]
         public void JumpButtonJumpsAndDodgesWhileSprintingUntilStaminaRunsOut() {
-            Scene();
+            Scene.New();
             Stamina stamina;
             var player = JumpingPlayer(out stamina);
             var bar = StaminaBar();
@@ -155,15 +127,14 @@ namespace Tests {
 
         [Fact]
         public void GallopSpeedsUpWidensViewAndHoldsStaminaRegenUntilReleased() {
-            Scene();
-            Application.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "character-tests-" + System.Guid.NewGuid()));
-            PlayerSave.RevertPlayData();
+            Scene.New();
+            Scene.FreshSave();
             Stamina stamina;
             var player = JumpingPlayer(out stamina);
             var bar = StaminaBar();
             var cam = Camera.main;
             cam.gameObject.AddComponent<FieldOfViewManager>();
-            Global(cam.gameObject, player);
+            Scene.Global(cam.gameObject, player);
             var gallop = player.AddComponent<Gallop>();
             gallop.gallopLerp = 5f;
             gallop.animationSpeed = 1f;
@@ -212,7 +183,7 @@ namespace Tests {
         }
 
         static ActionExecutor Actor(out Animator animator) {
-            Floor(new Vector3(0, -.5f, 0), new Vector3(50, 1, 50));
+            Scene.Floor(new Vector3(0, -.5f, 0), new Vector3(50, 1, 50));
             var actor = new GameObject("Actor");
             actor.transform.position = new Vector3(0, 1, 0);
             var executor = actor.AddComponent<ActionExecutor>();
@@ -223,7 +194,7 @@ namespace Tests {
 
         [Fact]
         public void ActionRunsItsMotionAndEffectsAndHandsOverThroughItsBreakPoint() {
-            Scene();
+            Scene.New();
             Animator animator;
             var executor = Actor(out animator);
             var actor = executor.gameObject;
@@ -269,7 +240,7 @@ namespace Tests {
 
         [Fact]
         public void ActionsThatMissTheirBreakPointOrTimeOutAreDropped() {
-            Scene();
+            Scene.New();
             Animator animator;
             var executor = Actor(out animator);
             var hold = Action("Hold");
@@ -301,14 +272,14 @@ namespace Tests {
 
         [Fact]
         public void CharacterSlidesDownSteepSlopeAndSplashesOrRipplesIntoWater() {
-            Scene();
-            var ramp = Floor(new Vector3(0, 0, 0), new Vector3(20, 1, 20));
+            Scene.New();
+            var ramp = Scene.Floor(new Vector3(0, 0, 0), new Vector3(20, 1, 20));
             ramp.transform.rotation = Quaternion.Euler(0, 0, 50);
             var slider = Walker("Slider", new Vector3(0, 3, 0));
             var ground = slider.AddComponent<SlopeSlider>().GetComponent<FlatGroundTester>();
 
-            Floor(new Vector3(40, -3, 0), new Vector3(20, 1, 20));
-            var water = Floor(new Vector3(40, -1.5f, 0), new Vector3(20, 2, 20), "Water");
+            Scene.Floor(new Vector3(40, -3, 0), new Vector3(20, 1, 20));
+            var water = Scene.Floor(new Vector3(40, -1.5f, 0), new Vector3(20, 2, 20), "Water");
             water.GetComponent<BoxCollider>().isTrigger = true;
             var splash = new GameObject("Splash");
             var ripple = new GameObject("Ripple");
@@ -341,10 +312,10 @@ namespace Tests {
 
         [Fact]
         public void TiltPredictFollowAndRaySenseTrackTheirTargets() {
-            Scene();
-            var ramp = Floor(new Vector3(0, 0, 0), new Vector3(20, 1, 20), "Walkable");
+            Scene.New();
+            var ramp = Scene.Floor(new Vector3(0, 0, 0), new Vector3(20, 1, 20), "Walkable");
             ramp.transform.rotation = Quaternion.Euler(15, 0, 0);
-            var rock = Floor(new Vector3(30, 0, 0), new Vector3(20, 1, 20));
+            var rock = Scene.Floor(new Vector3(30, 0, 0), new Vector3(20, 1, 20));
             rock.transform.rotation = Quaternion.Euler(15, 0, 0);
             var tilted = new GameObject("Tilted");
             var upright = new GameObject("Upright");
@@ -399,7 +370,7 @@ namespace Tests {
 
         [Fact]
         public void HeadFollowsTheCameraLooksBackForSelfieAndGlancesAtNearbyThingsWhenIdle() {
-            Scene();
+            Scene.New();
             var player = new GameObject("Player");
             var head = new GameObject("Head").transform;
             head.parent = player.transform;
@@ -411,9 +382,9 @@ namespace Tests {
             idle.timeStillToBeIdle = 1f;
             idle.layersOfInterest = -1;
             player.GetComponent<MotionPredictor>().samplePeriod = .1f;
-            var cam = MainCamera(new Vector3(0, 2, -5));
+            var cam = Scene.MainCamera(new Vector3(0, 2, -5));
             cam.AddComponent<CameraOrbit>();
-            Global(cam, player);
+            Scene.Global(cam, player);
             Prop("Statue", new Vector3(6, 1, 5));
             Prop("Tree", new Vector3(-2, 1, 8.5f));
             Prop("Behind", new Vector3(2, 1, -4));
@@ -443,13 +414,13 @@ namespace Tests {
 
         [Fact]
         public void FootstepsAndDustFollowTheCharactersSpeedAndStopInTheAir() {
-            Scene();
+            Scene.New();
             var app = new GameObject("App");
             app.SetActive(false);
             app.AddComponent<AudioClipManager>().groups = new[] { new ClipGroup { name = AudioGroupName.CHARACTER_STEPS, maxClips = 5 } };
             app.AddComponent<GlobalRequirements>();
             app.SetActive(true);
-            Floor(new Vector3(0, -.5f, 0), new Vector3(200, 1, 200));
+            Scene.Floor(new Vector3(0, -.5f, 0), new Vector3(200, 1, 200));
             var walker = Walker("Walker", new Vector3(0, 1, 0));
             walker.AddComponent<MidairTester>().timeToBeConsideredMidair = .1f;
             var steps = walker.AddComponent<RandomAudioClipPlayer>();
@@ -524,7 +495,7 @@ namespace Tests {
 
         [Fact]
         public void CharactersAreDressedByDefaultByOutfitsRandomlyAndByPickingClothingUp() {
-            Scene();
+            Scene.New();
             new GameObject("Global Parent").AddComponent<GlobalParent>();
             var topHat = Article<MountedClothing>("Top Hat", ClothingType.HAT);
             var cap = Article<MountedClothing>("Cap", ClothingType.HAT);

@@ -43,11 +43,6 @@ namespace Tests {
             public int Health { get { var d = events.OfType<Damaged>().LastOrDefault(); return d == null ? -1 : d.ResultHealth; } }
         }
 
-        static void Scene() {
-            Engine.Reset();
-            new GameObject("Events").AddComponent<EventManager>();
-        }
-
         static GameObject Child(string name, GameObject parent, Vector3 local = default(Vector3)) {
             var go = new GameObject(name);
             go.transform.parent = parent.transform;
@@ -87,7 +82,7 @@ namespace Tests {
 
         [Fact]
         public void HitBoxStrikesDamageMatchingTeamThenInvincibleHealCappedAndKill() {
-            Scene();
+            Scene.New();
             var enemy = new GameObject("Enemy");
             var entity = MakeEntity(enemy, 10, EntityTeam.AI_ENEMY);
             var fire = Type("Fire");
@@ -131,7 +126,7 @@ namespace Tests {
 
         [Fact]
         public void DamageTypeFilterModesSubTypesAndInvincibleFlags() {
-            Scene();
+            Scene.New();
             var entity = MakeEntity(new GameObject("Golem"), 100);
             entity.invincibilityAfterStruck = 0f;
             var fire = Type("Fire");
@@ -207,13 +202,9 @@ namespace Tests {
         }
 
         static Melee MeleeScene() {
-            Scene();
+            Scene.New();
             var m = new Melee();
-            m.camera = new GameObject("Main Camera");
-            m.camera.tag = "MainCamera";
-            m.camera.AddComponent<Camera>();
-            m.camera.AddComponent<CameraShake>();
-            m.camera.transform.position = new Vector3(0, 1.5f, -3);
+            m.camera = Scene.MainCamera(new Vector3(0, 1.5f, -3), shake: true);
             var app = new GameObject("App");
             app.SetActive(false);
             app.AddComponent<AudioClipManager>().groups = new[] { new ClipGroup { name = AudioGroupName.CHARACTER_ACTIONS } };
@@ -376,13 +367,10 @@ namespace Tests {
     
         [Fact]
         public void PlayerDamageShowsDirectionalIndicatorAndDeathWipesSave() {
-            Scene();
-            Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "combat-" + System.Guid.NewGuid()));
-            PlayerSave.RevertPlayData();
+            Scene.New();
+            Scene.FreshSave();
             PlayerSave.WriteCustom("checkpoint", 3);
-            var cam = new GameObject("Main Camera");
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
+            Scene.MainCamera();
             GlobalRequirements.Instance = new GameObject("Global").AddComponent<GlobalRequirements>();
 
             var hud = new GameObject("HUD");
@@ -434,10 +422,8 @@ namespace Tests {
     
         [Fact]
         public void PuntedRagdollSlidesAlongStrikeThenSleepsAndWakesOnNextHit() {
-            Scene();
-            var floor = new GameObject("Floor");
-            floor.AddComponent<BoxCollider>().size = new Vector3(50, 1, 50);
-            floor.transform.position = new Vector3(0, -.5f, 0);
+            Scene.New();
+            Scene.Floor(new Vector3(0, -.5f, 0), new Vector3(50, 1, 50));
             var ragdoll = new GameObject("Ragdoll");
             var entity = MakeEntity(ragdoll, 100, EntityTeam.AI_ENEMY);
             entity.invincibilityAfterStruck = 0;
@@ -469,7 +455,7 @@ namespace Tests {
 
         [Fact]
         public void KilledCrateFracturesIntoPooledShardsPushedFromImpactThatSinkAway() {
-            Scene();
+            Scene.New();
             var shards = new GameObject("Shards");
             var fractured = shards.AddComponent<FracturedObject>();
             fractured.forceMax = 1;
@@ -518,7 +504,7 @@ namespace Tests {
 
         [Fact]
         public void ThrowSelfLaunchesAlongThrowDirectionWithinForceRange() {
-            Scene();
+            Scene.New();
             var rock = new GameObject("Rock");
             rock.AddComponent<Rigidbody>().isKinematic = true;
             var thrower = rock.AddComponent<ThrowSelf>(); // coneRandomness left at its default 0

@@ -44,8 +44,7 @@ namespace Tests
         [Fact]
         public void EventReachesOnlyListenersOfItsContext()
         {
-            Engine.Reset();
-            new GameObject("Events").AddComponent<EventManager>();
+            Scene.New();
             GameObject horseA = new GameObject("A");
             GameObject horseB = new GameObject("B");
             List<string> fired = new List<string>();

@@ -21,33 +21,9 @@ using Xunit;
 namespace Tests {
     public class GameplayTests {
 
-        static void Scene() {
-            UnityEngine.Engine.Reset();
-            new GameObject("Events").AddComponent<EventManager>();
-        }
-
-        static TriggerSettings Settings() {
-            return new TriggerSettings { forcedEvent = new UnityEvent() };
-        }
-
-        static GameObject MainCamera() {
-            var cam = new GameObject("Main Camera");
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
-            return cam;
-        }
-
-        static GlobalRequirements Global(GameObject cam, GameObject player) {
-            var global = new GameObject("Global").AddComponent<GlobalRequirements>();
-            global.mainCamera = cam;
-            global.Player = player;
-            GlobalRequirements.Instance = global;
-            return global;
-        }
-
         [Fact]
         public void DamageActionLowersHealthShownByHealthBar() {
-            Scene();
+            Scene.New();
             var target = new GameObject("Target");
             var entity = target.AddComponent<Entity>();
             entity.maxHealth = 10;
@@ -57,7 +33,7 @@ namespace Tests {
             target.AddComponent<HealthBar>();
 
             var action = new GameObject("Damager").AddComponent<DamageAction>();
-            action.eventSettings = Settings();
+            action.eventSettings = Scene.Settings();
             action.damage = 3;
             action.filter = new EntityFilter();
             UnityEngine.Engine.Step();
@@ -72,11 +48,9 @@ namespace Tests {
 
         [Fact]
         public void PlayerWalksUnderLocomotionInput() {
-            Scene();
-            MainCamera();
-            var floor = new GameObject("Floor");
-            floor.AddComponent<BoxCollider>().size = new Vector3(100, 1, 100);
-            floor.transform.position = new Vector3(0, -.5f, 0);
+            Scene.New();
+            Scene.MainCamera();
+            Scene.Floor(new Vector3(0, -.5f, 0), new Vector3(100, 1, 100));
 
             var player = new GameObject("Player");
             player.transform.position = new Vector3(0, 1, 0);
@@ -93,13 +67,12 @@ namespace Tests {
 
         [Fact]
         public void CameraOrbitTurnsWithMouseX() {
-            Scene();
+            Scene.New();
             var player = new GameObject("Player");
-            var cam = MainCamera();
-            cam.transform.position = new Vector3(0, 1.5f, -5);
+            var cam = Scene.MainCamera(new Vector3(0, 1.5f, -5));
             var orbit = cam.AddComponent<CameraOrbit>();
             cam.AddComponent<CameraOrbitUserInput>();
-            Global(cam, player);
+            Scene.Global(cam, player);
             UnityEngine.Engine.Step();
 
             Input.SetAxis("Mouse X", 3f);
@@ -114,7 +87,7 @@ namespace Tests {
 
         [Fact]
         public void ObjectUserSelectsAndUsesObjectItWalksInto() {
-            Scene();
+            Scene.New();
             var player = new GameObject("Player");
             var mover = player.AddComponent<CharacterMover>();
             mover.gravityMultiplier = 0f;
@@ -149,10 +122,10 @@ namespace Tests {
 
         [Fact]
         public void CinematicMovesCameraAlongSplineToItsEnd() {
-            Scene();
-            var cam = MainCamera();
+            Scene.New();
+            var cam = Scene.MainCamera();
             var orbit = cam.AddComponent<CameraOrbit>();
-            Global(cam, null);
+            Scene.Global(cam, null);
             var transitioner = new GameObject("Transitioner").AddComponent<ScreenTransitioner>();
             transitioner.maps = new[] {
                 new TransitionMap { transition = TransitionValue.NORMAL, value = 0, speed = 30 },
@@ -167,7 +140,7 @@ namespace Tests {
                 node.transform.position = p;
             }
             var cinematic = path.AddComponent<CinematicAction>();
-            cinematic.eventSettings = Settings();
+            cinematic.eventSettings = Scene.Settings();
             cinematic.disable = new GameObject[0];
             path.GetComponent<SplineController>().duration = 3f;
             UnityEngine.Engine.Step();
@@ -188,7 +161,7 @@ namespace Tests {
             Object.Destroy(cinematic);
             var platform = new GameObject("Platform").transform;
             var move = path.AddComponent<SplineAction>();
-            move.eventSettings = Settings();
+            move.eventSettings = Scene.Settings();
             UnityEngine.Engine.Step();
             move.Trigger_Targeted(platform);
             UnityEngine.Engine.Run(3.5f);

@@ -37,33 +37,21 @@ namespace Tests {
             public void HandleEvent(T evt) { Got.Add(evt); }
         }
 
-        private static List<string> Scene() {
-            Eng.Reset();
-            new GameObject("Events").AddComponent<EventManager>();
+        private static List<string> NewScene() {
+            Scene.New();
             var logs = new List<string>();
             UnityEngine.Application.logMessageReceived += (text, stack, type) => logs.Add(text);
             return logs;
         }
 
-        private static TriggerSettings Settings() {
-            return new TriggerSettings { forcedEvent = new UnityEvent() };
-        }
-
         private static T Act<T>(string name) where T : InteractionEvent {
             var a = new GameObject(name).AddComponent<T>();
-            a.eventSettings = Settings();
+            a.eventSettings = Scene.Settings();
             return a;
         }
 
         private static UnityEvent Note(List<string> fired, string what) {
             var e = new UnityEvent(); e.AddListener(() => fired.Add(what)); return e;
-        }
-
-        private static GameObject MainCamera() {
-            var cam = new GameObject("Main Camera");
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
-            return cam;
         }
 
         // A scene's global object, loaded as a whole (inspector fields set before Awake)
@@ -91,11 +79,11 @@ namespace Tests {
 
         [Fact]
         public void PlayerLoaderSpawnsAnAnnouncedPlayerAndStraySoundsGoUnderTheGlobalParent() {
-            var logs = Scene();
+            var logs = NewScene();
             Assert.True(GlobalParent.GetGlobalParent() == null);
             Assert.Contains(logs, l => l.StartsWith("Global Parent was not yet loaded"));
             var root = new GameObject("Global Parent").AddComponent<GlobalParent>().transform;
-            Global(MainCamera());
+            Global(Scene.MainCamera());
             var heard = new Heard<PlayerLoaded>();
             EventManager.RegisterListener(heard);
 
@@ -133,8 +121,8 @@ namespace Tests {
 
         [Fact]
         public void DeveloperCheatsStayOffUnderTheShippedConfigButPlayerKeysAndPauseKeyWork() {
-            Scene();
-            Global(MainCamera());
+            NewScene();
+            Global(Scene.MainCamera());
             var lockEvents = new Heard<DeveloperLockTargetEvent>();
             EventManager.RegisterListener(lockEvents);
             new GameObject("Dummy").tag = "DEVELOPER_TARGET_LOCK";
@@ -174,7 +162,7 @@ namespace Tests {
 
         [Fact]
         public void ColliderTriggersFireForMaskedLayersOrMatchingEntitiesUpToTheLimitUntilRestored() {
-            Scene();
+            NewScene();
             var zone = new GameObject("Zone");
             zone.AddComponent<BoxCollider>().isTrigger = true;
             var trigger = zone.AddComponent<ColliderTrigger>();
@@ -186,7 +174,7 @@ namespace Tests {
             trigger.unityActions = new TriggerUnityEvent();
             trigger.unityActions.AddListener(hits.Add);
             var gate = zone.AddComponent<EntityColliderTrigger>();
-            gate.eventSettings = Settings();
+            gate.eventSettings = Scene.Settings();
             gate.filter = new EntityFilter { teams = new[] { EntityTeam.PLAYER } };
             var entityHits = new List<GameObject>();
             gate.eventsGameObject = new EntityTriggerUnityEventGO();
@@ -229,16 +217,16 @@ namespace Tests {
 
         [Fact]
         public void LifecycleAndGroundTriggersFireWhenTheirStateChanges() {
-            Scene();
+            NewScene();
             var fired = new List<string>();
             var obj = new GameObject("Door");
             obj.SetActive(false);
             var start = obj.AddComponent<StartAction>();
-            start.eventSettings = Settings();
+            start.eventSettings = Scene.Settings();
             start.onAwake = Note(fired, "awake");
             start.onStart = Note(fired, "start");
             var enable = obj.AddComponent<OnEnableTrigger>();
-            enable.eventSettings = Settings();
+            enable.eventSettings = Scene.Settings();
             enable.onEnable = Note(fired, "enable");
             obj.SetActive(true);
             Eng.Step();
@@ -248,14 +236,14 @@ namespace Tests {
             Assert.Equal(new[] { "awake", "enable", "start", "enable" }, fired);
 
             fired.Clear();
-            new GameObject("Floor").AddComponent<BoxCollider>().size = new Vector3(10, 1, 10);
+            Scene.Floor(Vector3.zero, new Vector3(10, 1, 10));
             var body = new GameObject("Body");
             body.transform.position = new Vector3(0, 1.5f, 0);
             var ray = body.AddComponent<RayMidairTester>();
             ray.layerMask = ~0;
             ray.characterRadius = 0.5f;
             var ground = body.AddComponent<GroundStateChanged>();
-            ground.eventSettings = Settings();
+            ground.eventSettings = Scene.Settings();
             ground.groundedEvents = Note(fired, "grounded");
             ground.airedEvents = Note(fired, "aired");
             Eng.Run(0.1f);
@@ -268,7 +256,7 @@ namespace Tests {
 
         [Fact]
         public void ParticlesDoneAndDistanceTriggersFireOnTheirChange() {
-            var logs = Scene();
+            var logs = NewScene();
             var fired = new List<string>();
             var smoke = new GameObject("Smoke");
             var particles = smoke.AddComponent<ParticleSystem>();
@@ -276,7 +264,7 @@ namespace Tests {
             particles.loop = false;
             particles.duration = particles.startLifetime = 0.5f;
             var done = smoke.AddComponent<ParticleSystemDoneTrigger>();
-            done.eventSettings = Settings();
+            done.eventSettings = Scene.Settings();
             done.events = Note(fired, "done");
             done.StartWaiting();
             Eng.Run(0.5f);
@@ -287,7 +275,7 @@ namespace Tests {
             Assert.Equal(new[] { "done" }, fired);
 
             fired.Clear();
-            var cam = MainCamera();
+            var cam = Scene.MainCamera();
             var tree = new GameObject("Tree");
             tree.SetActive(false);
             var lod = tree.AddComponent<LevelOfDetailTrigger>();
@@ -335,7 +323,7 @@ namespace Tests {
 
         [Fact]
         public void ActionsHealDestroyToggleMoveSwapMeshAndLog() {
-            var logs = Scene();
+            var logs = NewScene();
             Entity body = Body("Body", EntityTeam.PLAYER);
             var healed = new Heard<Healed>();
             EventManager.RegisterListener(healed, body);
@@ -401,7 +389,7 @@ namespace Tests {
 
         [Fact]
         public void StrikeReactionsFlashTipAndSprayThenRecover() {
-            Scene();
+            NewScene();
             var strike = new StrikeInfo(null, new EntityFilter(), 1, Vector3.zero, Vector3.right, null);
             var flash = Act<FlashMaterials>("Barrel");
             var renderer = flash.gameObject.AddComponent<MeshRenderer>();
@@ -413,7 +401,7 @@ namespace Tests {
             var gibs = new GameObject("Gibs");
             var spray = gibs.AddComponent<ParticleSystem>();
             var gib = gibs.AddComponent<GibAction>();
-            gib.eventSettings = Settings();
+            gib.eventSettings = Scene.Settings();
             Eng.Step();
             Assert.False(spray.isPlaying);
 
@@ -434,13 +422,13 @@ namespace Tests {
 
         [Fact]
         public void SpawnPooledObjectPlacesAPooledEntityAndTellsItsSpawnTrigger() {
-            Scene();
+            NewScene();
             var prefab = new GameObject("Crate");
             prefab.AddComponent<Entity>().maxHealth = 3;
             var inner = new GameObject("OnSpawn");
             inner.transform.parent = prefab.transform;
             var spawnedTrigger = inner.AddComponent<ObjectSpawnedTrigger>();
-            spawnedTrigger.eventSettings = Settings();
+            spawnedTrigger.eventSettings = Scene.Settings();
             spawnedTrigger.events = new ObjectSpawnedEvent();
             Resources.Register("LevelTests/Crate", prefab);
             var pool = new GameObject("Crates").AddComponent<EntityPool>();
@@ -477,9 +465,8 @@ namespace Tests {
 
         [Fact]
         public void AmbientMotionSpinsBobsFacesTheCameraAndRidesPlatforms() {
-            Scene();
-            var cam = MainCamera();
-            cam.transform.position = new Vector3(10, 5, 0);
+            NewScene();
+            var cam = Scene.MainCamera(new Vector3(10, 5, 0));
             var coin = new GameObject("Coin");
             var bob = coin.AddComponent<BobSpin>();
             bob.randomStart = bob.randomSineSeed = false;
@@ -523,7 +510,7 @@ namespace Tests {
 
         [Fact]
         public void TextureSlidesAndLightFlickersSwitchesOffAndBackOn() {
-            Scene();
+            NewScene();
             var river = new GameObject("River");
             river.transform.localScale = new Vector3(4, 2, 1);
             var water = river.AddComponent<MeshRenderer>();
@@ -562,7 +549,7 @@ namespace Tests {
 
         [Fact]
         public void MeshMergerAndGroundEditingAids() {
-            var logs = Scene();
+            var logs = NewScene();
             var rocks = new GameObject("Rocks");
             rocks.SetActive(false);
             rocks.AddComponent<MeshMerger>().meshFilters = new MeshFilter[0];
@@ -588,7 +575,7 @@ namespace Tests {
             Assert.True(mirrored.enabled);
             Assert.Contains(logs, l => l.StartsWith("Scale on B is negative"));
 
-            new GameObject("Floor").AddComponent<BoxCollider>().size = new Vector3(10, 1, 10);
+            Scene.Floor(Vector3.zero, new Vector3(10, 1, 10));
             var ramp = new GameObject("Ramp");
             ramp.transform.position = new Vector3(20, 0, 0);
             ramp.transform.rotation = Quaternion.Euler(0, 0, 30);

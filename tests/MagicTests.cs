@@ -27,53 +27,20 @@ using Xunit;
 
 namespace Tests {
     public class MagicTests {
-        private static readonly string[] Colors = System.Enum.GetNames(typeof(ClosestColor));
-        // internal to the game
-        private static readonly System.Type ProjectileController =
-            typeof(Magic).Assembly.GetType("Assets.Scripts.Behaviours.Spells.SpellControllers.ProjectileController");
-
         // The scene objects every spell needs: events, global parent, surrogates, audio, shaking camera.
         internal static void World(params string[] elementNames) {
             Engine.Reset();
-            Application.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "magic-tests-" + System.Guid.NewGuid()));
-
-            var cam = new GameObject("Camera");
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
-            cam.AddComponent<CameraShake>();
-            cam.transform.position = new Vector3(0, 1.5f, -3);
-
-            var app = new GameObject("App");
-            app.SetActive(false);
-            app.AddComponent<EventManager>();
-            app.AddComponent<GlobalParent>();
-            app.AddComponent<Surrogator>();
-            app.AddComponent<AudioClipManager>().groups = new[] { new ClipGroup { name = AudioGroupName.SPELLS, maxClips = 50 } };
-            app.AddComponent<GlobalRequirements>().mainCamera = cam;
-            app.SetActive(true);
-
+            Scene.SaveFolder();
+            Scene.SpellServices(Scene.MainCamera(new Vector3(0, 1.5f, -3), shake: true, name: "Camera"), events: true);
             RegisterPrefabs();
-            var defs = new GameObject("Spell Definitions");
-            defs.SetActive(false);
-            defs.AddComponent<SpellDefinitions>().elementFiles =
-                elementNames.Select(n => Resources.Load<ElementDefinition>("Magic/Elements/" + n)).ToArray();
-            defs.SetActive(true);
-
+            Scene.Definitions(elementNames);
             PlayerSave.RevertPlayData();
         }
 
         // Prefabs the element data names, built from the game's own components; Register makes them assets.
         private static void RegisterPrefabs() {
-            var shot = new GameObject("Projectile");
-            shot.AddComponent<MeshRenderer>();
-            shot.AddComponent(ProjectileController);
-            var trail = new GameObject("Trail");
-            trail.AddComponent<TrailRenderer>();
-            trail.transform.parent = shot.transform;
-            Resources.Register("Magic/Prefabs/Projectile", shot);
-
-            foreach (string color in Colors) {
-                Resources.Register("Magic/Prefabs/Explosions/" + color, new GameObject(color));
+            Scene.RegisterProjectile();
+            foreach (string color in System.Enum.GetNames(typeof(ClosestColor))) {
                 var flame = new GameObject(color);
                 flame.AddComponent<ParticleSystem>();
                 flame.AddComponent<LightController>();
@@ -174,7 +141,7 @@ namespace Tests {
             Input.SetButton("Cast Spell", false);
             Engine.Step();
 
-            var shot = Object.FindObjectsOfType(ProjectileController).Cast<Component>().Single(p => p.gameObject.activeSelf).gameObject;
+            var shot = Object.FindObjectsOfType(Scene.ProjectileController).Cast<Component>().Single(p => p.gameObject.activeSelf).gameObject;
             Vector3 start = shot.transform.position;
             Engine.Step();
             Assert.True(shot.transform.position.z > start.z);

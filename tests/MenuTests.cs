@@ -341,8 +341,7 @@ namespace Tests {
 
         [Fact]
         public void ScreenFadeRunsOnUnscaledTimeCallsBackAndReturnsToNormal() {
-            Engine.Reset();
-            new GameObject("Events").AddComponent<EventManager>();
+            Scene.New();
             var fader = new GameObject("Fader").AddComponent<ScreenTransitioner>();
             fader.maps = new[] {
                 new TransitionMap { transition = TransitionValue.NORMAL, value = 0, speed = 5 },
@@ -398,21 +397,16 @@ namespace Tests {
     
         // The game's elements, as SpellDefinitions holds them; plays go into a fresh save.
         private static void Elements(params string[] names) {
-            Application.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "menu-tests-" + System.Guid.NewGuid()));
-            var defs = new GameObject("Spell Definitions");
-            defs.SetActive(false);
-            defs.AddComponent<SpellDefinitions>().elementFiles =
-                names.Select(n => Resources.Load<ElementDefinition>("Magic/Elements/" + n)).ToArray();
-            defs.SetActive(true);
+            Scene.SaveFolder();
+            Scene.Definitions(names);
             PlayerSave.RevertPlayData();
         }
 
         [Fact]
         public void LoadedSpellsShowTheirElementIconsAndNumberKeysOrAxisSelectASlot() {
             App().playerHUD = new GameObject("HUD").transform;
-            new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-            foreach (string color in System.Enum.GetNames(typeof(Assets.Scripts.Other.Colors.ClosestColor.ClosestColor)))
-                Resources.Register("Magic/Prefabs/Explosions/" + color, new GameObject(color));
+            Scene.MainCamera(name: "Camera");
+            Scene.RegisterExplosions();
             foreach (System.Type type in new[] { typeof(ShieldController), typeof(BlinkController), typeof(CrescentController) }) {
                 var prefab = new GameObject(type.Name, typeof(MeshRenderer), typeof(MeshFilter), type);
                 Resources.Register("Magic/Prefabs/" + type.Name.Replace("Controller", ""), prefab);

@@ -28,36 +28,14 @@ using Xunit;
 
 namespace Tests {
     public class NpcInteractionTests {
-        private static readonly System.Type ProjectileController =
-            typeof(Magic).Assembly.GetType("Assets.Scripts.Behaviours.Spells.SpellControllers.ProjectileController");
-
         // ---- J46: a turret NPC casting a Projectile spell, aimed by its spell AIs ----
 
         // Events, spell services, the shot prefab, a floor and a target standing at (10, 1, 0)
         private static GameObject ArenaWithTarget() {
             Engine.Reset();
-            var cam = new GameObject("Camera");
-            cam.AddComponent<Camera>();
-            cam.AddComponent<CameraShake>();
-            var app = new GameObject("App");
-            app.SetActive(false);
-            app.AddComponent<EventManager>();
-            app.AddComponent<GlobalParent>();
-            app.AddComponent<Surrogator>();
-            app.AddComponent<AudioClipManager>().groups = new[] { new ClipGroup { name = AudioGroupName.SPELLS, maxClips = 50 } };
-            app.AddComponent<GlobalRequirements>().mainCamera = cam;
-            app.SetActive(true);
-            var shot = new GameObject("Projectile");
-            shot.AddComponent<MeshRenderer>();
-            shot.AddComponent(ProjectileController);
-            new GameObject("Trail").AddComponent<TrailRenderer>().transform.parent = shot.transform;
-            Resources.Register("Magic/Prefabs/Projectile", shot);
-            foreach (string color in System.Enum.GetNames(typeof(Assets.Scripts.Other.Colors.ClosestColor.ClosestColor)))
-                Resources.Register("Magic/Prefabs/Explosions/" + color, new GameObject(color));
-
-            var floor = new GameObject("Floor");
-            floor.AddComponent<BoxCollider>().size = new Vector3(100, 1, 100);
-            floor.transform.position = new Vector3(0, -.5f, 0);
+            Scene.SpellServices(Scene.Camera(shake: true), events: true);
+            Scene.RegisterProjectile();
+            Scene.Floor(new Vector3(0, -.5f, 0), new Vector3(100, 1, 100));
             var target = new GameObject("Target");
             target.transform.position = new Vector3(10, 1, 0);
             target.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
@@ -94,7 +72,7 @@ namespace Tests {
         }
 
         private static Transform Shot() {
-            return Object.FindObjectsOfType(ProjectileController).Cast<Component>().Select(c => c.transform).FirstOrDefault();
+            return Object.FindObjectsOfType(Scene.ProjectileController).Cast<Component>().Select(c => c.transform).FirstOrDefault();
         }
 
         // Runs the AI frames until the first shot leaves; its flight direction
@@ -175,11 +153,8 @@ namespace Tests {
         private static AnimationCurve Line(float from, float to) { return AnimationCurve.Linear(0, from, .5f, to); }
 
         private static GameObject Player(out System.Action press) {
-            Engine.Reset();
-            new GameObject("Events").AddComponent<EventManager>();
-            var floor = new GameObject("Floor");
-            floor.AddComponent<BoxCollider>().size = new Vector3(100, 1, 100);
-            floor.transform.position = new Vector3(0, -.5f, 0);
+            Scene.New();
+            Scene.Floor(new Vector3(0, -.5f, 0), new Vector3(100, 1, 100));
             var player = new GameObject("Player");
             player.transform.position = new Vector3(0, 1, -10);
             player.AddComponent<CharacterController>();

@@ -48,24 +48,13 @@ namespace Tests {
 
         // A fresh scene with the event system, and saves in a folder of their own.
         private static string World() {
-            Engine.Reset();
-            string dir = Path.Combine(Path.GetTempPath(), "options-tests-" + System.Guid.NewGuid());
-            Application.SetPersistentDataPath(dir);
-            new GameObject("Events").AddComponent<EventManager>();
-            return Path.Combine(dir, Config.GetString("player_save/path"));
+            Scene.New();
+            return Path.Combine(Scene.SaveFolder(), Config.GetString("player_save/path"));
         }
 
         private static void Skins() {
             foreach (GUIObject ui in Object.FindObjectsOfType<GUIObject>())
                 ui.skin = ScriptableObject.CreateInstance<GUISkin>();
-        }
-
-        private static void Definitions(params string[] names) {
-            var defs = new GameObject("Spell Definitions");
-            defs.SetActive(false);
-            defs.AddComponent<SpellDefinitions>().elementFiles =
-                names.Select(n => Resources.Load<ElementDefinition>("Magic/Elements/" + n)).ToArray();
-            defs.SetActive(true);
         }
 
         [Fact]
@@ -82,7 +71,7 @@ namespace Tests {
         [Fact]
         public void ElementSpellAndCustomValueAreReadBackAfterReopening() {
             World();
-            Definitions("Projectile", "Flamethrower");
+            Scene.Definitions("Projectile", "Flamethrower");
             PlayerSave.WriteAcquiredElement("Flamethrower", true);
             PlayerSave.WriteSpell(1, new[] { new Element(SpellDefinitions.LoadDefinition("Flamethrower")) });
             PlayerSave.WriteCustom("magic-experience", 75);
@@ -241,25 +230,8 @@ namespace Tests {
         [Fact]
         public void MagicCastControlMakesTheNpcCastAtItsTarget() {
             World();
-            var cam = new GameObject("Camera");
-            cam.AddComponent<Camera>();
-            cam.AddComponent<CameraShake>();
-            var app = new GameObject("App");
-            app.SetActive(false);
-            app.AddComponent<GlobalParent>();
-            app.AddComponent<Surrogator>();
-            app.AddComponent<AudioClipManager>().groups = new[] { new ClipGroup { name = AudioGroupName.SPELLS, maxClips = 50 } };
-            app.AddComponent<GlobalRequirements>().mainCamera = cam;
-            app.SetActive(true);
-            var shot = new GameObject("Projectile");
-            shot.AddComponent<MeshRenderer>();
-            shot.AddComponent(typeof(Magic).Assembly.GetType("Assets.Scripts.Behaviours.Spells.SpellControllers.ProjectileController"));
-            var trail = new GameObject("Trail");
-            trail.AddComponent<TrailRenderer>();
-            trail.transform.parent = shot.transform;
-            Resources.Register("Magic/Prefabs/Projectile", shot);
-            foreach (string color in System.Enum.GetNames(typeof(Assets.Scripts.Other.Colors.ClosestColor.ClosestColor)))
-                Resources.Register("Magic/Prefabs/Explosions/" + color, new GameObject(color));
+            Scene.SpellServices(Scene.Camera(shake: true));
+            Scene.RegisterProjectile();
 
             // The target stands to the NPC's right, not ahead of it
             var target = new GameObject("Target");

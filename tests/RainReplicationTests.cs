@@ -40,20 +40,9 @@ using Xunit;
 
 namespace Tests {
     public class RainReplicationTests {
-        // internal to the game
-        private static readonly System.Type ProjectileController =
-            typeof(Magic).Assembly.GetType("Assets.Scripts.Behaviours.Spells.SpellControllers.ProjectileController");
-
         private static void World() {
-            Engine.Reset();
-            new GameObject("Events").AddComponent<EventManager>();
-            var ground = new GameObject("Ground");
-            ground.AddComponent<BoxCollider>().size = new Vector3(100, 1, 100);
-            ground.transform.position = new Vector3(0, -0.5f, 0);
-        }
-
-        private static TriggerSettings Settings() {
-            return new TriggerSettings { forcedEvent = new UnityEvent() };
+            Scene.New();
+            Scene.Floor(new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100), name: "Ground");
         }
 
         // The hero stands 12 m ahead of the troll; its model carries the EntityRig the AI perceives.
@@ -84,9 +73,9 @@ namespace Tests {
             eyes.transform.parent = troll.transform;
             eyes.transform.localPosition = new Vector3(0, 1.5f, 0.8f);
             var alert = troll.AddComponent<AlertAiAction>();
-            alert.eventSettings = Settings();
+            alert.eventSettings = Scene.Settings();
             var trigger = troll.AddComponent<RAINTrigger>();
-            trigger.eventSettings = Settings();
+            trigger.eventSettings = Scene.Settings();
             trigger.eventKey = "attack";
             trigger.unityActions = new EventUnityEvent();
             var attacked = new List<GameObject>();
@@ -228,9 +217,7 @@ namespace Tests {
         [Fact]
         public void LeavingTheLevelSummonsTheSerpentThatEatsAndKillsThePlayer() {
             World();
-            var cam = new GameObject("Main Camera");
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
+            var cam = Scene.MainCamera();
             var orbit = cam.AddComponent<CameraOrbit>();
             var app = new GameObject("App");
             app.SetActive(false);
@@ -333,30 +320,12 @@ namespace Tests {
         [Fact]
         public void SavedSpellsSelectionAndCastsOfThePlayerReplicateToItsRemoteCopy() {
             World();
-            Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "rain-tests-" + System.Guid.NewGuid()));
-            PlayerSave.RevertPlayData();
-            var shot = new GameObject("Projectile");
-            shot.AddComponent<MeshRenderer>();
-            shot.AddComponent(ProjectileController);
-            new GameObject("Trail").AddComponent<TrailRenderer>().transform.parent = shot.transform;
-            Resources.Register("Magic/Prefabs/Projectile", shot);
-            foreach (string color in System.Enum.GetNames(typeof(Assets.Scripts.Other.Colors.ClosestColor.ClosestColor)))
-                Resources.Register("Magic/Prefabs/Explosions/" + color, new GameObject(color));
-            var cam = new GameObject("Main Camera");
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
-            cam.AddComponent<CameraShake>();
-            var app = new GameObject("App");
-            app.SetActive(false);
-            app.AddComponent<GlobalParent>();
-            app.AddComponent<Surrogator>();
-            app.AddComponent<AudioClipManager>().groups = new[] { new ClipGroup { name = AudioGroupName.SPELLS, maxClips = 50 } };
-            var global = app.AddComponent<GlobalRequirements>();
-            global.mainCamera = cam;
+            Scene.FreshSave();
+            GameObject shot = Scene.RegisterProjectile();
+            var global = Scene.SpellServices(Scene.MainCamera(shake: true), activate: false);
             global.checkForErrors = false;
-            var defs = app.AddComponent<SpellDefinitions>();
-            defs.elementFiles = new[] { Resources.Load<ElementDefinition>("Magic/Elements/Projectile") };
-            app.SetActive(true);
+            global.gameObject.AddComponent<SpellDefinitions>().elementFiles = new[] { Resources.Load<ElementDefinition>("Magic/Elements/Projectile") };
+            global.gameObject.SetActive(true);
             PlayerSave.WriteAcquiredElement("Projectile", true);
             var projectile = new Element(SpellDefinitions.LoadDefinition("Projectile"));
             PlayerSave.WriteSpell(0, new[] { projectile });
@@ -376,7 +345,7 @@ namespace Tests {
             // A press casts on both; the copy holds until the release arrives
             Input.SetButton("Cast Spell", true);
             Engine.Step();
-            var shots = Object.FindObjectsOfType(ProjectileController).Cast<Component>()
+            var shots = Object.FindObjectsOfType(Scene.ProjectileController).Cast<Component>()
                 .Where(c => c.gameObject.activeSelf && c.gameObject != shot).Select(c => c.transform.position.x).ToList();
             Assert.Equal(2, shots.Count);
             Assert.Contains(shots, x => x > 4);
