@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Assets.Scripts.Behaviours.Application;
 using Assets.Scripts.Behaviours.Application.Event;
@@ -25,7 +24,6 @@ using Assets.Scripts.Other.CharacterUtils.ActionExecutorOther;
 using Assets.Scripts.Other.Colors;
 using Assets.Scripts.Other.CharacterUtils.ActionExecutorOther.Effects;
 using Assets.Scripts.Other.CharacterUtils.ActionExecutorOther.Events;
-using Assets.Scripts.Other.Player;
 using Assets.Scripts.Serializable.CharacterUtils;
 using Assets.Scripts.Serializable.CharacterUtils.MotionTypes;
 using Assets.Scripts.Serializable.Properties;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Behaviours.Application;
 using Assets.Scripts.Behaviours.Application.Event;
-using Assets.Scripts.Behaviours.Camera;
 using Assets.Scripts.Behaviours.CharacterUtils.Actions;
 using Assets.Scripts.Behaviours.CharacterUtils.Effects;
 using Assets.Scripts.Behaviours.CharacterUtils.Helpers;

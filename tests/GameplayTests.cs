@@ -1,10 +1,8 @@
 using System.Linq;
-using Assets.Scripts.Behaviours.Application;
 using Assets.Scripts.Behaviours.Application.Event;
 using Assets.Scripts.Behaviours.Camera;
 using Assets.Scripts.Behaviours.Effects;
 using Assets.Scripts.Behaviours.Entities;
-using Assets.Scripts.Behaviours.Interaction;
 using Assets.Scripts.Behaviours.Interaction.Actions;
 using Assets.Scripts.Behaviours.Interaction.ObjectUsage;
 using Assets.Scripts.Behaviours.Player.Effects;
@@ -15,7 +13,6 @@ using Assets.Scripts.Behaviours.Utilities.Spline;
 using Assets.Scripts.Other.ObjectUseage;
 using Assets.Scripts.Serializable.TeamDamage;
 using UnityEngine;
-using UnityEngine.Events;
 using Xunit;
 
 namespace Tests {

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Assets.Scripts.Behaviours.Application;
 using Assets.Scripts.Behaviours.Application.Event;
 using Assets.Scripts.Behaviours.Camera;
-using Assets.Scripts.Behaviours.CharacterUtils.CharacterMagic;
 using Assets.Scripts.Behaviours.Effects;
 using Assets.Scripts.Behaviours.Environment;
 using Assets.Scripts.Behaviours.GameAudio;
@@ -26,7 +24,6 @@ using Assets.Scripts.Other.Application.Logging;
 using Assets.Scripts.Other.CharacterUtils.EntityAudio;
 using Assets.Scripts.Other.Player;
 using Assets.Scripts.Other.Spells;
-using Assets.Scripts.Other.Spells.Definition;
 using Assets.Scripts.Other.UI;
 using Assets.Scripts.Serializable.PauseGUI;
 using UnityEngine;

@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Behaviours.AI;
-using Assets.Scripts.Behaviours.Application;
 using Assets.Scripts.Behaviours.Application.Event;
 using Assets.Scripts.Behaviours.Camera;
 using Assets.Scripts.Behaviours.CharacterUtils.CharacterMagic;
 using Assets.Scripts.Behaviours.CharacterUtils.Transformation;
 using Assets.Scripts.Behaviours.CharacterUtils.Helpers;
-using Assets.Scripts.Behaviours.GameAudio;
 using Assets.Scripts.Behaviours.Interaction.ObjectUsage;
 using Assets.Scripts.Behaviours.Interaction.Triggers;
 using Assets.Scripts.Behaviours.Player.Mechanics;

@@ -24,7 +24,6 @@ using Assets.Scripts.Behaviours.GameplayScripting.AI.Serpent;
 using Assets.Scripts.Other.Utilities.HorseTag;
 using Assets.Scripts.Serializable.TeamDamage;
 using Assets.Scripts.Behaviours.CharacterUtils.Helpers;
-using Assets.Scripts.Behaviours.Interaction;
 using Assets.Scripts.Behaviours.Interaction.Actions;
 using Assets.Scripts.Behaviours.Interaction.Triggers;
 using Assets.Scripts.Behaviours.Utilities;
@@ -35,7 +34,6 @@ using RAIN.Core;
 using EntityRig = RAIN.Entities.EntityRig;
 using RAIN.Representation;
 using UnityEngine;
-using UnityEngine.Events;
 using Xunit;
 
 namespace Tests {
