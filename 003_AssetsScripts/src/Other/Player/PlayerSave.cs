@@ -30,7 +30,8 @@ namespace Assets.Scripts.Other.Player
 
         private static readonly bool WEB_PLAYER = UnityEngine.Application.isWebPlayer;
         private static readonly bool USE_ENCRYPTION = Application.Config.GetBool("player_save/use_encryption");
-        private static string SAVE_PATH { get { return WEB_PLAYER ? "player-save" : UnityEngine.Application.persistentDataPath + "/" + Application.Config.GetString("player_save/path"); } }
+        private static readonly string SAVE_FILE = Application.Config.GetString("player_save/path");
+        private static string SAVE_PATH { get { return WEB_PLAYER ? "player-save" : UnityEngine.Application.persistentDataPath + "/" + SAVE_FILE; } }
         private static readonly string DEFAULT_FILE = Application.Config.GetString("player_save/default_file");
 
         private static XMLSaver saverCache;
