@@ -85,7 +85,7 @@ namespace UnityEngine {
         public CollisionFlags Move(Vector3 motion) {
             var solids = new List<Collider>();
             foreach (Collider c in Physics.Colliders())
-                if (c != this && !c.isTrigger && !Within(c.transform)) solids.Add(c);
+                if (c != this && !c.isTrigger && !c.transform.IsChildOf(transform)) solids.Add(c);
 
             var hits = new List<ControllerColliderHit>();
             CollisionFlags flags = CollisionFlags.None;
@@ -111,11 +111,6 @@ namespace UnityEngine {
             isGrounded = (flags & CollisionFlags.Below) != 0;
             foreach (ControllerColliderHit h in hits) gameObject.SendMessage("OnControllerColliderHit", h, SendMessageOptions.DontRequireReceiver);
             return flags;
-        }
-
-        bool Within(Transform t) {
-            for (; t != null; t = t.parent) if (t == transform) return true;
-            return false;
         }
     }
 

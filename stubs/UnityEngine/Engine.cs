@@ -15,7 +15,7 @@ namespace UnityEngine {
         static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
         static int phase, fixedStep;
 
-        class Timer { public MonoBehaviour owner; public string method; public double due; public float repeat; }
+        class Timer { public MonoBehaviour owner; public string method; public double due; }
 
         public static void Step(float dt = 1f / 60f) {
             Time.BeginFrame(dt);
@@ -207,8 +207,8 @@ namespace UnityEngine {
         }
 
         // ---- Invoke timers (scaled time) ----
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat) {
-            invokes.Add(new Timer { owner = owner, method = method, due = Time.timeD + time, repeat = repeat });
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time) {
+            invokes.Add(new Timer { owner = owner, method = method, due = Time.timeD + time });
         }
         internal static void CancelInvoke(MonoBehaviour owner, string method) {
             invokes.RemoveAll(t => ReferenceEquals(t.owner, owner) && (method == null || t.method == method));
@@ -216,8 +216,7 @@ namespace UnityEngine {
         static void RunInvokes() {
             foreach (var t in invokes.OrderBy(x => x.due).ToList()) {
                 if (!invokes.Contains(t) || Time.timeD < t.due) continue;
-                if (t.repeat > 0) t.due += t.repeat; else invokes.Remove(t);
-                if (t.owner.destroyed) { invokes.Remove(t); continue; }
+                invokes.Remove(t);
                 if (!Call(t.owner, t.method)) Debug.LogError("Trying to Invoke method: " + t.owner.GetType().Name + "." + t.method + " couldn't be called.");
             }
         }

@@ -126,7 +126,6 @@ namespace UnityEngine {
             clicks.Clear(); values.Clear();
             Event.Reset();
             BeginFrame();
-            Drawn.Clear();
         }
 
         internal static Rect Record(string kind, Rect local, string text) {

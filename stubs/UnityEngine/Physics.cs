@@ -1,6 +1,7 @@
 // Stand-in for Unity (UnityEngine): Physics queries, contacts, and the fixed-step simulation (rigidbodies, trigger and collision messages)
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.CompilerServices;
 
 namespace UnityEngine {
@@ -263,25 +264,27 @@ namespace UnityEngine {
         // Called by Engine once per fixed step, after FixedUpdate.
         internal static void Simulate(float dt) {
             List<Collider> all = Colliders();
+            Rigidbody[] bodies = all.Select(c => c.attachedRigidbody).ToArray(); // the hierarchy does not change during a step
             foreach (GameObject go in Engine.Objects.ToArray()) {
                 Rigidbody rb = go != null && go.activeInHierarchy ? go.GetComponent<Rigidbody>() : null;
                 if (rb == null) continue;
-                if (!rb.isKinematic) Integrate(rb, all, dt);
+                if (!rb.isKinematic) Integrate(rb, all, bodies, dt);
             }
+            Shape[] shapes = all.Select(c => c.GetShape()).ToArray(); // nothing moves while pairs are found
 
             var now = new Dictionary<(Collider, Collider), bool>();
             var events = new List<Action>();
             for (int i = 0; i < all.Count; i++) {
                 for (int j = i + 1; j < all.Count; j++) {
                     Collider a = all[i], b = all[j];
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody ra = bodies[i], rb = bodies[j];
                     if (a.gameObject == b.gameObject || (ra != null && ra == rb)) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     bool ccA = a is CharacterController, ccB = b is CharacterController;
                     if (trigger ? (ra == null && rb == null && !ccA && !ccB)
                                 : (ccA || ccB || ((ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)))) continue;
                     Vector3 n, p;
-                    if (Shape.Contact(a.GetShape(), b.GetShape(), out n, out p) < -1e-3f) continue;
+                    if (Shape.Contact(shapes[i], shapes[j], out n, out p) < -1e-3f) continue;
                     var key = RuntimeHelpers.GetHashCode(a) <= RuntimeHelpers.GetHashCode(b) ? (a, b) : (b, a);
                     now[key] = trigger;
                     bool was = pairs.ContainsKey(key);
@@ -312,7 +315,7 @@ namespace UnityEngine {
             if (to != null && to.gameObject != null) to.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
         }
 
-        static void Integrate(Rigidbody rb, List<Collider> all, float dt) {
+        static void Integrate(Rigidbody rb, List<Collider> all, Rigidbody[] bodies, float dt) {
             Transform t = rb.transform;
             if (rb.useGravity) rb.velocity += gravity * dt;
             rb.velocity *= Math.Max(0f, 1f - rb.drag * dt);
@@ -324,14 +327,16 @@ namespace UnityEngine {
             // Push this body's solid colliders out of other solid colliders and cancel the velocity into them.
             for (int iter = 0; iter < 4; iter++) {
                 bool moved = false;
-                foreach (Collider mine in all) {
-                    if (mine.isTrigger || mine.attachedRigidbody != rb) continue;
-                    foreach (Collider other in all) {
-                        if (other.isTrigger || other.attachedRigidbody == rb || other is CharacterController) continue;
+                for (int i = 0; i < all.Count; i++) {
+                    Collider mine = all[i];
+                    if (mine.isTrigger || bodies[i] != rb) continue;
+                    for (int j = 0; j < all.Count; j++) {
+                        Collider other = all[j];
+                        Rigidbody ob = bodies[j];
+                        if (other.isTrigger || ob == rb || other is CharacterController) continue;
                         Vector3 n, p;
                         float depth = Shape.Contact(mine.GetShape(), other.GetShape(), out n, out p);
                         if (depth <= 0) continue;
-                        Rigidbody ob = other.attachedRigidbody;
                         bool shared = ob != null && !ob.isKinematic;
                         t.position += n * (shared ? depth * 0.5f : depth);
                         if (shared) ob.transform.position -= n * (depth * 0.5f);

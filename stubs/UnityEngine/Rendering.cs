@@ -31,8 +31,6 @@ namespace UnityEngine {
                 if (m != null && m.owner != this) sharedMaterials[i] = new Material(m) { name = m.name + " (Instance)", owner = this };
             }
         }
-
-        internal virtual Mesh BoundsMesh { get { var f = GetComponent<MeshFilter>(); return f == null ? null : f.sharedMesh; } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -40,7 +38,6 @@ namespace UnityEngine {
     public class SkinnedMeshRenderer : Renderer {
         public Transform[] bones = new Transform[0];
         public Mesh sharedMesh;
-        internal override Mesh BoundsMesh { get { return sharedMesh; } }
     }
 
     public class TrailRenderer : Renderer {
