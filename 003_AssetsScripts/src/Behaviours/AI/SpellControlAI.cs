@@ -23,7 +23,6 @@ namespace Assets.Scripts.Behaviours.AI {
         private Magic magic;
         private int[] magicSpellIndices;
         private int current;
-        private bool casting;
         private GameObject target;
         private float nextCastTime;
 
@@ -53,12 +52,11 @@ namespace Assets.Scripts.Behaviours.AI {
         /// Casts at the target from now on. Called again every tick the AI wants to cast.
         /// </summary>
         public void BeginCasting(GameObject target) {
-            casting = true;
             this.target = target;
         }
 
         public void EndCasting() {
-            casting = false;
+            target = null;
             if (magic != null && spells.Length > 0)
                 spells[current].GetAI().EndCastingEarly();
         }
@@ -72,7 +70,7 @@ namespace Assets.Scripts.Behaviours.AI {
                 transition.UpdateTransition();
             properties.GetAI().UpdateSpellAI();
 
-            if (!casting || target == null)
+            if (target == null)
                 return;
 
             if (properties.transitions.Any(transition => transition.Evaluate(target))) {

@@ -17,7 +17,6 @@ namespace Assets.Scripts.Other.ObjectUseage
         protected UseableObject target;
 
         private bool selected;
-        private bool wasSelected;
         private float lastUseTime = float.NegativeInfinity;
 
         protected UseageType(ObjectUser user)
@@ -30,7 +29,7 @@ namespace Assets.Scripts.Other.ObjectUseage
         /// </summary>
         public bool ReadyToDestroy()
         {
-            return wasSelected && ReadyForNewObject();
+            return target != null && ReadyForNewObject();
         }
 
         /// <summary>
@@ -38,13 +37,13 @@ namespace Assets.Scripts.Other.ObjectUseage
         /// </summary>
         public bool ReadyForNewObject()
         {
-            return !selected && !InUse() && Time.time >= lastUseTime + user.reSelectDelay;
+            return !selected && !InUse() && !CoolingDown();
         }
 
         public virtual void DoSelect(UseableObject obj)
         {
             target = obj;
-            selected = wasSelected = true;
+            selected = true;
             obj.SetCurves(user.selectionCurve, user.usageCurve);
             obj.Select(user.characterObject);
             PlayClip(user.selectClip);

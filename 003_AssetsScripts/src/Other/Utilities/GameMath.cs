@@ -35,7 +35,7 @@ namespace Assets.Scripts.Other.Utilities
         /// <returns>The component-wise product</returns>
         public static Vector3 MultiplyAxis(Vector3 a, Vector3 b)
         {
-            return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+            return Vector3.Scale(a, b);
         }
 
         /// <summary>

@@ -67,9 +67,9 @@ namespace Assets.Scripts.Behaviours.CharacterUtils.CharacterMagic
                 for (int i = 0; i < elements.Count; i++)
                 {
                     ElementDefinition element = elements[i];
-                    var generator = i == 0
-                        ? new SpellGenerator(element.primaryLogic.GetClass(), MergeProperties(elements, i), dependencies, element.primaryLogicData)
-                        : new SpellGenerator(element.secondaryLogic.GetClass(), MergeProperties(elements, i), dependencies, element.secondaryLogicData);
+                    var logic = i == 0 ? element.primaryLogic : element.secondaryLogic;
+                    var data = i == 0 ? element.primaryLogicData : element.secondaryLogicData;
+                    var generator = new SpellGenerator(logic.GetClass(), MergeProperties(elements, i), dependencies, data);
 
                     if (previous == null)
                         primary = generator;

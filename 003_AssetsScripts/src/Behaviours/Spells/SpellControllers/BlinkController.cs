@@ -49,9 +49,7 @@ namespace Assets.Scripts.Behaviours.Spells.SpellControllers {
                 StrikeObserver.SingleStrike(position, transform.forward, other, 1f);
             }
 
-            if (HasChild()) {
-                CastChild(position, normal);
-            }
+            CastChild(position, normal);
 
             Deactivate();
         }
