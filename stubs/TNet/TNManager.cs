@@ -1,5 +1,5 @@
 // Stand-in for TNet (Tasharen Network): TNManager - one client in this process; connects only to a TNServerInstance started here, tells results by broadcast.
-using System.Collections.Generic;
+using System;
 using System.Net;
 using System.Reflection;
 using TNet;
@@ -13,7 +13,7 @@ public class TNManager : MonoBehaviour {
     private int serverPort;
     private bool connected;
     private bool inChannel;
-    private readonly Queue<KeyValuePair<string, object[]>> pending = new Queue<KeyValuePair<string, object[]>>();
+    private object[] pendingConnect; // (bool success, string message), told on the next frame
 
     internal static TNManager Instance {
         get {
@@ -40,18 +40,17 @@ public class TNManager : MonoBehaviour {
     public static void Connect(string address, int port) {
         TNManager m = Instance;
         m.connected = m.inChannel = false;
-        m.pending.Clear();
         IPAddress ip;
         bool local = address == "localhost" || (IPAddress.TryParse(address, out ip) && IPAddress.IsLoopback(ip));
-        if (local && m.serverPort == port && port != 0) m.pending.Enqueue(Message("OnNetworkConnect", true, null));
-        else m.pending.Enqueue(Message("OnNetworkConnect", false, "Unable to connect to " + address + ":" + port
-            + (local ? " (no server is listening on that port)" : " (only servers on this machine can be reached)")));
+        if (local && m.serverPort == port && port != 0) m.pendingConnect = new object[] { true, null };
+        else m.pendingConnect = new object[] { false, "Unable to connect to " + address + ":" + port
+            + (local ? " (no server is listening on that port)" : " (only servers on this machine can be reached)") };
     }
 
     public static void Disconnect() {
         if (instance == null) return;
         instance.connected = instance.inChannel = false;
-        instance.pending.Clear();
+        instance.pendingConnect = null;
     }
 
     public static void JoinChannel(int channelID) {
@@ -72,23 +71,23 @@ public class TNManager : MonoBehaviour {
     }
 
     private void Update() {
-        while (pending.Count > 0) {
-            KeyValuePair<string, object[]> message = pending.Dequeue();
-            if (message.Key == "OnNetworkConnect") connected = (bool)message.Value[0];
-            Broadcast(message.Key, message.Value);
-        }
-    }
-
-    private static KeyValuePair<string, object[]> Message(string name, params object[] args) {
-        return new KeyValuePair<string, object[]>(name, args);
+        if (pendingConnect == null) return;
+        object[] result = pendingConnect;
+        pendingConnect = null;
+        connected = (bool)result[0];
+        Broadcast("OnNetworkConnect", result);
     }
 
     // Calls the method of that name taking these arguments (any access level) on every MonoBehaviour in the scene, as TNet's UnityTools.Broadcast.
     internal static void Broadcast(string methodName, params object[] args) {
         foreach (MonoBehaviour mb in FindObjectsOfType<MonoBehaviour>())
-            for (System.Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-                foreach (MethodInfo method in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (method.Name == methodName && method.GetParameters().Length == args.Length)
-                        method.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null);
+            Call(mb, method => method.Name == methodName && method.GetParameters().Length == args.Length, args);
+    }
+
+    // Calls the methods of mb (any access level, up to MonoBehaviour) that match, with these arguments.
+    internal static void Call(MonoBehaviour mb, Func<MethodInfo, bool> match, object[] args) {
+        for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            foreach (MethodInfo method in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (match(method)) method.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null);
     }
 }

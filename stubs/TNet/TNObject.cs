@@ -35,11 +35,7 @@ public class TNObject : MonoBehaviour {
 
     private void CallHere(byte rfcID, object[] args) {
         foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
-            for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-                foreach (MethodInfo method in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-                    RFC rfc = method.GetCustomAttribute<RFC>();
-                    if (rfc != null && rfc.id == rfcID) method.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null);
-                }
+            TNManager.Call(mb, method => { RFC rfc = method.GetCustomAttribute<RFC>(); return rfc != null && rfc.id == rfcID; }, args);
     }
 }
 
