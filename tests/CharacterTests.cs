@@ -28,7 +28,6 @@ using Assets.Scripts.Serializable.CharacterUtils;
 using Assets.Scripts.Serializable.CharacterUtils.MotionTypes;
 using Assets.Scripts.Serializable.Properties;
 using UnityEngine;
-using UnityEngine.Events;
 using Xunit;
 using Motion = Assets.Scripts.Behaviours.CharacterUtils.Transformation.Motion;
 
@@ -424,7 +423,6 @@ namespace Tests {
             var steps = walker.AddComponent<RandomAudioClipPlayer>();
             steps.playNextClip = PlayMode.AFTER_X_SECONDS;
             steps.group = AudioGroupName.CHARACTER_STEPS;
-            steps.settings = new AProps();
             var step = new AudioClip("step", .05f);
             steps.clips = new[] { step };
             var adjust = walker.AddComponent<AdjustAudioToMovement>();
@@ -515,7 +513,6 @@ namespace Tests {
             outfit.characterColours = new[] { new MaterialColorOverride { material = 1, key = "_Color", colour = red } };
             var pickup = new GameObject("Tie Pickup").AddComponent<ApplyClothing>();
             pickup.prefab = tie;
-            pickup.eventSettings = new TriggerSettings { forcedEvent = new UnityEvent() };
             pickup.materialOverride = new Material(Shader.Find("Diffuse"));
             Engine.Step();
             var hat = pony.transform.Find("Skeleton/HAT Bone");

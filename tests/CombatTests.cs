@@ -62,8 +62,6 @@ namespace Tests {
             var entity = go.AddComponent<Entity>();
             entity.maxHealth = health;
             entity.deffensiveTeams = teams;
-            entity.damageFilter = new DamageTypeFilter { selectedTypes = new DamageType[0] };
-            entity.events = new EntityEvents { damagedEvents = new EntityEvent(), killedEvents = new EntityEvent() };
             entity.SetToMaxHealth();
             return entity;
         }
@@ -239,7 +237,6 @@ namespace Tests {
             var audio = sword.AddComponent<RandomAudioClipPlayer>();
             audio.enable = true;
             audio.group = AudioGroupName.CHARACTER_ACTIONS;
-            audio.settings = new AProps();
             audio.clips = new[] { m.clip = new AudioClip("Clang", 1f) };
             sword.AddComponent<MeleeAudio>();
             var sparks = new GameObject("Sparks");

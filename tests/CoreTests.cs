@@ -35,8 +35,6 @@ namespace Tests
             EventTrigger trigger = new GameObject("Trigger " + context.name).AddComponent<EventTrigger>();
             trigger.selection = new EventSelector { eventName = typeof(GamePaused).FullName };
             trigger.context = context;
-            trigger.eventSettings = new TriggerSettings { forcedEvent = new UnityEvent() };
-            trigger.unityActions = new EventUnityEvent();
             trigger.unityActions.AddListener(cause => fired.Add(context.name));
             return trigger;
         }

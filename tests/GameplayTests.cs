@@ -24,13 +24,10 @@ namespace Tests {
             var target = new GameObject("Target");
             var entity = target.AddComponent<Entity>();
             entity.maxHealth = 10;
-            entity.damageFilter = new DamageTypeFilter();
-            entity.events = new EntityEvents { damagedEvents = new EntityEvent(), killedEvents = new EntityEvent() };
             entity.SetToMaxHealth();
             target.AddComponent<HealthBar>();
 
             var action = new GameObject("Damager").AddComponent<DamageAction>();
-            action.eventSettings = Scene.Settings();
             action.damage = 3;
             action.filter = new EntityFilter();
             UnityEngine.Engine.Step();
@@ -97,10 +94,6 @@ namespace Tests {
             lever.AddComponent<BoxCollider>().isTrigger = true;
             var useable = lever.AddComponent<UseableObject>();
             useable.useageType = UseageTypeName.TAP;
-            useable.events = new UseableEvents {
-                onSelect = new UseableObjectTriggerEvent(), onUse = new UseableObjectTriggerEvent(),
-                onUseCompleted = new UseableObjectTriggerEvent(), onDeSelect = new UseableObjectTriggerEvent()
-            };
             GameObject selectedBy = null, usedBy = null;
             useable.events.onSelect.AddListener(g => selectedBy = g);
             useable.events.onUse.AddListener(g => usedBy = g);
@@ -137,8 +130,6 @@ namespace Tests {
                 node.transform.position = p;
             }
             var cinematic = path.AddComponent<CinematicAction>();
-            cinematic.eventSettings = Scene.Settings();
-            cinematic.disable = new GameObject[0];
             path.GetComponent<SplineController>().duration = 3f;
             UnityEngine.Engine.Step();
 
@@ -158,7 +149,6 @@ namespace Tests {
             Object.Destroy(cinematic);
             var platform = new GameObject("Platform").transform;
             var move = path.AddComponent<SplineAction>();
-            move.eventSettings = Scene.Settings();
             UnityEngine.Engine.Step();
             move.Trigger_Targeted(platform);
             UnityEngine.Engine.Run(3.5f);

@@ -45,9 +45,7 @@ namespace Tests {
         }
 
         private static T Act<T>(string name) where T : InteractionEvent {
-            var a = new GameObject(name).AddComponent<T>();
-            a.eventSettings = Scene.Settings();
-            return a;
+            return new GameObject(name).AddComponent<T>();
         }
 
         private static UnityEvent Note(List<string> fired, string what) {
@@ -71,8 +69,6 @@ namespace Tests {
             go.AddComponent<EntityHitBox>();
             var e = go.AddComponent<Entity>();
             e.maxHealth = 10; e.deffensiveTeams = new[] { team };
-            e.damageFilter = new DamageTypeFilter();
-            e.events = new EntityEvents { damagedEvents = new EntityEvent(), killedEvents = new EntityEvent() };
             go.SetActive(true);
             return e;
         }
@@ -171,13 +167,10 @@ namespace Tests {
             int forced = 0;
             trigger.eventSettings.forcedEvent.AddListener(() => forced++);
             var hits = new List<GameObject>();
-            trigger.unityActions = new TriggerUnityEvent();
             trigger.unityActions.AddListener(hits.Add);
             var gate = zone.AddComponent<EntityColliderTrigger>();
-            gate.eventSettings = Scene.Settings();
             gate.filter = new EntityFilter { teams = new[] { EntityTeam.PLAYER } };
             var entityHits = new List<GameObject>();
-            gate.eventsGameObject = new EntityTriggerUnityEventGO();
             gate.eventsGameObject.AddListener(entityHits.Add);
 
             GameObject Visitor(GameObject v, int layer) {
@@ -222,11 +215,9 @@ namespace Tests {
             var obj = new GameObject("Door");
             obj.SetActive(false);
             var start = obj.AddComponent<StartAction>();
-            start.eventSettings = Scene.Settings();
             start.onAwake = Note(fired, "awake");
             start.onStart = Note(fired, "start");
             var enable = obj.AddComponent<OnEnableTrigger>();
-            enable.eventSettings = Scene.Settings();
             enable.onEnable = Note(fired, "enable");
             obj.SetActive(true);
             Eng.Step();
@@ -243,7 +234,6 @@ namespace Tests {
             ray.layerMask = ~0;
             ray.characterRadius = 0.5f;
             var ground = body.AddComponent<GroundStateChanged>();
-            ground.eventSettings = Scene.Settings();
             ground.groundedEvents = Note(fired, "grounded");
             ground.airedEvents = Note(fired, "aired");
             Eng.Run(0.1f);
@@ -264,7 +254,6 @@ namespace Tests {
             particles.loop = false;
             particles.duration = particles.startLifetime = 0.5f;
             var done = smoke.AddComponent<ParticleSystemDoneTrigger>();
-            done.eventSettings = Scene.Settings();
             done.events = Note(fired, "done");
             done.StartWaiting();
             Eng.Run(0.5f);
@@ -401,7 +390,6 @@ namespace Tests {
             var gibs = new GameObject("Gibs");
             var spray = gibs.AddComponent<ParticleSystem>();
             var gib = gibs.AddComponent<GibAction>();
-            gib.eventSettings = Scene.Settings();
             Eng.Step();
             Assert.False(spray.isPlaying);
 
@@ -428,8 +416,6 @@ namespace Tests {
             var inner = new GameObject("OnSpawn");
             inner.transform.parent = prefab.transform;
             var spawnedTrigger = inner.AddComponent<ObjectSpawnedTrigger>();
-            spawnedTrigger.eventSettings = Scene.Settings();
-            spawnedTrigger.events = new ObjectSpawnedEvent();
             Resources.Register("LevelTests/Crate", prefab);
             var pool = new GameObject("Crates").AddComponent<EntityPool>();
             pool.prefab = prefab;
@@ -439,9 +425,7 @@ namespace Tests {
             spawner.transform.position = new Vector3(3, 0, 1);
             spawner.transform.rotation = Quaternion.Euler(0, 90, 0);
             spawner.centralPool = pool;
-            spawner.inheritor = new TransformInheritor();
             var spawned = new List<GameObject>();
-            spawner.spawnEvents = new SpawnPooledEvent();
             spawner.spawnEvents.AddListener(spawned.Add);
             Eng.Step();
 
@@ -552,7 +536,7 @@ namespace Tests {
             var logs = NewScene();
             var rocks = new GameObject("Rocks");
             rocks.SetActive(false);
-            rocks.AddComponent<MeshMerger>().meshFilters = new MeshFilter[0];
+            rocks.AddComponent<MeshMerger>();
             MeshRenderer Rock(string name, float scaleX) {
                 var rock = new GameObject(name);
                 rock.transform.parent = rocks.transform;

@@ -64,8 +64,6 @@ namespace Tests {
             entity.maxHealth = 1000;
             entity.invincibilityAfterStruck = 0;
             entity.deffensiveTeams = new[] { EntityTeam.AI_ENEMY };
-            entity.damageFilter = new DamageTypeFilter { selectedTypes = new DamageType[0] };
-            entity.events = new EntityEvents { damagedEvents = new EntityEvent(), killedEvents = new EntityEvent() };
             entity.SetToMaxHealth();
             var damage = new List<int>();
             entity.events.damagedEvents.AddListener(info => damage.Add(info.Damage));

@@ -27,7 +27,6 @@ using Assets.Scripts.Other.Spells;
 using Assets.Scripts.Other.UI;
 using Assets.Scripts.Serializable.PauseGUI;
 using UnityEngine;
-using UnityEngine.Events;
 using Xunit;
 using Button = Assets.Scripts.Behaviours.UI.Framework.Button;
 using Image = Assets.Scripts.Behaviours.UI.Framework.Image;
@@ -471,8 +470,6 @@ namespace Tests {
             goober.onEnableCooldown = 1;
             var add = orb.AddComponent<AddExperience>();
             add.amount = 60;
-            add.eventSettings = new TriggerSettings { forcedEvent = new UnityEvent() };
-            goober.onAcquire = new GooberAcquireEvent();
             goober.onAcquire.AddListener(add.Trigger);
             Engine.Step();
             Assert.Equal("Flamethrower", global.nextElementPreview.sprite.name);
@@ -589,7 +586,6 @@ namespace Tests {
             player.autoPauseEveryXPlays = 3;
             player.autoPauseTime = 2;
             player.minClipsBetweenRepeats = 2;
-            player.settings = new AProps();
             player.group = AudioGroupName.SPELLS;
             player.clips = new[] { "a", "b", "c" }.Select(n => new AudioClip(n, 10)).ToArray();
 

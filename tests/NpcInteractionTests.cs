@@ -170,10 +170,6 @@ namespace Tests {
             go.GetComponent<SphereCollider>().isTrigger = true;
             var useable = go.GetComponent<UseableObject>() ?? go.AddComponent<UseableObject>();
             useable.useageType = type;
-            useable.events = new UseableEvents {
-                onSelect = new UseableObjectTriggerEvent(), onUse = new UseableObjectTriggerEvent(),
-                onUseCompleted = new UseableObjectTriggerEvent(), onDeSelect = new UseableObjectTriggerEvent()
-            };
             useable.events.onSelect.AddListener(g => log.Add("select"));
             useable.events.onUse.AddListener(g => log.Add("use"));
             useable.events.onUseCompleted.AddListener(g => log.Add("completed"));

@@ -199,7 +199,7 @@ namespace Tests {
             tno.uid = uid;
             tno.ownerID = ownerID;
             player.AddComponent<MagicCastUserInputNetwork>();
-            player.AddComponent<DisableScriptsOnPause>().scripts = new MonoBehaviour[0];
+            player.AddComponent<DisableScriptsOnPause>();
             player.AddComponent<PlayerLoadedEventCaller>();
             player.SetActive(true);
             return player;
@@ -238,8 +238,6 @@ namespace Tests {
             entity.maxHealth = 1000;
             entity.invincibilityAfterStruck = 0;
             entity.deffensiveTeams = new[] { EntityTeam.PLAYER };
-            entity.damageFilter = new DamageTypeFilter { selectedTypes = new DamageType[0] };
-            entity.events = new EntityEvents { damagedEvents = new EntityEvent(), killedEvents = new EntityEvent() };
             entity.SetToMaxHealth();
             int hits = 0;
             entity.events.damagedEvents.AddListener(info => hits++);

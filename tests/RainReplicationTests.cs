@@ -71,11 +71,8 @@ namespace Tests {
             eyes.transform.parent = troll.transform;
             eyes.transform.localPosition = new Vector3(0, 1.5f, 0.8f);
             var alert = troll.AddComponent<AlertAiAction>();
-            alert.eventSettings = Scene.Settings();
             var trigger = troll.AddComponent<RAINTrigger>();
-            trigger.eventSettings = Scene.Settings();
             trigger.eventKey = "attack";
-            trigger.unityActions = new EventUnityEvent();
             var attacked = new List<GameObject>();
             trigger.unityActions.AddListener(attacked.Add);
             AI ai = troll.AddComponent<AIRig>().AI;
@@ -234,8 +231,6 @@ namespace Tests {
             var entity = player.AddComponent<Entity>();
             entity.maxHealth = 100;
             entity.deffensiveTeams = new[] { EntityTeam.PLAYER };
-            entity.damageFilter = new DamageTypeFilter();
-            entity.events = new EntityEvents { damagedEvents = new EntityEvent(), killedEvents = new EntityEvent() };
             bool killed = false;
             entity.events.killedEvents.AddListener(info => killed = true);
             var mesh = new GameObject("Body").AddComponent<SkinnedMeshRenderer>();
@@ -248,7 +243,6 @@ namespace Tests {
             eat.cameraDistanceSpeedMultipler = 0.5f;
             eat.eatClip = new AudioClip("Gulp", 1);
             eat.clipGroup = AudioGroupName.OTHER;
-            eat.clipSettings = new AProps();
             eat.damageType = DamageType.GetDefaultType();
             player.SetActive(true);
             global.Player = player;
@@ -359,8 +353,6 @@ namespace Tests {
             entity.maxHealth = 100;
             entity.invincibilityAfterStruck = 0;
             entity.deffensiveTeams = new[] { EntityTeam.AI_ENEMY };
-            entity.damageFilter = new DamageTypeFilter();
-            entity.events = new EntityEvents { damagedEvents = new EntityEvent(), killedEvents = new EntityEvent() };
             var damage = new List<int>();
             entity.events.damagedEvents.AddListener(info => damage.Add(info.Damage));
             golem.AddComponent<AuthoritativeEntitySyncNetwork>();

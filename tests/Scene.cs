@@ -5,14 +5,12 @@ using Assets.Scripts.Behaviours.Application.Event;
 using Assets.Scripts.Behaviours.Camera;
 using Assets.Scripts.Behaviours.CharacterUtils.CharacterMagic;
 using Assets.Scripts.Behaviours.GameAudio;
-using Assets.Scripts.Behaviours.Interaction;
 using Assets.Scripts.Behaviours.Spells;
 using Assets.Scripts.Behaviours.Utilities;
 using Assets.Scripts.Other.Colors.ClosestColor;
 using Assets.Scripts.Other.Player;
 using Assets.Scripts.Other.Spells.Definition;
 using UnityEngine;
-using UnityEngine.Events;
 
 namespace Tests {
     // The scene setup the test files share.
@@ -113,11 +111,6 @@ namespace Tests {
             floor.transform.position = at;
             if (tag != null) floor.tag = tag;
             return floor;
-        }
-
-        // Trigger settings as the inspector leaves them.
-        public static TriggerSettings Settings() {
-            return new TriggerSettings { forcedEvent = new UnityEvent() };
         }
     }
 }
