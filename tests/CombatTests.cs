@@ -57,15 +57,6 @@ namespace Tests {
             return rec;
         }
 
-        // An entity as the inspector leaves it: serialized arrays empty, events present
-        static Entity MakeEntity(GameObject go, int health, params EntityTeam[] teams) {
-            var entity = go.AddComponent<Entity>();
-            entity.maxHealth = health;
-            entity.deffensiveTeams = teams;
-            entity.SetToMaxHealth();
-            return entity;
-        }
-
         static DamageType Type(string name, params DamageType[] subTypes) {
             var t = ScriptableObject.CreateInstance<DamageType>();
             t.name = name;
@@ -81,7 +72,7 @@ namespace Tests {
         public void HitBoxStrikesDamageMatchingTeamThenInvincibleHealCappedAndKill() {
             Scene.New();
             var enemy = new GameObject("Enemy");
-            var entity = MakeEntity(enemy, 10, EntityTeam.AI_ENEMY);
+            var entity = Scene.Entity(enemy, 10, EntityTeam.AI_ENEMY);
             var fire = Type("Fire");
             entity.damageFilter.selectedTypes = new[] { fire }; // ALLOW_ALL_BUT_SELECTED
             var hitBox = Child("HitBox", enemy);
@@ -124,7 +115,7 @@ namespace Tests {
         [Fact]
         public void DamageTypeFilterModesSubTypesAndInvincibleFlags() {
             Scene.New();
-            var entity = MakeEntity(new GameObject("Golem"), 100);
+            var entity = Scene.Entity(new GameObject("Golem"), 100);
             entity.invincibilityAfterStruck = 0f;
             var fire = Type("Fire");
             entity.damageFilter.mode = FilterMode.ONLY_ALLOW_SELECTED;
@@ -192,7 +183,7 @@ namespace Tests {
             go.transform.position = at;
             go.AddComponent<SphereCollider>().radius = .3f;
             go.AddComponent<EntityHitBox>();
-            var entity = MakeEntity(go, 100, team);
+            var entity = Scene.Entity(go, 100, team);
             entity.invincibilityAfterStruck = 0;
             entity.events.damagedEvents.AddListener(hits.Add);
             return entity;
@@ -251,7 +242,7 @@ namespace Tests {
             m.hero = new GameObject("Hero");
             m.hero.SetActive(false);
             m.pivot = Child("Shoulder", m.hero, Vector3.up).transform;
-            MakeEntity(m.hero, 10, EntityTeam.PLAYER);
+            Scene.Entity(m.hero, 10, EntityTeam.PLAYER);
             m.hero.AddComponent<WaterTester>();
             m.heroAnimator = m.hero.AddComponent<Animator>();
             var effects = m.hero.AddComponent<MeleeEffects>();
@@ -387,7 +378,7 @@ namespace Tests {
             hud.AddComponent<DeathGUI>().deathGameObject = deathScreen;
 
             var player = new GameObject("Player");
-            var entity = MakeEntity(player, 10, EntityTeam.PLAYER);
+            var entity = Scene.Entity(player, 10, EntityTeam.PLAYER);
             entity.invincibilityAfterStruck = 0;
             player.AddComponent<PlayerLoadedEventCaller>();
             var label = new GameObject("Health Label");
@@ -421,7 +412,7 @@ namespace Tests {
             Scene.New();
             Scene.Floor(new Vector3(0, -.5f, 0), new Vector3(50, 1, 50));
             var ragdoll = new GameObject("Ragdoll");
-            var entity = MakeEntity(ragdoll, 100, EntityTeam.AI_ENEMY);
+            var entity = Scene.Entity(ragdoll, 100, EntityTeam.AI_ENEMY);
             entity.invincibilityAfterStruck = 0;
             var torso = Child("Torso", ragdoll, new Vector3(0, .5f, 0));
             torso.AddComponent<SphereCollider>().radius = .5f;
@@ -468,7 +459,7 @@ namespace Tests {
 
             var crate = new GameObject("Crate");
             crate.transform.position = new Vector3(5, 0, 0);
-            var entity = MakeEntity(crate, 1, EntityTeam.ENVIRONMENT);
+            var entity = Scene.Entity(crate, 1, EntityTeam.ENVIRONMENT);
             var model = Child("Model", crate);
             model.AddComponent<BoxCollider>();
             var hitBox = model.AddComponent<EntityHitBox>();

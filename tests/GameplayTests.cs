@@ -22,9 +22,7 @@ namespace Tests {
         public void DamageActionLowersHealthShownByHealthBar() {
             Scene.New();
             var target = new GameObject("Target");
-            var entity = target.AddComponent<Entity>();
-            entity.maxHealth = 10;
-            entity.SetToMaxHealth();
+            Scene.Entity(target, 10);
             target.AddComponent<HealthBar>();
 
             var action = new GameObject("Damager").AddComponent<DamageAction>();

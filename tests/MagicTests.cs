@@ -60,11 +60,8 @@ namespace Tests {
             target.transform.position = new Vector3(0, 1, 10);
             target.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
             target.AddComponent<EntityHitBox>();
-            var entity = target.AddComponent<Entity>();
-            entity.maxHealth = 1000;
+            var entity = Scene.Entity(target, 1000, EntityTeam.AI_ENEMY);
             entity.invincibilityAfterStruck = 0;
-            entity.deffensiveTeams = new[] { EntityTeam.AI_ENEMY };
-            entity.SetToMaxHealth();
             var damage = new List<int>();
             entity.events.damagedEvents.AddListener(info => damage.Add(info.Damage));
             return damage;

@@ -234,11 +234,8 @@ namespace Tests {
             target.transform.position = new Vector3(10, 1, 0);
             target.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
             target.AddComponent<EntityHitBox>();
-            var entity = target.AddComponent<Entity>();
-            entity.maxHealth = 1000;
+            var entity = Scene.Entity(target, 1000, EntityTeam.PLAYER);
             entity.invincibilityAfterStruck = 0;
-            entity.deffensiveTeams = new[] { EntityTeam.PLAYER };
-            entity.SetToMaxHealth();
             int hits = 0;
             entity.events.damagedEvents.AddListener(info => hits++);
 

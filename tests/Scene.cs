@@ -3,6 +3,7 @@ using System.Linq;
 using Assets.Scripts.Behaviours.Application;
 using Assets.Scripts.Behaviours.Application.Event;
 using Assets.Scripts.Behaviours.Camera;
+using Assets.Scripts.Behaviours.Entities;
 using Assets.Scripts.Behaviours.CharacterUtils.CharacterMagic;
 using Assets.Scripts.Behaviours.GameAudio;
 using Assets.Scripts.Behaviours.Spells;
@@ -10,6 +11,7 @@ using Assets.Scripts.Behaviours.Utilities;
 using Assets.Scripts.Other.Colors.ClosestColor;
 using Assets.Scripts.Other.Player;
 using Assets.Scripts.Other.Spells.Definition;
+using Assets.Scripts.Serializable.TeamDamage;
 using UnityEngine;
 
 namespace Tests {
@@ -102,6 +104,15 @@ namespace Tests {
             defs.AddComponent<SpellDefinitions>().elementFiles =
                 names.Select(n => Resources.Load<ElementDefinition>("Magic/Elements/" + n)).ToArray();
             defs.SetActive(true);
+        }
+
+        // An entity at full health on the given teams (its other fields as the inspector leaves them).
+        public static Entity Entity(GameObject go, int health, params EntityTeam[] teams) {
+            var entity = go.AddComponent<Entity>();
+            entity.maxHealth = health;
+            entity.deffensiveTeams = teams;
+            entity.SetToMaxHealth();
+            return entity;
         }
 
         // A box to stand on.
