@@ -357,8 +357,7 @@ namespace Tests {
             Scene.New();
             Scene.FreshSave();
             PlayerSave.WriteCustom("checkpoint", 3);
-            Scene.MainCamera();
-            GlobalRequirements.Instance = new GameObject("Global").AddComponent<GlobalRequirements>();
+            Scene.Global(Scene.MainCamera(), null);
 
             var hud = new GameObject("HUD");
             var indicators = hud.AddComponent<ShowDamageIndicators>();

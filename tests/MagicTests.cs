@@ -24,12 +24,11 @@ namespace Tests {
     public class MagicTests {
         // The scene objects every spell needs: events, global parent, surrogates, audio, shaking camera.
         internal static void World(params string[] elementNames) {
-            Engine.Reset();
-            Scene.SaveFolder();
-            Scene.SpellServices(Scene.MainCamera(new Vector3(0, 1.5f, -3), shake: true, name: "Camera"), events: true);
+            Scene.New();
+            Scene.FreshSave();
+            Scene.SpellServices(Scene.MainCamera(new Vector3(0, 1.5f, -3), shake: true, name: "Camera"));
             RegisterPrefabs();
             Scene.Definitions(elementNames);
-            PlayerSave.RevertPlayData();
         }
 
         // Prefabs the element data names, built from the game's own components; Register makes them assets.

@@ -393,9 +393,8 @@ namespace Tests {
     
         // The game's elements, as SpellDefinitions holds them; plays go into a fresh save.
         private static void Elements(params string[] names) {
-            Scene.SaveFolder();
+            Scene.FreshSave();
             Scene.Definitions(names);
-            PlayerSave.RevertPlayData();
         }
 
         [Fact]

@@ -30,8 +30,8 @@ namespace Tests {
 
         // Events, spell services, the shot prefab, a floor and a target standing at (10, 1, 0)
         private static GameObject ArenaWithTarget() {
-            Engine.Reset();
-            Scene.SpellServices(Scene.Camera(shake: true), events: true);
+            Scene.New();
+            Scene.SpellServices(Scene.Camera(shake: true));
             Scene.RegisterProjectile();
             Scene.Floor(new Vector3(0, -.5f, 0), new Vector3(100, 1, 100));
             var target = new GameObject("Target");

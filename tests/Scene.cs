@@ -56,12 +56,11 @@ namespace Tests {
             return cam;
         }
 
-        // The application object spells need (global parent, surrogates, spell audio, GlobalRequirements on cam),
-        // with the event system on it if asked; built inactive, activated unless told not to (to set more before Awake).
-        public static GlobalRequirements SpellServices(GameObject cam, bool events = false, bool activate = true) {
+        // The application object spells need (global parent, surrogates, spell audio, GlobalRequirements on cam);
+        // built inactive, activated unless told not to (to set more before Awake).
+        public static GlobalRequirements SpellServices(GameObject cam, bool activate = true) {
             var app = new GameObject("App");
             app.SetActive(false);
-            if (events) app.AddComponent<EventManager>();
             app.AddComponent<GlobalParent>();
             app.AddComponent<Surrogator>();
             app.AddComponent<AudioClipManager>().groups = new[] { new ClipGroup { name = AudioGroupName.SPELLS, maxClips = 50 } };
