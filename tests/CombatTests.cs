@@ -11,7 +11,6 @@ using Assets.Scripts.Behaviours.CharacterUtils.Transformation;
 using Assets.Scripts.Behaviours.Entities;
 using Assets.Scripts.Behaviours.GameAudio;
 using Assets.Scripts.Behaviours.CharacterUtils.UI;
-using Assets.Scripts.Behaviours.PauseGUI;
 using Assets.Scripts.Behaviours.Player;
 using Assets.Scripts.Behaviours.Player.Death;
 using Assets.Scripts.Behaviours.Environment;
@@ -403,7 +402,6 @@ namespace Tests {
             Assert.True(deathScreen.activeSelf);
             Assert.True(Time.timeScale < 1e-6f);
             Assert.False(PlayerSave.HasCustom("checkpoint"));
-            Pause.ResumeGame();
         }
     
         [Fact]

@@ -51,13 +51,11 @@ namespace Tests {
             public void UpdateLog(Line line) { Seen.Add(line.GetMessage()); }
         }
 
-        // The scene's application object: event bus, global parent, audio manager with GUI and effect groups.
+        // A fresh scene (event bus) and its application object: global parent, audio manager with GUI and effect groups.
         private static GlobalRequirements App() {
-            Engine.Reset();
-            if (Pause.IsPaused) Pause.ResumeGame();
+            Scene.New();
             var app = new GameObject("App");
             app.SetActive(false);
-            app.AddComponent<EventManager>();
             app.AddComponent<GlobalParent>();
             app.AddComponent<AudioClipManager>().groups = new[] {
                 new ClipGroup { name = AudioGroupName.GUI, maxClips = 2 },

@@ -6,6 +6,7 @@ using Assets.Scripts.Behaviours.Camera;
 using Assets.Scripts.Behaviours.Entities;
 using Assets.Scripts.Behaviours.CharacterUtils.CharacterMagic;
 using Assets.Scripts.Behaviours.GameAudio;
+using Assets.Scripts.Behaviours.PauseGUI;
 using Assets.Scripts.Behaviours.Spells;
 using Assets.Scripts.Behaviours.Utilities;
 using Assets.Scripts.Other.Colors.ClosestColor;
@@ -21,8 +22,9 @@ namespace Tests {
         public static readonly System.Type ProjectileController =
             typeof(Magic).Assembly.GetType("Assets.Scripts.Behaviours.Spells.SpellControllers.ProjectileController");
 
-        // A fresh scene holding only the event system.
+        // A fresh scene holding only the event system; a game the last test left paused is resumed first.
         public static void New() {
+            if (Pause.IsPaused) Pause.ResumeGame();
             UnityEngine.Engine.Reset();
             new GameObject("Events").AddComponent<EventManager>();
         }
