@@ -45,13 +45,6 @@ namespace Tests {
             return fill.transform;
         }
 
-        static ActionProperties Action(string id, Motion motion = null) {
-            return new ActionProperties {
-                uniqueID = id, mecanimName = id, motion = motion, startEffects = new EffectSelector[0],
-                endEffects = new EffectSelector[0], transitionBreakPoints = new BreakPoint[0]
-            };
-        }
-
         static AnimationCurve Pulse(float value, float until) {
             return new AnimationCurve(new Keyframe(0, value), new Keyframe(until, value), new Keyframe(until + .01f, 0));
         }
@@ -76,8 +69,8 @@ namespace Tests {
             player.AddComponent<JumpUserInput>();
             var jumps = player.GetComponent<Jumps>();
             var motion = AddMotion(player, 12f, 0f, .3f);
-            jumps.highJump = Action("HighJump", motion);
-            jumps.dodge = Action("Dodge", motion);
+            jumps.highJump = Scene.Action("HighJump", motion);
+            jumps.dodge = Scene.Action("Dodge", motion);
             jumps.staminaUseage = 40;
             jumps.setMidairTime = .2f;
             player.GetComponent<MidairTester>().timeToBeConsideredMidair = .1f;
@@ -198,10 +191,10 @@ namespace Tests {
             actor.AddComponent<AudioPitchRandomizer>();
             var dust = new GameObject("Dust").AddComponent<ParticleSystem>();
             dust.playOnAwake = false;
-            var swing = Action("Swing", AddMotion(actor, 0f, 3f, .4f));
+            var swing = Scene.Action("Swing", AddMotion(actor, 0f, 3f, .4f));
             swing.startEffects = new[] { new EffectSelector { select = ActionExecutorEffects.PARTICLES, particleEffect = new ParticleEffect { particles = dust, delay = .1f } } };
             swing.transitionBreakPoints = new[] { new BreakPoint { window = new MinMaxSlider(.5f, 1f, 0f, 1f), transitions = new[] { "Kick" } } };
-            var kick = Action("Kick");
+            var kick = Scene.Action("Kick");
             var context = new object();
             var own = new EventLog(actor);
             var theirs = new EventLog(context);
@@ -240,10 +233,10 @@ namespace Tests {
             Scene.New();
             Animator animator;
             var executor = Actor(out animator);
-            var hold = Action("Hold");
-            var combo = Action("Combo");
+            var hold = Scene.Action("Hold");
+            var combo = Scene.Action("Combo");
             combo.mustStartThroughBreakPoint = true;
-            var late = Action("Late");
+            var late = Scene.Action("Late");
             var context = new object();
             var log = new EventLog(context);
             Engine.Step();

@@ -162,18 +162,10 @@ namespace Tests {
             }
         }
 
-        static ActionProperties Action(string mecanimName) {
-            return new ActionProperties {
-                uniqueID = mecanimName, mecanimName = mecanimName, transitionBreakPoints = new BreakPoint[0],
-                startEffects = new Assets.Scripts.Other.CharacterUtils.ActionExecutorOther.EffectSelector[0],
-                endEffects = new Assets.Scripts.Other.CharacterUtils.ActionExecutorOther.EffectSelector[0]
-            };
-        }
-
         static MeleeAttackProperties Attack(string name) {
             return new MeleeAttackProperties {
                 timeToContinueCombo = 2, enqueuedActionTimeout = 1, infiniteWeaponFollow = true, cameraImpulseMultiplier = 1,
-                slashScale = new Vector3(2, 2, 2), character = Action(name), weapon = Action(name + "Weapon")
+                slashScale = new Vector3(2, 2, 2), character = Scene.Action(name), weapon = Scene.Action(name + "Weapon")
             };
         }
 

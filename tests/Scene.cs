@@ -9,9 +9,11 @@ using Assets.Scripts.Behaviours.GameAudio;
 using Assets.Scripts.Behaviours.PauseGUI;
 using Assets.Scripts.Behaviours.Spells;
 using Assets.Scripts.Behaviours.Utilities;
+using Assets.Scripts.Other.CharacterUtils.ActionExecutorOther;
 using Assets.Scripts.Other.Colors.ClosestColor;
 using Assets.Scripts.Other.Player;
 using Assets.Scripts.Other.Spells.Definition;
+using Assets.Scripts.Serializable.CharacterUtils;
 using Assets.Scripts.Serializable.TeamDamage;
 using UnityEngine;
 
@@ -114,6 +116,14 @@ namespace Tests {
             entity.deffensiveTeams = teams;
             entity.SetToMaxHealth();
             return entity;
+        }
+
+        // An action named id (unique ID and mecanim name), without effects or break points.
+        public static ActionProperties Action(string id, Assets.Scripts.Behaviours.CharacterUtils.Transformation.Motion motion = null) {
+            return new ActionProperties {
+                uniqueID = id, mecanimName = id, motion = motion, startEffects = new EffectSelector[0],
+                endEffects = new EffectSelector[0], transitionBreakPoints = new BreakPoint[0]
+            };
         }
 
         // A box to stand on.
