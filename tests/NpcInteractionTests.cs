@@ -40,7 +40,7 @@ namespace Tests {
             return target;
         }
 
-        private static AISpellProperties Spell(AITypeName type, SpellAI ai, params Transition[] transitions) {
+        internal static AISpellProperties Spell(AITypeName type, SpellAI ai, params Transition[] transitions) {
             var p = new AISpellProperties { AITypeName = type, transitions = transitions };
             if (ai is DoNothing) p.doNothing = (DoNothing)ai;
             else p.elementNames = new[] { Resources.Load<ElementDefinition>("Magic/Elements/Projectile") };

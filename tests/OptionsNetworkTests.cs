@@ -245,12 +245,7 @@ namespace Tests {
             npc.AddComponent<PhysicalEffects>();
             npc.AddComponent<Magic>().offensiveFilter = new EntityFilter { teams = new[] { EntityTeam.PLAYER } };
             npc.AddComponent<SpellControlAI>().spells = new[] {
-                new AISpellProperties {
-                    AITypeName = AITypeName.DIRECT_AIM,
-                    DirectAim = new DirectAim { continuousTimeSource = ContinuousTimeSource.SET_VALUE, setTimeValue = 0.1f },
-                    transitions = new Transition[0],
-                    elementNames = new[] { Resources.Load<ElementDefinition>("Magic/Elements/Projectile") }
-                }
+                NpcInteractionTests.Spell(AITypeName.DIRECT_AIM, new DirectAim { continuousTimeSource = ContinuousTimeSource.SET_VALUE, setTimeValue = 0.1f })
             };
             npc.SetActive(true);
             Engine.Step();
