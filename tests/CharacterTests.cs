@@ -28,7 +28,6 @@ using Assets.Scripts.Serializable.CharacterUtils;
 using Assets.Scripts.Serializable.CharacterUtils.MotionTypes;
 using Assets.Scripts.Serializable.Properties;
 using UnityEngine;
-using UnityEngine.Events;
 using Xunit;
 using Motion = Assets.Scripts.Behaviours.CharacterUtils.Transformation.Motion;
 
@@ -44,13 +43,6 @@ namespace Tests {
             var fill = new GameObject("Stamina", typeof(RectTransform));
             fill.transform.parent = bar.transform;
             return fill.transform;
-        }
-
-        static ActionProperties Action(string id, Motion motion = null) {
-            return new ActionProperties {
-                uniqueID = id, mecanimName = id, motion = motion, startEffects = new EffectSelector[0],
-                endEffects = new EffectSelector[0], transitionBreakPoints = new BreakPoint[0]
-            };
         }
 
         static AnimationCurve Pulse(float value, float until) {
@@ -77,8 +69,8 @@ namespace Tests {
             player.AddComponent<JumpUserInput>();
             var jumps = player.GetComponent<Jumps>();
             var motion = AddMotion(player, 12f, 0f, .3f);
-            jumps.highJump = Action("HighJump", motion);
-            jumps.dodge = Action("Dodge", motion);
+            jumps.highJump = Scene.Action("HighJump", motion);
+            jumps.dodge = Scene.Action("Dodge", motion);
             jumps.staminaUseage = 40;
             jumps.setMidairTime = .2f;
             player.GetComponent<MidairTester>().timeToBeConsideredMidair = .1f;
@@ -199,10 +191,10 @@ namespace Tests {
             actor.AddComponent<AudioPitchRandomizer>();
             var dust = new GameObject("Dust").AddComponent<ParticleSystem>();
             dust.playOnAwake = false;
-            var swing = Action("Swing", AddMotion(actor, 0f, 3f, .4f));
+            var swing = Scene.Action("Swing", AddMotion(actor, 0f, 3f, .4f));
             swing.startEffects = new[] { new EffectSelector { select = ActionExecutorEffects.PARTICLES, particleEffect = new ParticleEffect { particles = dust, delay = .1f } } };
             swing.transitionBreakPoints = new[] { new BreakPoint { window = new MinMaxSlider(.5f, 1f, 0f, 1f), transitions = new[] { "Kick" } } };
-            var kick = Action("Kick");
+            var kick = Scene.Action("Kick");
             var context = new object();
             var own = new EventLog(actor);
             var theirs = new EventLog(context);
@@ -241,10 +233,10 @@ namespace Tests {
             Scene.New();
             Animator animator;
             var executor = Actor(out animator);
-            var hold = Action("Hold");
-            var combo = Action("Combo");
+            var hold = Scene.Action("Hold");
+            var combo = Scene.Action("Combo");
             combo.mustStartThroughBreakPoint = true;
-            var late = Action("Late");
+            var late = Scene.Action("Late");
             var context = new object();
             var log = new EventLog(context);
             Engine.Step();
@@ -424,7 +416,6 @@ namespace Tests {
             var steps = walker.AddComponent<RandomAudioClipPlayer>();
             steps.playNextClip = PlayMode.AFTER_X_SECONDS;
             steps.group = AudioGroupName.CHARACTER_STEPS;
-            steps.settings = new AProps();
             var step = new AudioClip("step", .05f);
             steps.clips = new[] { step };
             var adjust = walker.AddComponent<AdjustAudioToMovement>();
@@ -515,7 +506,6 @@ namespace Tests {
             outfit.characterColours = new[] { new MaterialColorOverride { material = 1, key = "_Color", colour = red } };
             var pickup = new GameObject("Tie Pickup").AddComponent<ApplyClothing>();
             pickup.prefab = tie;
-            pickup.eventSettings = new TriggerSettings { forcedEvent = new UnityEvent() };
             pickup.materialOverride = new Material(Shader.Find("Diffuse"));
             Engine.Step();
             var hat = pony.transform.Find("Skeleton/HAT Bone");

@@ -11,7 +11,6 @@ using Assets.Scripts.Behaviours.CharacterUtils.Transformation;
 using Assets.Scripts.Behaviours.Entities;
 using Assets.Scripts.Behaviours.GameAudio;
 using Assets.Scripts.Behaviours.CharacterUtils.UI;
-using Assets.Scripts.Behaviours.PauseGUI;
 using Assets.Scripts.Behaviours.Player;
 using Assets.Scripts.Behaviours.Player.Death;
 using Assets.Scripts.Behaviours.Environment;
@@ -57,17 +56,6 @@ namespace Tests {
             return rec;
         }
 
-        // An entity as the inspector leaves it: serialized arrays empty, events present
-        static Entity MakeEntity(GameObject go, int health, params EntityTeam[] teams) {
-            var entity = go.AddComponent<Entity>();
-            entity.maxHealth = health;
-            entity.deffensiveTeams = teams;
-            entity.damageFilter = new DamageTypeFilter { selectedTypes = new DamageType[0] };
-            entity.events = new EntityEvents { damagedEvents = new EntityEvent(), killedEvents = new EntityEvent() };
-            entity.SetToMaxHealth();
-            return entity;
-        }
-
         static DamageType Type(string name, params DamageType[] subTypes) {
             var t = ScriptableObject.CreateInstance<DamageType>();
             t.name = name;
@@ -83,7 +71,7 @@ namespace Tests {
         public void HitBoxStrikesDamageMatchingTeamThenInvincibleHealCappedAndKill() {
             Scene.New();
             var enemy = new GameObject("Enemy");
-            var entity = MakeEntity(enemy, 10, EntityTeam.AI_ENEMY);
+            var entity = Scene.Entity(enemy, 10, EntityTeam.AI_ENEMY);
             var fire = Type("Fire");
             entity.damageFilter.selectedTypes = new[] { fire }; // ALLOW_ALL_BUT_SELECTED
             var hitBox = Child("HitBox", enemy);
@@ -126,7 +114,7 @@ namespace Tests {
         [Fact]
         public void DamageTypeFilterModesSubTypesAndInvincibleFlags() {
             Scene.New();
-            var entity = MakeEntity(new GameObject("Golem"), 100);
+            var entity = Scene.Entity(new GameObject("Golem"), 100);
             entity.invincibilityAfterStruck = 0f;
             var fire = Type("Fire");
             entity.damageFilter.mode = FilterMode.ONLY_ALLOW_SELECTED;
@@ -174,18 +162,10 @@ namespace Tests {
             }
         }
 
-        static ActionProperties Action(string mecanimName) {
-            return new ActionProperties {
-                uniqueID = mecanimName, mecanimName = mecanimName, transitionBreakPoints = new BreakPoint[0],
-                startEffects = new Assets.Scripts.Other.CharacterUtils.ActionExecutorOther.EffectSelector[0],
-                endEffects = new Assets.Scripts.Other.CharacterUtils.ActionExecutorOther.EffectSelector[0]
-            };
-        }
-
         static MeleeAttackProperties Attack(string name) {
             return new MeleeAttackProperties {
                 timeToContinueCombo = 2, enqueuedActionTimeout = 1, infiniteWeaponFollow = true, cameraImpulseMultiplier = 1,
-                slashScale = new Vector3(2, 2, 2), character = Action(name), weapon = Action(name + "Weapon")
+                slashScale = new Vector3(2, 2, 2), character = Scene.Action(name), weapon = Scene.Action(name + "Weapon")
             };
         }
 
@@ -194,7 +174,7 @@ namespace Tests {
             go.transform.position = at;
             go.AddComponent<SphereCollider>().radius = .3f;
             go.AddComponent<EntityHitBox>();
-            var entity = MakeEntity(go, 100, team);
+            var entity = Scene.Entity(go, 100, team);
             entity.invincibilityAfterStruck = 0;
             entity.events.damagedEvents.AddListener(hits.Add);
             return entity;
@@ -239,7 +219,6 @@ namespace Tests {
             var audio = sword.AddComponent<RandomAudioClipPlayer>();
             audio.enable = true;
             audio.group = AudioGroupName.CHARACTER_ACTIONS;
-            audio.settings = new AProps();
             audio.clips = new[] { m.clip = new AudioClip("Clang", 1f) };
             sword.AddComponent<MeleeAudio>();
             var sparks = new GameObject("Sparks");
@@ -254,7 +233,7 @@ namespace Tests {
             m.hero = new GameObject("Hero");
             m.hero.SetActive(false);
             m.pivot = Child("Shoulder", m.hero, Vector3.up).transform;
-            MakeEntity(m.hero, 10, EntityTeam.PLAYER);
+            Scene.Entity(m.hero, 10, EntityTeam.PLAYER);
             m.hero.AddComponent<WaterTester>();
             m.heroAnimator = m.hero.AddComponent<Animator>();
             var effects = m.hero.AddComponent<MeleeEffects>();
@@ -369,8 +348,7 @@ namespace Tests {
             Scene.New();
             Scene.FreshSave();
             PlayerSave.WriteCustom("checkpoint", 3);
-            Scene.MainCamera();
-            GlobalRequirements.Instance = new GameObject("Global").AddComponent<GlobalRequirements>();
+            Scene.Global(Scene.MainCamera(), null);
 
             var hud = new GameObject("HUD");
             var indicators = hud.AddComponent<ShowDamageIndicators>();
@@ -390,7 +368,7 @@ namespace Tests {
             hud.AddComponent<DeathGUI>().deathGameObject = deathScreen;
 
             var player = new GameObject("Player");
-            var entity = MakeEntity(player, 10, EntityTeam.PLAYER);
+            var entity = Scene.Entity(player, 10, EntityTeam.PLAYER);
             entity.invincibilityAfterStruck = 0;
             player.AddComponent<PlayerLoadedEventCaller>();
             var label = new GameObject("Health Label");
@@ -416,7 +394,6 @@ namespace Tests {
             Assert.True(deathScreen.activeSelf);
             Assert.True(Time.timeScale < 1e-6f);
             Assert.False(PlayerSave.HasCustom("checkpoint"));
-            Pause.ResumeGame();
         }
     
         [Fact]
@@ -424,7 +401,7 @@ namespace Tests {
             Scene.New();
             Scene.Floor(new Vector3(0, -.5f, 0), new Vector3(50, 1, 50));
             var ragdoll = new GameObject("Ragdoll");
-            var entity = MakeEntity(ragdoll, 100, EntityTeam.AI_ENEMY);
+            var entity = Scene.Entity(ragdoll, 100, EntityTeam.AI_ENEMY);
             entity.invincibilityAfterStruck = 0;
             var torso = Child("Torso", ragdoll, new Vector3(0, .5f, 0));
             torso.AddComponent<SphereCollider>().radius = .5f;
@@ -471,7 +448,7 @@ namespace Tests {
 
             var crate = new GameObject("Crate");
             crate.transform.position = new Vector3(5, 0, 0);
-            var entity = MakeEntity(crate, 1, EntityTeam.ENVIRONMENT);
+            var entity = Scene.Entity(crate, 1, EntityTeam.ENVIRONMENT);
             var model = Child("Model", crate);
             model.AddComponent<BoxCollider>();
             var hitBox = model.AddComponent<EntityHitBox>();

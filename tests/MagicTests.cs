@@ -24,12 +24,11 @@ namespace Tests {
     public class MagicTests {
         // The scene objects every spell needs: events, global parent, surrogates, audio, shaking camera.
         internal static void World(params string[] elementNames) {
-            Engine.Reset();
-            Scene.SaveFolder();
-            Scene.SpellServices(Scene.MainCamera(new Vector3(0, 1.5f, -3), shake: true, name: "Camera"), events: true);
+            Scene.New();
+            Scene.FreshSave();
+            Scene.SpellServices(Scene.MainCamera(new Vector3(0, 1.5f, -3), shake: true, name: "Camera"));
             RegisterPrefabs();
             Scene.Definitions(elementNames);
-            PlayerSave.RevertPlayData();
         }
 
         // Prefabs the element data names, built from the game's own components; Register makes them assets.
@@ -60,13 +59,8 @@ namespace Tests {
             target.transform.position = new Vector3(0, 1, 10);
             target.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
             target.AddComponent<EntityHitBox>();
-            var entity = target.AddComponent<Entity>();
-            entity.maxHealth = 1000;
+            var entity = Scene.Entity(target, 1000, EntityTeam.AI_ENEMY);
             entity.invincibilityAfterStruck = 0;
-            entity.deffensiveTeams = new[] { EntityTeam.AI_ENEMY };
-            entity.damageFilter = new DamageTypeFilter { selectedTypes = new DamageType[0] };
-            entity.events = new EntityEvents { damagedEvents = new EntityEvent(), killedEvents = new EntityEvent() };
-            entity.SetToMaxHealth();
             var damage = new List<int>();
             entity.events.damagedEvents.AddListener(info => damage.Add(info.Damage));
             return damage;

@@ -27,7 +27,6 @@ using Assets.Scripts.Other.Spells;
 using Assets.Scripts.Other.UI;
 using Assets.Scripts.Serializable.PauseGUI;
 using UnityEngine;
-using UnityEngine.Events;
 using Xunit;
 using Button = Assets.Scripts.Behaviours.UI.Framework.Button;
 using Image = Assets.Scripts.Behaviours.UI.Framework.Image;
@@ -52,13 +51,11 @@ namespace Tests {
             public void UpdateLog(Line line) { Seen.Add(line.GetMessage()); }
         }
 
-        // The scene's application object: event bus, global parent, audio manager with GUI and effect groups.
+        // A fresh scene (event bus) and its application object: global parent, audio manager with GUI and effect groups.
         private static GlobalRequirements App() {
-            Engine.Reset();
-            if (Pause.IsPaused) Pause.ResumeGame();
+            Scene.New();
             var app = new GameObject("App");
             app.SetActive(false);
-            app.AddComponent<EventManager>();
             app.AddComponent<GlobalParent>();
             app.AddComponent<AudioClipManager>().groups = new[] {
                 new ClipGroup { name = AudioGroupName.GUI, maxClips = 2 },
@@ -394,9 +391,8 @@ namespace Tests {
     
         // The game's elements, as SpellDefinitions holds them; plays go into a fresh save.
         private static void Elements(params string[] names) {
-            Scene.SaveFolder();
+            Scene.FreshSave();
             Scene.Definitions(names);
-            PlayerSave.RevertPlayData();
         }
 
         [Fact]
@@ -471,8 +467,6 @@ namespace Tests {
             goober.onEnableCooldown = 1;
             var add = orb.AddComponent<AddExperience>();
             add.amount = 60;
-            add.eventSettings = new TriggerSettings { forcedEvent = new UnityEvent() };
-            goober.onAcquire = new GooberAcquireEvent();
             goober.onAcquire.AddListener(add.Trigger);
             Engine.Step();
             Assert.Equal("Flamethrower", global.nextElementPreview.sprite.name);
@@ -589,7 +583,6 @@ namespace Tests {
             player.autoPauseEveryXPlays = 3;
             player.autoPauseTime = 2;
             player.minClipsBetweenRepeats = 2;
-            player.settings = new AProps();
             player.group = AudioGroupName.SPELLS;
             player.clips = new[] { "a", "b", "c" }.Select(n => new AudioClip(n, 10)).ToArray();
 

@@ -30,8 +30,8 @@ namespace Tests {
 
         // Events, spell services, the shot prefab, a floor and a target standing at (10, 1, 0)
         private static GameObject ArenaWithTarget() {
-            Engine.Reset();
-            Scene.SpellServices(Scene.Camera(shake: true), events: true);
+            Scene.New();
+            Scene.SpellServices(Scene.Camera(shake: true));
             Scene.RegisterProjectile();
             Scene.Floor(new Vector3(0, -.5f, 0), new Vector3(100, 1, 100));
             var target = new GameObject("Target");
@@ -40,7 +40,7 @@ namespace Tests {
             return target;
         }
 
-        private static AISpellProperties Spell(AITypeName type, SpellAI ai, params Transition[] transitions) {
+        internal static AISpellProperties Spell(AITypeName type, SpellAI ai, params Transition[] transitions) {
             var p = new AISpellProperties { AITypeName = type, transitions = transitions };
             if (ai is DoNothing) p.doNothing = (DoNothing)ai;
             else p.elementNames = new[] { Resources.Load<ElementDefinition>("Magic/Elements/Projectile") };
@@ -170,10 +170,6 @@ namespace Tests {
             go.GetComponent<SphereCollider>().isTrigger = true;
             var useable = go.GetComponent<UseableObject>() ?? go.AddComponent<UseableObject>();
             useable.useageType = type;
-            useable.events = new UseableEvents {
-                onSelect = new UseableObjectTriggerEvent(), onUse = new UseableObjectTriggerEvent(),
-                onUseCompleted = new UseableObjectTriggerEvent(), onDeSelect = new UseableObjectTriggerEvent()
-            };
             useable.events.onSelect.AddListener(g => log.Add("select"));
             useable.events.onUse.AddListener(g => log.Add("use"));
             useable.events.onUseCompleted.AddListener(g => log.Add("completed"));

@@ -199,7 +199,7 @@ namespace Tests {
             tno.uid = uid;
             tno.ownerID = ownerID;
             player.AddComponent<MagicCastUserInputNetwork>();
-            player.AddComponent<DisableScriptsOnPause>().scripts = new MonoBehaviour[0];
+            player.AddComponent<DisableScriptsOnPause>();
             player.AddComponent<PlayerLoadedEventCaller>();
             player.SetActive(true);
             return player;
@@ -234,13 +234,8 @@ namespace Tests {
             target.transform.position = new Vector3(10, 1, 0);
             target.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
             target.AddComponent<EntityHitBox>();
-            var entity = target.AddComponent<Entity>();
-            entity.maxHealth = 1000;
+            var entity = Scene.Entity(target, 1000, EntityTeam.PLAYER);
             entity.invincibilityAfterStruck = 0;
-            entity.deffensiveTeams = new[] { EntityTeam.PLAYER };
-            entity.damageFilter = new DamageTypeFilter { selectedTypes = new DamageType[0] };
-            entity.events = new EntityEvents { damagedEvents = new EntityEvent(), killedEvents = new EntityEvent() };
-            entity.SetToMaxHealth();
             int hits = 0;
             entity.events.damagedEvents.AddListener(info => hits++);
 
@@ -250,12 +245,7 @@ namespace Tests {
             npc.AddComponent<PhysicalEffects>();
             npc.AddComponent<Magic>().offensiveFilter = new EntityFilter { teams = new[] { EntityTeam.PLAYER } };
             npc.AddComponent<SpellControlAI>().spells = new[] {
-                new AISpellProperties {
-                    AITypeName = AITypeName.DIRECT_AIM,
-                    DirectAim = new DirectAim { continuousTimeSource = ContinuousTimeSource.SET_VALUE, setTimeValue = 0.1f },
-                    transitions = new Transition[0],
-                    elementNames = new[] { Resources.Load<ElementDefinition>("Magic/Elements/Projectile") }
-                }
+                NpcInteractionTests.Spell(AITypeName.DIRECT_AIM, new DirectAim { continuousTimeSource = ContinuousTimeSource.SET_VALUE, setTimeValue = 0.1f })
             };
             npc.SetActive(true);
             Engine.Step();

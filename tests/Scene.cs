@@ -3,16 +3,19 @@ using System.Linq;
 using Assets.Scripts.Behaviours.Application;
 using Assets.Scripts.Behaviours.Application.Event;
 using Assets.Scripts.Behaviours.Camera;
+using Assets.Scripts.Behaviours.Entities;
 using Assets.Scripts.Behaviours.CharacterUtils.CharacterMagic;
 using Assets.Scripts.Behaviours.GameAudio;
-using Assets.Scripts.Behaviours.Interaction;
+using Assets.Scripts.Behaviours.PauseGUI;
 using Assets.Scripts.Behaviours.Spells;
 using Assets.Scripts.Behaviours.Utilities;
+using Assets.Scripts.Other.CharacterUtils.ActionExecutorOther;
 using Assets.Scripts.Other.Colors.ClosestColor;
 using Assets.Scripts.Other.Player;
 using Assets.Scripts.Other.Spells.Definition;
+using Assets.Scripts.Serializable.CharacterUtils;
+using Assets.Scripts.Serializable.TeamDamage;
 using UnityEngine;
-using UnityEngine.Events;
 
 namespace Tests {
     // The scene setup the test files share.
@@ -21,8 +24,9 @@ namespace Tests {
         public static readonly System.Type ProjectileController =
             typeof(Magic).Assembly.GetType("Assets.Scripts.Behaviours.Spells.SpellControllers.ProjectileController");
 
-        // A fresh scene holding only the event system.
+        // A fresh scene holding only the event system; a game the last test left paused is resumed first.
         public static void New() {
+            if (Pause.IsPaused) Pause.ResumeGame();
             UnityEngine.Engine.Reset();
             new GameObject("Events").AddComponent<EventManager>();
         }
@@ -56,12 +60,11 @@ namespace Tests {
             return cam;
         }
 
-        // The application object spells need (global parent, surrogates, spell audio, GlobalRequirements on cam),
-        // with the event system on it if asked; built inactive, activated unless told not to (to set more before Awake).
-        public static GlobalRequirements SpellServices(GameObject cam, bool events = false, bool activate = true) {
+        // The application object spells need (global parent, surrogates, spell audio, GlobalRequirements on cam);
+        // built inactive, activated unless told not to (to set more before Awake).
+        public static GlobalRequirements SpellServices(GameObject cam, bool activate = true) {
             var app = new GameObject("App");
             app.SetActive(false);
-            if (events) app.AddComponent<EventManager>();
             app.AddComponent<GlobalParent>();
             app.AddComponent<Surrogator>();
             app.AddComponent<AudioClipManager>().groups = new[] { new ClipGroup { name = AudioGroupName.SPELLS, maxClips = 50 } };
@@ -106,6 +109,23 @@ namespace Tests {
             defs.SetActive(true);
         }
 
+        // An entity at full health on the given teams (its other fields as the inspector leaves them).
+        public static Entity Entity(GameObject go, int health, params EntityTeam[] teams) {
+            var entity = go.AddComponent<Entity>();
+            entity.maxHealth = health;
+            entity.deffensiveTeams = teams;
+            entity.SetToMaxHealth();
+            return entity;
+        }
+
+        // An action named id (unique ID and mecanim name), without effects or break points.
+        public static ActionProperties Action(string id, Assets.Scripts.Behaviours.CharacterUtils.Transformation.Motion motion = null) {
+            return new ActionProperties {
+                uniqueID = id, mecanimName = id, motion = motion, startEffects = new EffectSelector[0],
+                endEffects = new EffectSelector[0], transitionBreakPoints = new BreakPoint[0]
+            };
+        }
+
         // A box to stand on.
         public static GameObject Floor(Vector3 at, Vector3 size, string tag = null, string name = "Floor") {
             var floor = new GameObject(name);
@@ -113,11 +133,6 @@ namespace Tests {
             floor.transform.position = at;
             if (tag != null) floor.tag = tag;
             return floor;
-        }
-
-        // Trigger settings as the inspector leaves them.
-        public static TriggerSettings Settings() {
-            return new TriggerSettings { forcedEvent = new UnityEvent() };
         }
     }
 }
