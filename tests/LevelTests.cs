@@ -501,9 +501,11 @@ namespace Tests {
             var slider = river.AddComponent<TextureSlider>();
             slider.scaleTiling = new Vector2(1, 0.5f);
             slider.offsetSpeed = new Vector2(0.5f, 0);
+            slider.propertyName = "_FoamTex";
             Eng.Run(1f);
-            Assert.Equal(new Vector2(4, 1), water.material.mainTextureScale);
-            Assert.Equal(0.5f, water.material.mainTextureOffset.x, 1);
+            Assert.Equal(new Vector2(4, 1), water.material.GetTextureScale("_FoamTex"));
+            Assert.Equal(Vector2.one, water.material.mainTextureScale);
+            Assert.Equal(0.5f, water.material.GetTextureOffset("_FoamTex").x, 1);
 
             var torch = new GameObject("Torch");
             var light = torch.AddComponent<Light>();

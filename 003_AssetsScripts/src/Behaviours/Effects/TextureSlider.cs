@@ -26,7 +26,7 @@ namespace Assets.Scripts.Behaviours.Effects {
 
             Vector2 newTiling = transform.lossyScale.MultiplyValues(scaleTiling);
             var diff = previousTiling - newTiling;
-            textureRenderer.material.mainTextureScale = newTiling;
+            textureRenderer.material.SetTextureScale(propertyName, newTiling);
             previousTiling = newTiling;
 
             diff *= 0.5f;
