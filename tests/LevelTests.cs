@@ -531,6 +531,11 @@ namespace Tests {
             Eng.Step();
             Assert.True(torch.activeSelf);
             Assert.True(light.intensity >= controller.min);
+
+            var lamp = new GameObject("Street Lamp").AddComponent<LightController>();
+            lamp.SwitchOn();
+            Eng.Run(2.5f);
+            Assert.Equal(1f, lamp.GetComponent<Light>().intensity); // steady, not flickering
         }
 
         [Fact]

@@ -54,7 +54,7 @@ namespace Assets.Scripts.Behaviours.Effects {
 
         private void Update() {
 
-            float clampedTargetPerlin = 0;
+            float clampedTargetPerlin = 1;
             var targetPerlin = 1f;
             if (shouldFlicker) {
                 targetPerlin = Mathf.PerlinNoise(0, perlinOffset) * multiplier;
