@@ -405,7 +405,11 @@ namespace Tests {
 
             Eng.Run(1f);
             Assert.Equal(Color.white, renderer.sharedMaterial.color);
-            Assert.True(Quaternion.Angle(shake.transform.rotation, Quaternion.identity) < 5);
+            Assert.Equal(0f, Quaternion.Angle(shake.transform.rotation, Quaternion.identity));
+            shake.Trigger(strike); Eng.Run(2f);
+            Assert.Equal(0f, Quaternion.Angle(shake.transform.rotation, Quaternion.identity));
+            shake.Trigger(strike); Eng.Step(); shake.Trigger(strike); Eng.Run(2f); // struck again while shaking
+            Assert.Equal(0f, Quaternion.Angle(shake.transform.rotation, Quaternion.identity));
         }
 
         [Fact]

@@ -24,7 +24,10 @@ namespace Assets.Scripts.Behaviours.Interaction.Actions
             transform.rotation = Quaternion.Lerp(transform.rotation, originalRotation, recoveryLerpSpeed * Time.deltaTime);
 
             if (Quaternion.Angle(transform.rotation, originalRotation) < recoveryCompleteAngle)
+            {
+                transform.rotation = originalRotation;
                 shaking = false;
+            }
         }
 
         private void Pivot(Vector3 direction, float angle)
@@ -39,8 +42,9 @@ namespace Assets.Scripts.Behaviours.Interaction.Actions
         {
             InvokeEvent(() =>
             {
+                if (!shaking)
+                    originalRotation = transform.rotation;
                 shaking = true;
-                originalRotation = transform.rotation;
                 Pivot(strikeInfo.Direction, effect);
             });
         }
