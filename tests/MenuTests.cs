@@ -387,6 +387,11 @@ namespace Tests {
                 Assert.Equal(new Vector3(0, 0, -20), effects.transform.position); // framed on the quad
                 Assert.Equal(scale.y / 2, effects.GetComponent<Camera>().orthographicSize, 4);
             }
+            quad.transform.position = new Vector3(0, 0, 5); // deeper: fills the width there too
+            Screen.SetResolution(1280, 720, false);
+            Engine.Step();
+            Assert.Equal(0f, cam.WorldToScreenPoint(new Vector3(-quad.transform.localScale.x / 2, 0, 5)).x, 1);
+            Assert.Equal(1280f, cam.WorldToScreenPoint(new Vector3(quad.transform.localScale.x / 2, 0, 5)).x, 1);
         }
     
         // The game's elements, as SpellDefinitions holds them; plays go into a fresh save.

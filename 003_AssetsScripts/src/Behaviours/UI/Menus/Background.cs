@@ -43,8 +43,8 @@ namespace Assets.Scripts.Behaviours.UI.Menus
             scale.y = 1 / (this.textureSize.x / this.textureSize.y);
 
             Vector3 position = this.transform.position;
-            float min = this.cam.WorldToScreenPoint(new Vector3(position.x - 0.5f, position.y)).x;
-            float max = this.cam.WorldToScreenPoint(new Vector3(position.x + 0.5f, position.y)).x;
+            float min = this.cam.WorldToScreenPoint(new Vector3(position.x - 0.5f, position.y, position.z)).x;
+            float max = this.cam.WorldToScreenPoint(new Vector3(position.x + 0.5f, position.y, position.z)).x;
             float width = max - min;
             float multiplier = width / Screen.width;
 
