@@ -115,6 +115,8 @@ namespace Tests {
             Assert.Equal(new[] { "Projectile", "Flamethrower" }, PlayerSave.GetSpellNames()[0]);
             Assert.Equal("Projectile", spellPanel.GetSelected().GetName());
             Assert.Equal(0, buildPanel.Count());
+            new SpellBuilder(PlayerSave.GetAcquiredElements(), elementPanel, buildPanel, spellPanel, 3); // as ReloadSpells does
+            Assert.Equal(3, spellPanel.Count());
         }
 
         [Fact]

@@ -19,6 +19,7 @@ namespace Assets.Scripts.Other.Spells {
             this.spellPanel = spellPanel;
 
             elementsPanel.Clear();
+            spellPanel.Clear();
 
             foreach (Element element in elements)
             {
