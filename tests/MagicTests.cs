@@ -143,6 +143,24 @@ namespace Tests {
         }
 
         [Fact]
+        public void AimFollowsTheCameraRayPastThePonysOwnColliderAndOnceTheDeveloperLockIsReleased() {
+            World("Projectile");
+            SaveSpell("Projectile");
+            Player();
+            var player = GameObject.Find("Player");
+            player.AddComponent<BoxCollider>().size = new Vector3(1, 4, 1); // all the camera's ray meets
+            var locker = player.AddComponent<Assets.Scripts.Behaviours.Developer.DeveloperLockTarget>();
+            new GameObject("Dummy") { tag = "DEVELOPER_TARGET_LOCK" }.transform.position = new Vector3(10, 1, 0);
+            Engine.Step();
+            locker.enabled = true; // as in developer mode
+            foreach (KeyCode key in new[] { KeyCode.Keypad2, KeyCode.Keypad3 }) { Input.SetKey(key, true); Engine.Step(); } // lock, unlock
+            Input.SetButton("Cast Spell", true);
+            Engine.Step();
+            var shot = Object.FindObjectsOfType(Scene.ProjectileController).Cast<Component>().Single(p => p.gameObject.activeSelf);
+            Assert.True(shot.transform.forward.z > 0.99f, "aim " + shot.transform.forward);
+        }
+
+        [Fact]
         public void HeldBeamStrikesContinuouslyUntilReleased() {
             World("Beam");
             SaveSpell("Beam");

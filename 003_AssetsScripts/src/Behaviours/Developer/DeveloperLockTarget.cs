@@ -32,7 +32,7 @@ namespace Assets.Scripts.Behaviours.Developer {
             if (Input.GetKeyDown(unlockKey)) {
                 lockTarget = null;
                 previouslyActive = false;
-                EventManager.Trigger(new DeveloperLockTargetEvent(null));
+                EventManager.Trigger(new DeveloperLockTargetEvent(null), gameObject);
             }
 
             if (previouslyActive) {

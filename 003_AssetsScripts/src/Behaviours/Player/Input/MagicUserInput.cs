@@ -165,7 +165,7 @@ namespace Assets.Scripts.Behaviours.Player.Input
 			Vector3 direction = cameraTransform.forward;
 			RaycastHit[] hits = Physics.RaycastAll(origin, direction, maxAimDistance, aimLayerMask);
 
-			if (hits.Any())
+			if (hits.Any(h => !cullColliders.Contains(h.collider)))
 			{
 				RaycastHit hit = hits
 					.Where(h => !cullColliders.Contains(h.collider))
