@@ -66,6 +66,13 @@ namespace Tests {
             return damage;
         }
 
+        // A PLAYER-team body low across the shot's path, under the camera's aim ray: shots fly on past it.
+        internal static void Ally(Vector3 at, Vector3 size) {
+            var ally = Scene.Floor(at, size, name: "Ally");
+            ally.AddComponent<EntityHitBox>();
+            Scene.Entity(ally, 100, EntityTeam.PLAYER);
+        }
+
         // The player as a scene holds it: its saved spells are loaded by SpellLoader, cast by MagicUserInput.
         internal static void Player() {
             var player = new GameObject("Player");
@@ -124,6 +131,7 @@ namespace Tests {
             World("Projectile");
             SaveSpell("Projectile");
             List<int> damage = Target();
+            Ally(new Vector3(0, 0.6f, 3), new Vector3(2, 1.3f, 1));
             Player();
             Engine.Step();
 

@@ -151,6 +151,7 @@ namespace Tests {
         [Fact]
         public void CrescentShotsAlternateTheirCurveAndStrikeWhereTheArcEnds() {
             List<int> damage = Scene(new Vector3(0, 1, 28.65f), "Crescent");
+            Ally(new Vector3(0, 0.6f, 5), new Vector3(8, 1.3f, 1));
             Player();
             Engine.Step();
             Cast(0.05f);

@@ -44,7 +44,7 @@ namespace Assets.Scripts.Behaviours.Spells.SpellControllers {
             transform.position = transform.position + transform.forward * step;
 
             RaycastHit hit;
-            if (Physics.Linecast(previousPos, transform.position, out hit, LayerMask)) {
+            if (Physics.Linecast(previousPos, transform.position, out hit, LayerMask) && StrikeObserver.CanStrike(hit.collider)) {
                 Strike(hit.collider, hit.point, hit.normal);
                 return;
             }
