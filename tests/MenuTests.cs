@@ -448,7 +448,7 @@ namespace Tests {
         [Fact]
         public void ExperienceOrbFliesToPlayerAndUnlocksNextElementWhenItsCostIsReached() {
             GlobalRequirements global = App();
-            Elements("Projectile", "Flamethrower", "Shield");
+            Elements("Projectile", "Flamethrower", "Shield", "Mortar", "Beam");
             global.nextElementPreview = new GameObject("Preview").AddComponent<UnityEngine.UI.Image>();
             var fill = new GameObject("Progress").AddComponent<UnityEngine.UI.Image>();
             global.nextElementProgress = fill.gameObject.AddComponent<RadialGUI>();
@@ -481,10 +481,12 @@ namespace Tests {
             Assert.True(global.elementAcquiredPopup.activeSelf);
             Assert.Equal("Shield", global.nextElementPreview.sprite.name);
             Assert.Equal(0.1f, fill.fillAmount, 4);
+            tracker.AddExperience(240); // past Shield and Mortar at once
+            Assert.Equal(new[] { "Flamethrower", "Shield", "Mortar" }, PlayerSave.GetAcquiredElements().Select(e => e.GetName()));
 
             Input.SetKey(KeyCode.L, true);
             Engine.Step();
-            Assert.Equal(new[] { "Flamethrower", "Shield" }, PlayerSave.GetAcquiredElements().Select(e => e.GetName()));
+            Assert.Equal(new[] { "Flamethrower", "Shield", "Mortar", "Beam" }, PlayerSave.GetAcquiredElements().Select(e => e.GetName()));
             Assert.Equal("All done", global.nextElementPreview.sprite.name);
             Assert.Equal(1f, fill.fillAmount);
         }

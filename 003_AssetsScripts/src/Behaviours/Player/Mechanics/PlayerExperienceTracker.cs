@@ -82,10 +82,12 @@ namespace Assets.Scripts.Behaviours.Player.Mechanics
 			//Save
 			PlayerSave.WriteCustom(SAVE_KEY, currentExperience);
 
+			int prevUpcomingElement = upcomingElement;
 			if (UpdateElements())
 			{
-				//Write the newly acquired element to the save
-				PlayerSave.WriteAcquiredElement( elements[upcomingElement-1].elementName, true );
+				//Write the newly acquired elements to the save
+				for (int i = prevUpcomingElement; i < upcomingElement; i++)
+					PlayerSave.WriteAcquiredElement( elements[i].elementName, true );
 
 				//Reload spells in menu and game
 				EventManager.Trigger(new ReloadSpells());
