@@ -66,6 +66,13 @@ namespace Tests {
             return damage;
         }
 
+        // A PLAYER-team body low across the shot's path, under the camera's aim ray: shots fly on past it.
+        internal static void Ally(Vector3 at, Vector3 size) {
+            var ally = Scene.Floor(at, size, name: "Ally");
+            ally.AddComponent<EntityHitBox>();
+            Scene.Entity(ally, 100, EntityTeam.PLAYER);
+        }
+
         // The player as a scene holds it: its saved spells are loaded by SpellLoader, cast by MagicUserInput.
         internal static void Player() {
             var player = new GameObject("Player");
@@ -115,6 +122,8 @@ namespace Tests {
             Assert.Equal(new[] { "Projectile", "Flamethrower" }, PlayerSave.GetSpellNames()[0]);
             Assert.Equal("Projectile", spellPanel.GetSelected().GetName());
             Assert.Equal(0, buildPanel.Count());
+            new SpellBuilder(PlayerSave.GetAcquiredElements(), elementPanel, buildPanel, spellPanel, 3); // as ReloadSpells does
+            Assert.Equal(3, spellPanel.Count());
         }
 
         [Fact]
@@ -122,6 +131,7 @@ namespace Tests {
             World("Projectile");
             SaveSpell("Projectile");
             List<int> damage = Target();
+            Ally(new Vector3(0, 0.6f, 3), new Vector3(2, 1.3f, 1));
             Player();
             Engine.Step();
 
@@ -138,6 +148,24 @@ namespace Tests {
             Engine.Run(1f);
             Assert.Equal(new[] { 10 }, damage);
             Assert.False(shot.activeSelf);
+        }
+
+        [Fact]
+        public void AimFollowsTheCameraRayPastThePonysOwnColliderAndOnceTheDeveloperLockIsReleased() {
+            World("Projectile");
+            SaveSpell("Projectile");
+            Player();
+            var player = GameObject.Find("Player");
+            player.AddComponent<BoxCollider>().size = new Vector3(1, 4, 1); // all the camera's ray meets
+            var locker = player.AddComponent<Assets.Scripts.Behaviours.Developer.DeveloperLockTarget>();
+            new GameObject("Dummy") { tag = "DEVELOPER_TARGET_LOCK" }.transform.position = new Vector3(10, 1, 0);
+            Engine.Step();
+            locker.enabled = true; // as in developer mode
+            foreach (KeyCode key in new[] { KeyCode.Keypad2, KeyCode.Keypad3 }) { Input.SetKey(key, true); Engine.Step(); } // lock, unlock
+            Input.SetButton("Cast Spell", true);
+            Engine.Step();
+            var shot = Object.FindObjectsOfType(Scene.ProjectileController).Cast<Component>().Single(p => p.gameObject.activeSelf);
+            Assert.True(shot.transform.forward.z > 0.99f, "aim " + shot.transform.forward);
         }
 
         [Fact]
