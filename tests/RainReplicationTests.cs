@@ -125,6 +125,19 @@ namespace Tests {
         }
 
         [Fact]
+        public void CachedNavigatorWaypointsAFirstTargetNearTheOrigin() {
+            World();
+            var goat = new GameObject("Goat");
+            goat.transform.position = new Vector3(6, 0.5f, 6);
+            AI ai = goat.AddComponent<AIRig>().AI;
+            ai.Motor = new SteeringMotor { Speed = 3, RotationSpeed = 360 };
+            ai.Navigator = new CachedNavigator { distanceToReCalculate = 2 };
+            ai.Motor.MoveTarget.VectorTarget = new Vector3(1, 0.5f, 0.5f);
+            Engine.Run(4);
+            Assert.True(ai.Motor.IsAtMoveTarget, "goat at " + goat.transform.position);
+        }
+
+        [Fact]
         public void LookAtTargetTurnsTheHeadToTheTargetAndMecanimTriggerSetsTheTrigger() {
             World();
             var prey = new GameObject("Prey");
