@@ -411,7 +411,7 @@ namespace Tests {
             var motion = ragdoll.AddComponent<MotionPredictor>();
             motion.samplePeriod = .2f;
             motion.targetTransform = torso.transform;
-            ragdoll.AddComponent<StopRagdollWhenStill>().sleepAfterStill = 1;
+            ragdoll.AddComponent<StopRagdollWhenStill>().sleepAfterStill = .8f;
             ragdoll.AddComponent<RagdollPunt>().strikeDirectionEffect = 5;
             Engine.Run(.5f);
 
@@ -427,6 +427,10 @@ namespace Tests {
             entity.DirectDamage(new StrikeInfo(null, new EntityFilter(), 1, Vector3.zero, Vector3.left, null));
             Assert.False(body.isKinematic);
             Assert.Equal(new Vector3(-5, 0, 0), body.velocity);
+            Engine.Run(2f);
+            entity.DirectDamage(new StrikeInfo(null, new EntityFilter(), 1, Vector3.zero, Vector3.up, null));
+            Engine.Run(1.5f);
+            Assert.Equal(.5f, torso.transform.position.y, 1); // landed, not asleep in mid-air
         }
 
         [Fact]

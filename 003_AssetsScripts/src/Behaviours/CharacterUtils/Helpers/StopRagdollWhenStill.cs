@@ -66,13 +66,17 @@ namespace Assets.Scripts.Behaviours.CharacterUtils.Helpers
                     timer = sleepAfterStill;
                 }
             }
+            else if (motion.AverageMovePerSecond.sqrMagnitude >= .1f)
+            {
+                waitingOnTimer = false;
+            }
 
             if (waitingOnTimer)
             {
                 timer -= Time.deltaTime;
             }
 
-            if (timer < 0)
+            if (waitingOnTimer && timer < 0)
             {
                 SetBodies(false);
                 waitingToBeStill = false;
