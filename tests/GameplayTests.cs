@@ -28,6 +28,7 @@ namespace Tests {
             var action = new GameObject("Damager").AddComponent<DamageAction>();
             action.damage = 3;
             action.filter = new EntityFilter();
+            action.eventSettings.maxTriggers = 1; // one hit spends one trigger
             UnityEngine.Engine.Step();
             float full = GUI.Drawn.Where(d => d.kind == "Label").Max(d => d.rect.width);
 

@@ -27,13 +27,13 @@ namespace Assets.Scripts.Behaviours.Interaction.Actions
                 var hitbox = target.GetComponent<EntityHitBox>();
                 if (hitbox)
                 {
-                    Trigger(hitbox);
+                    hitbox.Strike(MakeInfo());
                     return;
                 }
                 Entity entity = target.GetComponent<Entity>();
                 if (entity)
                 {
-                    Trigger(entity);
+                    entity.DirectDamage(MakeInfo());
                     return;
                 }
                 Logger.Error("Can't damage " + target);
