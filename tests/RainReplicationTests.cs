@@ -346,6 +346,9 @@ namespace Tests {
             Engine.Step();
             Assert.Equal(1, mine.GetComponent<MagicControl>().GetCurrentSpellNum());
             Assert.Equal(1, theirs.GetComponent<MagicControl>().GetCurrentSpellNum());
+            // Only the owner's copy answers a join: the owner keeps its spells and slot
+            TNManager.SimulatePlayerJoin("Third");
+            Assert.Equal(1, mine.GetComponent<MagicControl>().GetCurrentSpellNum());
 
             // A press casts on both; the copy holds until the release arrives
             Input.SetButton("Cast Spell", true);

@@ -39,6 +39,9 @@ namespace Assets.Scripts.Behaviours.Player.Network {
         }
 
         public void HandleEvent(NetworkPlayerJoin evt) {
+            if(!tno.isMine){
+                return;
+            }
             var data = SerializeList(PlayerSave.GetSpellNames());
             tno.Send(250,Target.Others,data);
         }
