@@ -179,6 +179,11 @@ namespace Tests {
             Engine.Step();
             Assert.Contains(freePort.ToString(), message.text);
             Assert.False(TNManager.isConnected);
+            Assert.Equal("Connect", menu.GetComponent<Button>().text);
+            GUI.QueueClick("Connect");
+            Engine.Step();
+            Assert.Equal("Connecting...", message.text);
+            Engine.Step();
 
             GUI.QueueClick("Host");
             Engine.Step();

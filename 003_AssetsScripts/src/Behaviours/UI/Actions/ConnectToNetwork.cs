@@ -55,6 +55,8 @@ namespace Assets.Scripts.Behaviours.UI.Actions {
 				loadingObject.SetActive(true);
 			} else {
 				message.text = evt.Message;
+				button.text = "Connect";
+				connecting = false;
 			}
 		}
 	}
