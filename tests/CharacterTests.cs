@@ -98,6 +98,7 @@ namespace Tests {
             Stamina stamina;
             var player = JumpingPlayer(out stamina);
             var bar = StaminaBar();
+            stamina.regenerationSpeed = 0;
             Engine.Run(.5f);
 
             Assert.True(Jump(player) > 1f, "high jump");
@@ -113,6 +114,9 @@ namespace Tests {
             Assert.True(Jump(player) < .1f, "no stamina left for a third dodge");
             Assert.Equal(.2f, bar.localScale.x, 3);
             Assert.True(player.transform.position.z > 5f, "walked on meanwhile");
+            stamina.regenerationSpeed = 4;
+            Engine.Run(3f);
+            Assert.Equal(.32f, bar.localScale.x, 2);
         }
 
         [Fact]
@@ -130,7 +134,6 @@ namespace Tests {
             gallop.animationSpeed = 1f;
             var locomotion = player.GetComponent<PlayerLocomotion>();
             Engine.Step();
-            stamina.TryUseStamina(50);
 
             Input.SetAxis("Keyboard Vertical", 1f);
             Engine.Run(1f);
@@ -140,6 +143,7 @@ namespace Tests {
 
             Input.SetButton("Gallop", true);
             Engine.Run(2f);
+            stamina.TryUseStamina(50);
             float gallopStart = player.transform.position.z;
             Engine.Run(1f);
             float galloped = player.transform.position.z - gallopStart;

@@ -28,6 +28,7 @@ namespace Assets.Scripts.Behaviours.Player.Mechanics
 				.FindChild("Stamina Bar/Stamina");
 
 			stamina = startStamina;
+			EnableRegeneration = true;
 		}
 
 		private void Update()
