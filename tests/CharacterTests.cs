@@ -120,6 +120,26 @@ namespace Tests {
         }
 
         [Fact]
+        public void PlayerTurningInTheAirKeepsMostOfItsTakeOffDirection() {
+            Scene.New();
+            Stamina stamina;
+            var player = JumpingPlayer(out stamina);
+            StaminaBar();
+            player.transform.position = new Vector3(0, 8, 0);
+            player.GetComponent<PlayerLocomotion>().midairMoveSpeedLerp = 5f;
+            var midair = player.GetComponent<MidairTester>();
+            int went = 0;
+            for (int i = 0; i < 18 || midair.IsMidair; i++) {
+                if (i == 18) Input.SetAxis("Keyboard Horizontal", 1f);
+                Engine.Step();
+                went += midair.JustWentMidair ? 1 : 0;
+            }
+            var at = player.transform.position;
+            Assert.True(at.z > 3 * at.x, went + " frames, moved " + at);
+            Assert.Equal(1, went);
+        }
+
+        [Fact]
         public void GallopSpeedsUpWidensViewAndHoldsStaminaRegenUntilReleased() {
             Scene.New();
             Scene.FreshSave();

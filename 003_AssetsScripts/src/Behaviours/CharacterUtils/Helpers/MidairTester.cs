@@ -74,7 +74,7 @@ namespace Assets.Scripts.Behaviours.CharacterUtils.Helpers
                 if (AirTime > timeToBeConsideredMidair)
                 {
                     IsMidair = true;
-                    JustWentMidair = true;
+                    JustWentMidair = AirTime <= timeToBeConsideredMidair + Time.deltaTime;
                 }
             }
             else if (!characterController.isGrounded && waterTester.IsSwimming)
