@@ -550,6 +550,9 @@ namespace Tests {
             Assert.True(wornTie.gameObject.activeSelf);
             Assert.Equal(new Vector3(0, .1f, 0), wornTie.localPosition);
             Assert.Same(pickup.materialOverride, wornTie.GetComponent<Renderer>().sharedMaterial);
+            pickup.Trigger(pony);
+            Engine.Step();
+            Assert.Same(wornTie, pony.transform.Find("Skeleton/TIE Bone/Tie(Clone)"));
 
             Renderer ragdollBody;
             var ragdoll = Pony("Ragdoll", out ragdollBody);

@@ -22,6 +22,7 @@ namespace Assets.Scripts.Behaviours.CharacterUtils.Clothing
     public void SetClothing(ClothingArticle article)
     {
       if (clothing == null) Start();
+      if (clothing.ContainsKey(article.type) && clothing[article.type] == article.gameObject) return;
       if (clothing.ContainsKey(article.type))
         RemoveClothing(article.type);
 
