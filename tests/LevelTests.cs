@@ -455,6 +455,10 @@ namespace Tests {
             var bob = coin.AddComponent<BobSpin>();
             bob.randomStart = bob.randomSineSeed = false;
             bob.spinSpeed = 90;
+            var sails = new GameObject("Sails").AddComponent<BobSpin>();
+            sails.randomStart = sails.bob = false;
+            sails.spinAxis = Axis.X;
+            sails.spinSpeed = 60;
             var sign = new GameObject("Sign");
             sign.AddComponent<Billboard>();
             var statue = new GameObject("Statue");
@@ -470,6 +474,7 @@ namespace Tests {
             cam.transform.position = new Vector3(0, 5, 10);
             Eng.Run(1f);
             Assert.True(Vector3.Distance(Vector3.forward, sign.transform.forward) < 1e-3f);
+            Assert.Equal(120f, Vector3.Angle(Vector3.up, sails.transform.up), 0);
             Assert.Equal(10f, statue.transform.eulerAngles.x, 1);
             Assert.Equal(45f, statue.transform.eulerAngles.y, 1);
 

@@ -52,7 +52,10 @@ namespace Assets.Scripts.Behaviours.Environment
             var angles = spinSpeed * delta;
             var eulers = transform.eulerAngles;
             eulers[spinAxisIndex] += angles;
-            transform.eulerAngles = eulers;
+            if (spinAxisIndex == 0) // a read-back X angle stays within +-90, so turn the transform instead
+                transform.Rotate(angles, 0, 0);
+            else
+                transform.eulerAngles = eulers;
         }
 
         private void Bob()
