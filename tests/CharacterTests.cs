@@ -98,6 +98,7 @@ namespace Tests {
             Stamina stamina;
             var player = JumpingPlayer(out stamina);
             var bar = StaminaBar();
+            stamina.regenerationSpeed = 0;
             Engine.Run(.5f);
 
             Assert.True(Jump(player) > 1f, "high jump");
@@ -113,6 +114,29 @@ namespace Tests {
             Assert.True(Jump(player) < .1f, "no stamina left for a third dodge");
             Assert.Equal(.2f, bar.localScale.x, 3);
             Assert.True(player.transform.position.z > 5f, "walked on meanwhile");
+            stamina.regenerationSpeed = 4;
+            Engine.Run(3f);
+            Assert.Equal(.32f, bar.localScale.x, 2);
+        }
+
+        [Fact]
+        public void PlayerTurningInTheAirKeepsMostOfItsTakeOffDirection() {
+            Scene.New();
+            Stamina stamina;
+            var player = JumpingPlayer(out stamina);
+            StaminaBar();
+            player.transform.position = new Vector3(0, 8, 0);
+            player.GetComponent<PlayerLocomotion>().midairMoveSpeedLerp = 5f;
+            var midair = player.GetComponent<MidairTester>();
+            int went = 0;
+            for (int i = 0; i < 18 || midair.IsMidair; i++) {
+                if (i == 18) Input.SetAxis("Keyboard Horizontal", 1f);
+                Engine.Step();
+                went += midair.JustWentMidair ? 1 : 0;
+            }
+            var at = player.transform.position;
+            Assert.True(at.z > 3 * at.x, went + " frames, moved " + at);
+            Assert.Equal(1, went);
         }
 
         [Fact]
@@ -130,7 +154,6 @@ namespace Tests {
             gallop.animationSpeed = 1f;
             var locomotion = player.GetComponent<PlayerLocomotion>();
             Engine.Step();
-            stamina.TryUseStamina(50);
 
             Input.SetAxis("Keyboard Vertical", 1f);
             Engine.Run(1f);
@@ -140,6 +163,7 @@ namespace Tests {
 
             Input.SetButton("Gallop", true);
             Engine.Run(2f);
+            stamina.TryUseStamina(50);
             float gallopStart = player.transform.position.z;
             Engine.Run(1f);
             float galloped = player.transform.position.z - gallopStart;
@@ -526,6 +550,9 @@ namespace Tests {
             Assert.True(wornTie.gameObject.activeSelf);
             Assert.Equal(new Vector3(0, .1f, 0), wornTie.localPosition);
             Assert.Same(pickup.materialOverride, wornTie.GetComponent<Renderer>().sharedMaterial);
+            pickup.Trigger(pony);
+            Engine.Step();
+            Assert.Same(wornTie, pony.transform.Find("Skeleton/TIE Bone/Tie(Clone)"));
 
             Renderer ragdollBody;
             var ragdoll = Pony("Ragdoll", out ragdollBody);
