@@ -267,7 +267,7 @@ namespace Tests {
 
         [Fact]
         public void AutoUseVideoPickupPlaysItsFramesAsSoonAsThePlayerReachesIt() {
-            GameObject player = Player(out _);
+            GameObject player = Player(out var press);
             foreach (string frame in new[] { "0", "1", "2" })
                 Resources.Register("Videos/Intro/" + frame, new TextAsset("frame " + frame));
             var hud = new GameObject("Video HUD");
@@ -301,6 +301,15 @@ namespace Tests {
             Assert.Equal(3, shown.Distinct().Count());
             Assert.InRange(shown.Count, 6, 8);
             Assert.Same(shown[0], shown[3]);
+
+            // Destroyed while selected (no trigger exit comes): the next object still selects and is used
+            Object.Destroy(pickup.gameObject);
+            Engine.Step();
+            Useable(new GameObject("Lever"), UseageTypeName.TAP, 1, log).transform.position = new Vector3(0, 1, -9);
+            player.transform.position = new Vector3(0, 1, -9);
+            Engine.Step();
+            press();
+            Assert.Equal(new[] { "select", "use", "select", "use" }, log);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Assets.Scripts.Other.ObjectUseage
         /// </summary>
         public bool ReadyToDestroy()
         {
-            return target != null && ReadyForNewObject();
+            return target == null || ReadyForNewObject();
         }
 
         /// <summary>
