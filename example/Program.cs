@@ -62,8 +62,13 @@ public static class Program {
         var camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
-        camera.AddComponent<CameraShake>();
-        camera.AddComponent<CameraOrbitUserInput>();
+        camera.AddComponent<CameraOrbitUserInput>(); // the orbit places the camera first, the shake then moves it
+        var shake = camera.AddComponent<CameraShake>();
+        shake.minDistanceToShake = 20;
+        shake.shakeFalloff = AnimationCurve.Linear(0, 1, 20, .5f);
+        shake.startFrequencies = new Vector3(30, 40, 50);
+        shake.frequencyReduce = new Vector3(10, 10, 10);
+        shake.shakeEndAmplitudeReduce = 5;
         camera.transform.position = new Vector3(0, 2, -5);
 
         var app = new GameObject("Application");
@@ -145,7 +150,7 @@ public static class Program {
         Input.SetButton("Cast Spell", true);
         Engine.Run(.2f);
         Input.SetButton("Cast Spell", false);
-        Engine.Run(2);
+        WatchCamera(camera, player, "the strike's shake", 8);
         Console.WriteLine("target took " + damage + " damage of its " + entity.maxHealth + " health");
 
         Console.WriteLine("-- jumping");
@@ -177,7 +182,18 @@ public static class Program {
         for (int i = 0; i <= 20; i++, Engine.Step())   // and its animation swing the sword across
             shoulder.localRotation = Quaternion.Euler(0, Mathf.Lerp(80, -80, i / 20f), 0);
         animator.SetCurrentState(0, "Idle");
-        Engine.Run(.5f);
+        WatchCamera(camera, player, "the swing's impulse", 2);
+    }
+
+    // Runs the given seconds and prints how far the camera was moved off its orbit's rest behind the player, at most and at the end.
+    private static void WatchCamera(GameObject camera, GameObject player, string cause, float seconds) {
+        var orbit = camera.GetComponent<CameraOrbit>();
+        Func<float> off = () => Vector3.Distance(camera.transform.position, player.transform.position + Vector3.up * orbit.targetHeight
+            + Quaternion.Euler(orbit.look.y, orbit.look.x, 0) * Vector3.back * orbit.targetDistance);
+        float most = 0;
+        for (float t = 0; t < seconds; t += Time.deltaTime, Engine.Step())
+            most = Mathf.Max(most, off());
+        Console.WriteLine("camera moved by " + cause + " up to " + most.ToString("0.00") + " m off its orbit's rest, " + off().ToString("0.00") + " m after " + seconds + " s (yaw " + orbit.look.x.ToString("0.0") + ")");
     }
 
     private static ActionProperties Action(string name, Motion motion) {
@@ -238,7 +254,11 @@ public static class Program {
         Resources.Register("Example/Sword", sword);
 
         var system = player.AddComponent<MeleeSystem>();
-        system.attacks = new[] { new MeleeAttackProperties { timeToContinueCombo = 2, enqueuedActionTimeout = 1,
+        var effects = player.GetComponent<MeleeEffects>();
+        effects.cameraImpulseAmplitude = 1;
+        effects.cameraImpulseSpeed = 5;
+        effects.cameraImpulseDelay = .4f;
+        system.attacks = new[] { new MeleeAttackProperties { timeToContinueCombo = 2, enqueuedActionTimeout = 1, cameraImpulseMultiplier = 1,
             infiniteWeaponFollow = true, character = Action("Slash", null), weapon = Action("SlashWeapon", null) } };
         system.jumpAttack = system.attacks[0];
         system.jumpAttackAirTime = 3;

@@ -75,6 +75,22 @@ namespace Tests {
             flat.y = 0;
             Assert.True(flat.x < -4f, "orbited to the player's left: " + cam.transform.position);
             Assert.InRange(Vector3.Dot(cam.transform.forward, -flat.normalized), .99f, 1.01f);
+
+            // An explosion 5 m away shakes the camera (shake after the orbit); the orbit comes back to its rest
+            Input.SetAxis("Mouse X", 0f);
+            var shake = cam.AddComponent<CameraShake>();
+            shake.minDistanceToShake = 10;
+            shake.shakeFalloff = AnimationCurve.Linear(0, 1, 10, 0);
+            shake.startFrequencies = new Vector3(30, 40, 50);
+            shake.frequencyReduce = new Vector3(10, 10, 10);
+            shake.shakeEndAmplitudeReduce = 5;
+            UnityEngine.Engine.Step();
+            Vector3 rest = cam.transform.position;
+            shake.Shake(rest + cam.transform.forward * 5, 2);
+            UnityEngine.Engine.Step();
+            Assert.True(Vector3.Distance(rest, cam.transform.position) > .1f, "shaken");
+            UnityEngine.Engine.Run(10f);
+            Assert.True(Vector3.Distance(rest, cam.transform.position) < .01f, "back at rest: " + cam.transform.position);
         }
 
         [Fact]

@@ -36,6 +36,7 @@ namespace Assets.Scripts.Behaviours.Camera {
 
         private Vector2 inputLook;
         private float distance = -1f;
+        private Vector3 placed; // where the orbit put the camera, without what moved it after (shake, impulse)
 
         /// <summary>
         /// Degrees to turn each frame (x yaw, y pitch up). Kept until set again.
@@ -53,10 +54,11 @@ namespace Assets.Scripts.Behaviours.Camera {
             var pivot = player.transform.position + Vector3.up * targetHeight;
             if (distance < 0f) {
                 distance = targetDistance;
+                placed = transform.position;
             }
 
             if (enableDragBehind) {
-                var away = transform.position - pivot;
+                var away = placed - pivot;
                 away.y = 0f;
                 if (away.sqrMagnitude > .0001f) {
                     look.x = Mathf.Atan2(-away.x, -away.z) * Mathf.Rad2Deg;
@@ -78,7 +80,7 @@ namespace Assets.Scripts.Behaviours.Camera {
             }
             distance = Mathf.Lerp(distance, goal, antiCollideSpeed * Time.deltaTime);
 
-            transform.position = pivot + back * distance;
+            transform.position = placed = pivot + back * distance;
             transform.rotation = rotation;
         }
     }
