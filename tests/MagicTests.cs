@@ -110,6 +110,7 @@ namespace Tests {
             acquired.ForEach(buildPanel.AddObject);
             GUI.QueueClick("Empty Slot");
             Engine.Step();
+            Assert.Equal(new[] { "1", "2", "3" }, GUI.Drawn.Where(d => d.kind == "Texture").Select(d => d.text).TakeLast(3)); // empty slots show their number icons
             builder.MakeSpell();
 
             Assert.Equal(new[] { "Projectile", "Flamethrower" }, PlayerSave.GetSpellNames()[0]);

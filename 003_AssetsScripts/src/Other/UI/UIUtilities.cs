@@ -11,7 +11,7 @@ namespace Assets.Scripts.Other.UI
         /// </summary>
         public static Texture2D GetNumberedIcon(int index)
         {
-            return Resources.Load(NumberedIconPath + (index + 1)) as Texture2D;
+            return Resources.Load<Texture2D>(NumberedIconPath + (index + 1));
         }
     }
 }
