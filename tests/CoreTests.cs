@@ -72,6 +72,13 @@ namespace Tests
             Assert.Equal("low stamina", observer.Lines[0].GetMessage());
             Assert.Equal(LogSeverity.WARNING, observer.Lines[0].GetSeverity());
             Assert.Equal("> from unity", observer.Lines[1].GetMessage());
+
+            // An error line drawn shows a button per stack frame, its caller's first
+            Logger.AddObserver(observer);
+            Logger.Error("out of mana");
+            Logger.RemoveObserver(observer);
+            observer.Lines[2].Draw();
+            Assert.StartsWith("at tests/CoreTests.cs -- Line ", GUI.Drawn.Find(d => d.kind == "Button").text);
         }
 
         [Fact]

@@ -34,7 +34,7 @@ namespace UnityEngine {
         public static void RegisterLogCallback(LogCallback handler) { registered = handler; }
         internal static void CallLogCallbacks(string condition, string stackTrace, LogType type) {
             if (registered == null && logMessageReceived == null) return;
-            stackTrace = stackTrace ?? Environment.StackTrace;
+            stackTrace = stackTrace ?? StackTraceUtility.ExtractStackTrace();
             registered?.Invoke(condition, stackTrace, type);
             logMessageReceived?.Invoke(condition, stackTrace, type);
         }
