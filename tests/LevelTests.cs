@@ -390,7 +390,9 @@ namespace Tests {
             var gibs = new GameObject("Gibs");
             var spray = gibs.AddComponent<ParticleSystem>();
             var gib = gibs.AddComponent<GibAction>();
-            Eng.Step();
+            spray.loop = false;
+            spray.duration = .5f; // a burst, paused at Awake, comes 3 s later
+            Eng.Run(3f);
             Assert.False(spray.isPlaying);
 
             flash.Trigger();
@@ -400,6 +402,7 @@ namespace Tests {
             Assert.True(Vector3.Distance(Vector3.right, gibs.transform.forward) < 1e-3f);
             Assert.True(spray.isPlaying);
             Eng.Run(0.5f);
+            Assert.Equal(5, spray.particleCount);
             Color mid = renderer.sharedMaterial.color;
             Assert.True(mid.r > 0.9f && mid.g < 0.1f);
 

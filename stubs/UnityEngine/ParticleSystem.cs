@@ -34,6 +34,7 @@ namespace UnityEngine {
         void Sim() {
             if (!started) { started = true; playing = playOnAwake; playStart = lastTime = created; }
             float now = Time.time, dt = (now - lastTime) * playbackSpeed;
+            if (paused) playStart += now - lastTime; // a paused system's clock holds
             if (paused || dt <= 0f) { lastTime = now; return; }
             Vector3 g = Physics.gravity * gravityModifier;
             for (int i = particles.Count - 1; i >= 0; i--) {
