@@ -17,9 +17,8 @@ using static Tests.MagicTests;
 namespace Tests {
     // Spell families beyond MagicTests' projectile and beam; its World/Target/Player/SaveSpell build the scene.
     public class SpellTypeTests {
-        // World() with the prefabs of these spell families, a ground box and the saved spell; returns the target's damage list.
+        // The prefabs of these spell families (before World() loads the element data that names them), a ground box and the saved spell; returns the target's damage list.
         private static List<int> Scene(Vector3 targetAt, params string[] elements) {
-            World(elements);
             var mortar = new GameObject("Mortar");
             mortar.AddComponent<MeshRenderer>();
             mortar.AddComponent<SphereCollider>().radius = 0.2f;
@@ -38,6 +37,7 @@ namespace Tests {
             shield.AddComponent<ShieldController>();
             Resources.Register("Magic/Prefabs/Shield", shield);
             Resources.Register("Magic/Prefabs/Burrower", new GameObject("Burrower").AddComponent<BurrowController>().gameObject);
+            World(elements);
             Resources.Load<GameObject>("Magic/Prefabs/Projectile").GetComponent<SpellController>().autoAimLayerMask = ~0;
 
             var ground = new GameObject("Ground");
