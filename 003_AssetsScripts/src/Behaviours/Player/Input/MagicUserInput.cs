@@ -163,12 +163,12 @@ namespace Assets.Scripts.Behaviours.Player.Input
 			//Raycast from the camera's forward axis
 			Vector3 origin    = cameraTransform.position;
 			Vector3 direction = cameraTransform.forward;
-			RaycastHit[] hits = Physics.RaycastAll(origin, direction, maxAimDistance, aimLayerMask);
+			RaycastHit[] hits = Physics.RaycastAll(origin, direction, maxAimDistance, aimLayerMask)
+				.Where(h => !cullColliders.Contains(h.collider)).ToArray();
 
-			if (hits.Any(h => !cullColliders.Contains(h.collider)))
+			if (hits.Any())
 			{
 				RaycastHit hit = hits
-					.Where(h => !cullColliders.Contains(h.collider))
 					.MinBy(h => h.distance);
 				Vector3 dir = hit.point - castPosition.position;
 				return dir.normalized;
