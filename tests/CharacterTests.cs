@@ -217,7 +217,7 @@ namespace Tests {
             dust.playOnAwake = false;
             var swing = Scene.Action("Swing", AddMotion(actor, 0f, 3f, .4f));
             swing.startEffects = new[] { new EffectSelector { select = ActionExecutorEffects.PARTICLES, particleEffect = new ParticleEffect { particles = dust, delay = .1f } } };
-            swing.transitionBreakPoints = new[] { new BreakPoint { window = new MinMaxSlider(.5f, 1f, 0f, 1f), transitions = new[] { "Kick" } } };
+            swing.transitionBreakPoints = new[] { new BreakPoint { window = new MinMaxSlider(.5f, 1f, 0f, 1f), transitions = new[] { "Kick", "Swing" }, transitionToSelf = true } };
             var kick = Scene.Action("Kick");
             var context = new object();
             var own = new EventLog(actor);
@@ -250,6 +250,12 @@ namespace Tests {
             var expected = new[] { "begun Swing", "ended Swing", "begun Kick", "ended Kick" };
             Assert.Equal(expected, own.seen);
             Assert.Equal(expected, theirs.seen);
+
+            executor.EnqueueAction(swing, false, 5f, context);
+            animator.SetCurrentState(0, "Swing");
+            executor.EnqueueAction(swing, false, 5f, context); // replayed through its own break point
+            Engine.Run(.6f);
+            Assert.InRange(animator.GetCurrentAnimatorStateInfo(0).normalizedTime, 0f, .2f);
         }
 
         [Fact]

@@ -115,7 +115,6 @@ namespace Assets.Scripts.Behaviours.CharacterUtils.Actions
       if (inAction)
       {
         brokeThrough = EvaluateBreakPoints(action.Properties);
-        EndAction();
       }
 
       if (!brokeThrough && action.Properties.mustStartThroughBreakPoint)
