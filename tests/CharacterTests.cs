@@ -580,6 +580,10 @@ namespace Tests {
             var hue = HSLColor.FromRGBA(randomBody.sharedMaterials[1].GetColor("_Color")).h;
             Assert.True(hue <= 20.01f || hue >= 339.99f, "hue " + hue);
             Assert.Equal(red, outfit.characterColours[0].colour);
+
+            ragdoll.GetComponent<OutfitManager>().ApplyOutfit(outfit); // dressed before its ClothingManager started
+            Engine.Step();
+            Assert.Single(ragdoll.transform.Find("Skeleton/HAT Bone").Cast<Transform>());
         }
     }
 }

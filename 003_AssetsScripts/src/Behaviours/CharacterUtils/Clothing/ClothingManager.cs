@@ -16,7 +16,7 @@ namespace Assets.Scripts.Behaviours.CharacterUtils.Clothing
 
     private void Start()
     {
-      clothing = new Dictionary<ClothingType, GameObject>();
+      if (clothing == null) clothing = new Dictionary<ClothingType, GameObject>();
     }
 
     public void SetClothing(ClothingArticle article)
