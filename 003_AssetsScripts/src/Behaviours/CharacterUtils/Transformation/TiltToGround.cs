@@ -50,7 +50,7 @@ namespace Assets.Scripts.Behaviours.CharacterUtils.Transformation
 			{
 				Tilt(Time.deltaTime, false);
 			}
-			else if (water.IsSwimming)
+			else if (water != null && water.IsSwimming)
 			{
 				LerpResetTilt();
 			}
