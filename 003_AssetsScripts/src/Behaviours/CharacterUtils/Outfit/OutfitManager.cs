@@ -58,7 +58,7 @@ namespace Assets.Scripts.Behaviours.CharacterUtils.Outfit
 	    {
             OutfitManager newManager = evt.NewBody.GetComponent<OutfitManager>();
 
-            newManager.ApplyOutfit(currentOutfit);
+            if (currentOutfit != null) newManager.ApplyOutfit(currentOutfit);
 	    }
 	}
 }
