@@ -294,11 +294,17 @@ namespace Tests {
             Animate(m.heroAnimator, "Idle");
 
             Engine.Run(3f); // long in the air: jump attack
+            m.hero.GetComponent<MeleeSystem>().jumpAttack.startStrikeImmediately = false; // strikes .2 to .8 s into it
             Input.SetButton("Melee", true);
             Engine.Step();
             Assert.Equal(new[] { "Index: 0 is jump: False", "Index: 1 is jump: False", "Index: 0 is jump: True" },
                 m.attacks.events.Select(a => a.ToString()));
             Assert.True(m.heroAnimator.GetBool("JumpSlash"));
+
+            Animate(m.heroAnimator, "JumpSlash");
+            Engine.Run(.25f);
+            m.Swing(80, -80);
+            Assert.Equal(3, m.enemyHits.Count);
         }
     
         [Fact]

@@ -176,6 +176,7 @@ namespace Assets.Scripts.Behaviours.CharacterUtils.Melee
 
 			weaponAE.EnqueueAction(attack.weapon, false, attack.enqueuedActionTimeout);
 
+			strikeTime = Time.time;
 			if (attack.startStrikeImmediately)
 			{
 				StartStriking();
@@ -202,7 +203,6 @@ namespace Assets.Scripts.Behaviours.CharacterUtils.Melee
 		{
 			weapon.StartAttack();
 			striking = true;
-			strikeTime = Time.time;
 		}
 
 		public void HandleEvent(ActionTimedOut evt)
