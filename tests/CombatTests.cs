@@ -109,6 +109,9 @@ namespace Tests {
             Assert.Equal(0, rec.Health);
             Assert.IsType<Killed>(rec.events.Last());
             Assert.Single(unityKilled);
+            entity.DirectDamage(Strike(10, null)); // struck again once dead
+            Assert.Single(rec.events.OfType<Killed>());
+            Assert.Single(unityKilled);
         }
 
         [Fact]

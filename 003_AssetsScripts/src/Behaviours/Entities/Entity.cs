@@ -153,11 +153,11 @@ namespace Assets.Scripts.Behaviours.Entities {
                     onStrikeAudio.Play();
                 }
 
-                if (health <= 0) {
+                if (health <= 0 && health + info.Damage > 0) {
                     EventManager.Trigger(new Killed(this), this);
                     events.killedEvents.Invoke(info);
                 }
-                else {
+                else if (health > 0) {
                     StartCoroutine(InvincibilityAfterStruck());
                 }
             }
