@@ -112,6 +112,14 @@ namespace Tests {
             entity.DirectDamage(Strike(10, null)); // struck again once dead
             Assert.Single(rec.events.OfType<Killed>());
             Assert.Single(unityKilled);
+
+            entity.Activate(); // from the pool, struck, then pooled and reused within the window
+            entity.DirectDamage(Strike(1, null));
+            entity.Deactivate();
+            entity.Activate();
+            Engine.Run(.6f);
+            entity.DirectDamage(Strike(2, null));
+            Assert.Equal(8, rec.Health);
         }
 
         [Fact]

@@ -168,10 +168,19 @@ namespace Assets.Scripts.Behaviours.Entities {
             }
         }
 
+        private bool struckInvincible;
+
         private IEnumerator InvincibilityAfterStruck() {
-            invincible = true;
+            invincible = struckInvincible = true;
             yield return new WaitForSeconds(invincibilityAfterStruck);
-            invincible = false;
+            invincible = struckInvincible = false;
+        }
+
+        private void OnEnable() {
+            // Deactivating stopped InvincibilityAfterStruck before it could end the invincibility
+            if (struckInvincible) {
+                invincible = struckInvincible = false;
+            }
         }
 
         public void Deactivate() {
