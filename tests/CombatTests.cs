@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Assets.Scripts.Behaviours.Application;
 using Assets.Scripts.Behaviours.Application.Event;
@@ -120,6 +121,22 @@ namespace Tests {
             Engine.Run(.6f);
             entity.DirectDamage(Strike(2, null));
             Assert.Equal(8, rec.Health);
+
+            for (int load = 0; load < 2; load++) { // the same networked entity after a scene reload and rejoin
+                Scene.New();
+                TNServerInstance.Start(5127, 5129, null, 15526);
+                TNManager.Connect("127.0.0.1", 5127);
+                Engine.Step();
+                TNManager.JoinChannel(1);
+                var networked = new GameObject("Networked");
+                networked.AddComponent<TNObject>().uid = 7;
+                entity = networked.AddComponent<Entity>();
+                Engine.Step();
+            }
+            var stream = new MemoryStream();
+            entity.SerializeReference(new BinaryWriter(stream));
+            stream.Position = 0;
+            Assert.Same(entity, Entity.DeSerializeReference(new BinaryReader(stream)));
         }
 
         [Fact]

@@ -101,7 +101,7 @@ namespace Assets.Scripts.Behaviours.Entities {
                 }
                 else {
                     networkUniqueId = tno.uid;
-                    entityReferences.Add(networkUniqueId, this);
+                    entityReferences[networkUniqueId] = this;
                 }
             }
         }
