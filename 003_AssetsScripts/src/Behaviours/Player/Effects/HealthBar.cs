@@ -61,7 +61,7 @@ namespace Assets.Scripts.Behaviours.Player.Effects
 
         public void HandleEvent(Killed evt)
         {
-            foregroundRect.width = backgroundRect.width;
+            foregroundRect.width = 0;
         }
 
 
