@@ -36,7 +36,7 @@ namespace Assets.Scripts.Behaviours.CharacterUtils.Effects
       {
         if(index >= rows*columns)
         {
-          index = scriptControl ? -1 : 0;
+          index = scriptControl && !loop ? -1 : 0;
           if (scriptControl && !loop)
           {
             gameObject.SetActive(false);
