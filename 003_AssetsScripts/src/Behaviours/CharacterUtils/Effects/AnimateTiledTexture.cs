@@ -62,6 +62,7 @@ namespace Assets.Scripts.Behaviours.CharacterUtils.Effects
       index = 0;
       gameObject.SetActive(true);
       loop = loopPlay;
+      StopAllCoroutines();
       StartCoroutine(UpdateTiling());
     }
   }
