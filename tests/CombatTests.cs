@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Assets.Scripts.Behaviours.Application;
 using Assets.Scripts.Behaviours.Application.Event;
@@ -109,6 +110,33 @@ namespace Tests {
             Assert.Equal(0, rec.Health);
             Assert.IsType<Killed>(rec.events.Last());
             Assert.Single(unityKilled);
+            entity.DirectDamage(Strike(10, null)); // struck again once dead
+            Assert.Single(rec.events.OfType<Killed>());
+            Assert.Single(unityKilled);
+
+            entity.Activate(); // from the pool, struck, then pooled and reused within the window
+            entity.DirectDamage(Strike(1, null));
+            entity.Deactivate();
+            entity.Activate();
+            Engine.Run(.6f);
+            entity.DirectDamage(Strike(2, null));
+            Assert.Equal(8, rec.Health);
+
+            for (int load = 0; load < 2; load++) { // the same networked entity after a scene reload and rejoin
+                Scene.New();
+                TNServerInstance.Start(5127, 5129, null, 15526);
+                TNManager.Connect("127.0.0.1", 5127);
+                Engine.Step();
+                TNManager.JoinChannel(1);
+                var networked = new GameObject("Networked");
+                networked.AddComponent<TNObject>().uid = 7;
+                entity = networked.AddComponent<Entity>();
+                Engine.Step();
+            }
+            var stream = new MemoryStream();
+            entity.SerializeReference(new BinaryWriter(stream));
+            stream.Position = 0;
+            Assert.Same(entity, Entity.DeSerializeReference(new BinaryReader(stream)));
         }
 
         [Fact]
@@ -294,11 +322,17 @@ namespace Tests {
             Animate(m.heroAnimator, "Idle");
 
             Engine.Run(3f); // long in the air: jump attack
+            m.hero.GetComponent<MeleeSystem>().jumpAttack.startStrikeImmediately = false; // strikes .2 to .8 s into it
             Input.SetButton("Melee", true);
             Engine.Step();
             Assert.Equal(new[] { "Index: 0 is jump: False", "Index: 1 is jump: False", "Index: 0 is jump: True" },
                 m.attacks.events.Select(a => a.ToString()));
             Assert.True(m.heroAnimator.GetBool("JumpSlash"));
+
+            Animate(m.heroAnimator, "JumpSlash");
+            Engine.Run(.25f);
+            m.Swing(80, -80);
+            Assert.Equal(3, m.enemyHits.Count);
         }
     
         [Fact]

@@ -101,7 +101,7 @@ namespace Assets.Scripts.Behaviours.Entities {
                 }
                 else {
                     networkUniqueId = tno.uid;
-                    entityReferences.Add(networkUniqueId, this);
+                    entityReferences[networkUniqueId] = this;
                 }
             }
         }
@@ -153,11 +153,11 @@ namespace Assets.Scripts.Behaviours.Entities {
                     onStrikeAudio.Play();
                 }
 
-                if (health <= 0) {
+                if (health <= 0 && health + info.Damage > 0) {
                     EventManager.Trigger(new Killed(this), this);
                     events.killedEvents.Invoke(info);
                 }
-                else {
+                else if (health > 0) {
                     StartCoroutine(InvincibilityAfterStruck());
                 }
             }
@@ -168,10 +168,19 @@ namespace Assets.Scripts.Behaviours.Entities {
             }
         }
 
+        private bool struckInvincible;
+
         private IEnumerator InvincibilityAfterStruck() {
-            invincible = true;
+            invincible = struckInvincible = true;
             yield return new WaitForSeconds(invincibilityAfterStruck);
-            invincible = false;
+            invincible = struckInvincible = false;
+        }
+
+        private void OnEnable() {
+            // Deactivating stopped InvincibilityAfterStruck before it could end the invincibility
+            if (struckInvincible) {
+                invincible = struckInvincible = false;
+            }
         }
 
         public void Deactivate() {

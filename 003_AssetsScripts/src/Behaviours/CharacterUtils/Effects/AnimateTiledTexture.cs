@@ -36,7 +36,7 @@ namespace Assets.Scripts.Behaviours.CharacterUtils.Effects
       {
         if(index >= rows*columns)
         {
-          index = scriptControl ? -1 : 0;
+          index = scriptControl && !loop ? -1 : 0;
           if (scriptControl && !loop)
           {
             gameObject.SetActive(false);
@@ -62,6 +62,7 @@ namespace Assets.Scripts.Behaviours.CharacterUtils.Effects
       index = 0;
       gameObject.SetActive(true);
       loop = loopPlay;
+      StopAllCoroutines();
       StartCoroutine(UpdateTiling());
     }
   }
