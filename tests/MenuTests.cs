@@ -601,6 +601,16 @@ namespace Tests {
             for (int i = 3; i < 6; i++)
                 Assert.Equal(played[i - 3], played[i]);
             Assert.Equal(3, played.Take(3).Distinct().Count());
+
+            // Played as each clip ends: waits while disabled, plays once enabled
+            var radio = new GameObject("Radio").AddComponent<RandomAudioClipPlayer>();
+            radio.playNextClip = PlayMode.WHEN_CLIP_ENDS;
+            radio.group = AudioGroupName.SPELLS;
+            radio.clips = new[] { new AudioClip("song", 10) };
+            Engine.Run(0.5f);
+            radio.enable = true;
+            Engine.Run(0.5f);
+            Assert.Single(radio.GetComponents<AudioSource>());
         }
 }
 }

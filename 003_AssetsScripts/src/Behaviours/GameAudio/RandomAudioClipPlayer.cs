@@ -81,7 +81,7 @@ namespace Assets.Scripts.Behaviours.GameAudio
                 Play();
                 playsSincePause++;
                 if (playNextClip == PlayMode.AFTER_X_SECONDS) yield return new WaitForSeconds(afterSecondsInterval);
-                else yield return new WaitForSeconds(currentClip.length);
+                else yield return new WaitForSeconds(currentClip != null ? currentClip.length : 0);
             }
         }
     }
