@@ -549,7 +549,7 @@ namespace Tests {
             Assert.Equal("2D Audio Player", first.gameObject.name);
 
             audio.SetGroupVolume(AudioGroupName.GUI, 0.2f, true);
-            Assert.Equal(0.2f, first.volume);
+            Assert.Equal(0.2f * 0.5f, first.volume, 4); // keeps its own volume
             Engine.Run(1f);
             Assert.Same(first, tuple.Use2D()); // finished sources are reused
             Assert.Equal(0.2f * 0.5f, first.volume, 4);

@@ -11,6 +11,8 @@ namespace Assets.Scripts.Behaviours.GameAudio
         public ClipGroup group;
         public float lastPlayedAt = float.NegativeInfinity;
         AudioClipManager clipManager;
+        // The volume each playing source was given in Play, before the group's multiplier
+        Dictionary<AudioSource, float> ownVolumes = new Dictionary<AudioSource, float>();
 
         int lastCount = 0;
 
@@ -27,6 +29,7 @@ namespace Assets.Scripts.Behaviours.GameAudio
             sources.Add(new KeyValuePair<GameObject, AudioSource>(bind, source));
             source.clip = clip;
             settings.Apply(source);
+            ownVolumes[source] = source.volume;
             source.volume *= group.volumeMultiplier;
             source.Play();
             lastPlayedAt = Time.time;
@@ -50,6 +53,7 @@ namespace Assets.Scripts.Behaviours.GameAudio
             foreach (var kvp in remove)
             {
                 sources.Remove(kvp);
+                ownVolumes.Remove(kvp.Value);
                 group.ClipsPlaying--;
             }
         }
@@ -58,7 +62,7 @@ namespace Assets.Scripts.Behaviours.GameAudio
         {
             foreach (var source in sources.Select(s => s.Value))
             {
-                source.volume = volume;
+                source.volume = ownVolumes[source] * volume;
             }
         }
     }
