@@ -10,6 +10,7 @@ using Assets.Scripts.Behaviours.Pools;
 using Assets.Scripts.Behaviours.Pools.Types;
 using Assets.Scripts.Behaviours.Utilities;
 using Assets.Scripts.Other.Application.Logging;
+using Assets.Scripts.Other.Utilities.Pool;
 using Assets.Scripts.Serializable.Properties;
 using UnityEngine;
 using UnityEngine.Events;
@@ -105,6 +106,18 @@ namespace Tests
             Assert.Same(second, third);
             Assert.True(third.activeSelf);
             Assert.True(first.activeSelf);
+
+            // An object loaded inactive is not taken back before its caller activates it
+            Pool<PoolableGameObject> shots = new Pool<PoolableGameObject>(0.5f, true, "Shots");
+            shots.AddObject(new GameObject("A").AddComponent<PoolableGameObject>());
+            shots.AddObject(new GameObject("B").AddComponent<PoolableGameObject>());
+            PoolableGameObject shot = shots.LoadInactiveObject(Vector3.zero, Vector3.zero);
+            Engine.Run(1f);
+            shots.ActivateObject(shot);
+            PoolableGameObject other = shots.LoadActiveObject();
+            other.Deactivate();
+            Engine.Run(1f);
+            Assert.Same(other, shots.LoadActiveObject());
         }
 
         [Fact]

@@ -18,6 +18,10 @@ namespace Assets.Scripts.Other.Utilities.Pool
         /// Objects handed out, oldest first
         /// </summary>
         private readonly List<T> inUse = new List<T>();
+        /// <summary>
+        /// Objects handed out by LoadInactiveObject that their caller has not activated yet; not taken back
+        /// </summary>
+        private readonly HashSet<T> notActivated = new HashSet<T>();
 
         private readonly float updateTime;
         private readonly bool changeTiming;
@@ -54,7 +58,7 @@ namespace Assets.Scripts.Other.Utilities.Pool
         public T LoadActiveObject(Vector3 position, Vector3 direction)
         {
             T obj = LoadInactiveObject(position, direction);
-            obj.Activate();
+            ActivateObject(obj);
             return obj;
         }
 
@@ -73,11 +77,13 @@ namespace Assets.Scripts.Other.Utilities.Pool
                     transform.forward = direction;
                 }
             }
+            notActivated.Add(obj);
             return obj;
         }
 
         public void ActivateObject(T obj)
         {
+            notActivated.Remove(obj);
             obj.Activate();
         }
 
@@ -135,7 +141,7 @@ namespace Assets.Scripts.Other.Utilities.Pool
         {
             foreach (T obj in inUse.ToArray())
             {
-                if (!obj.IsActive())
+                if (!obj.IsActive() && !notActivated.Contains(obj))
                 {
                     obj.Deactivate();
                     inUse.Remove(obj);
@@ -172,6 +178,7 @@ namespace Assets.Scripts.Other.Utilities.Pool
                 throw new System.InvalidOperationException(name + ": the pool has no objects");
             }
 
+            notActivated.Remove(obj);
             inUse.Add(obj);
             return obj;
         }
