@@ -47,7 +47,7 @@ namespace Assets.Scripts.Behaviours.GameAudio
                 if (source == null || !source.isPlaying)
                 {
                     remove.AddLast(kvp);
-                    clipManager.AddFreeAudioSource(bind, source);
+                    if (source != null) clipManager.AddFreeAudioSource(bind, source);
                 }
             }
             foreach (var kvp in remove)
