@@ -33,6 +33,7 @@ namespace Assets.Scripts.Behaviours.Utilities
                 if(tuple.DoneCheck())
                 {
                     surrogates.Remove(tuple);
+                    i--;
                     tuple.Done(tuple);
                 }
             } 
