@@ -74,6 +74,7 @@ namespace Assets.Scripts.Other.Application.Logging
             {
                 Debug.LogWarning("Unable to open script editor: " + SCRIPT_EDITOR + "\n Please define a script editor in the Config XML file");
             }
+            process.Dispose();
         }
 
         private string MakeScriptPath()
