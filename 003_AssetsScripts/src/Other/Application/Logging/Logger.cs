@@ -36,7 +36,7 @@ namespace Assets.Scripts.Other.Application.Logging
 
         public static void Log(object msg, LogSeverity severity, bool includeTrace)
         {
-            loggerSingleton.Log(msg.ToString(), severity, includeTrace);
+            loggerSingleton.Log((msg ?? "null").ToString(), severity, includeTrace);
         }
 
         public static void AddObserver(LoggerObserver observer)
