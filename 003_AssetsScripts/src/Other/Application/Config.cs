@@ -54,7 +54,7 @@ namespace Assets.Scripts.Other.Application
         {
             string value = GetString(xPath);
 
-            return value.Equals("true");
+            return "true".Equals(value);
         }
 
         public static string GetString(string xPath)
