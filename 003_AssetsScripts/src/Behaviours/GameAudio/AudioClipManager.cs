@@ -61,6 +61,16 @@ namespace Assets.Scripts.Behaviours.GameAudio {
             foreach (var clip in clips.Values) {
                 clip.Update();
             }
+
+            // Drop what was kept for destroyed objects; a surrogate goes once its clips have ended
+            foreach (var bind in surrogates.Keys.Where(b => b == null && !surrogates[b].GetComponents <AudioSource>().Any(s => s.isPlaying)).ToList()) {
+                Destroy(surrogates[bind]);
+                surrogates.Remove(bind);
+            }
+
+            foreach (var bind in freeAudioSources.Keys.Where(b => b == null).ToList()) {
+                freeAudioSources.Remove(bind);
+            }
         }
 
         public void SetGroupVolume(AudioGroupName groupName, float volume, bool updateCurrentClips) {
