@@ -83,12 +83,13 @@ namespace Assets.Scripts.Other.Player
 
         public static void OpenSaveFile()
         {
-            var proc = new System.Diagnostics.Process
+            using (var proc = new System.Diagnostics.Process
             {
                 StartInfo = { FileName = SAVE_PATH }
-            };
-
-            proc.Start();
+            })
+            {
+                proc.Start();
+            }
         }
 
         public static int GetSaveFileVersion()
