@@ -60,7 +60,7 @@ namespace Assets.Scripts.Behaviours.GameAudio
 
         public void SetVolume(float volume)
         {
-            foreach (var source in sources.Select(s => s.Value))
+            foreach (var source in sources.Select(s => s.Value).Where(s => s != null))
             {
                 source.volume = ownVolumes[source] * volume;
             }
