@@ -11,6 +11,8 @@ namespace Assets.Scripts.Behaviours.GameAudio
         public ClipGroup group;
         public float lastPlayedAt = float.NegativeInfinity;
         AudioClipManager clipManager;
+        // The volume each playing source was given in Play, before the group's multiplier
+        Dictionary<AudioSource, float> ownVolumes = new Dictionary<AudioSource, float>();
 
         int lastCount = 0;
 
@@ -27,6 +29,7 @@ namespace Assets.Scripts.Behaviours.GameAudio
             sources.Add(new KeyValuePair<GameObject, AudioSource>(bind, source));
             source.clip = clip;
             settings.Apply(source);
+            ownVolumes[source] = source.volume;
             source.volume *= group.volumeMultiplier;
             source.Play();
             lastPlayedAt = Time.time;
@@ -44,21 +47,22 @@ namespace Assets.Scripts.Behaviours.GameAudio
                 if (source == null || !source.isPlaying)
                 {
                     remove.AddLast(kvp);
-                    clipManager.AddFreeAudioSource(bind, source);
+                    if (source != null) clipManager.AddFreeAudioSource(bind, source);
                 }
             }
             foreach (var kvp in remove)
             {
                 sources.Remove(kvp);
+                ownVolumes.Remove(kvp.Value);
                 group.ClipsPlaying--;
             }
         }
 
         public void SetVolume(float volume)
         {
-            foreach (var source in sources.Select(s => s.Value))
+            foreach (var source in sources.Select(s => s.Value).Where(s => s != null))
             {
-                source.volume = volume;
+                source.volume = ownVolumes[source] * volume;
             }
         }
     }
