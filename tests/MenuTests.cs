@@ -226,6 +226,10 @@ namespace Tests {
             Assert.Equal(new[] { "Fire", "Earth" }, Names(elements));
             Assert.Equal(new[] { "Water" }, Names(spell));
             Assert.Contains("click", Heard());
+
+            spell.maxItems = 1; // a full list refuses the item, so it stays
+            Click("Earth");
+            Assert.Equal(new[] { "Fire", "Earth" }, Names(elements));
         }
 
         private static IEnumerable<string> Names(ItemList list) {

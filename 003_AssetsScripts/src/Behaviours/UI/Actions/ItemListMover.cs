@@ -17,7 +17,10 @@ namespace Assets.Scripts.Behaviours.UI.Actions {
 			//if the user had something from from list selected	
 			if (selectedFromIndex != -1) {
 				if (shouldAdd) {
+					int toCount = to.Count();
 					to.AddObject(from.GetSelected());
+					//a full list refuses the item, so keep it where it is
+					if (to.Count() == toCount) return;
 				}
 				if (shouldRemove) {
 					from.RemoveObject(selectedFromIndex);
