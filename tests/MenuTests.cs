@@ -230,6 +230,8 @@ namespace Tests {
             spell.maxItems = 1; // a full list refuses the item, so it stays
             Click("Earth");
             Assert.Equal(new[] { "Fire", "Earth" }, Names(elements));
+            elements.RemoveObject(0);
+            Assert.Equal("Earth", elements.GetSelected().GetName());
         }
 
         private static IEnumerable<string> Names(ItemList list) {

@@ -101,6 +101,7 @@ namespace Assets.Scripts.Behaviours.UI.Framework
             }
 
             this.items.Insert(index, obj);
+            if (this.selected > index) this.selected++;
             if (removeOld && index + 1 < this.items.Count) this.RemoveObject(index + 1);
         }
 
@@ -115,6 +116,7 @@ namespace Assets.Scripts.Behaviours.UI.Framework
                 if (this.selected > 0) this.selected--;
                 if (this.selected == 0 && this.items.Count == 0) this.selected = -1;
             }
+            else if (this.selected > index) this.selected--;
         }
 
         public void Clear()
