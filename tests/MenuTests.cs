@@ -264,6 +264,16 @@ namespace Tests {
             GUI.QueueValue("Bobby", "R2D2");
             Engine.Step();
             Assert.Equal("Bobby", name.text);
+
+            name.useBanRegex = false;
+            name.useAllowRegex = true;
+            name.allowRegex = @"\w"; // each character must be allowed; an empty field is
+            GUI.QueueValue("Bobby", "Bob by");
+            Engine.Step();
+            Assert.Equal("Bobby", name.text);
+            GUI.QueueValue("Bobby", "");
+            Engine.Step();
+            Assert.Equal("", name.text);
         }
 
         [Fact]

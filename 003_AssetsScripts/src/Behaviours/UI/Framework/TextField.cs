@@ -32,9 +32,9 @@ namespace Assets.Scripts.Behaviours.UI.Framework
 
             if (this.useAllowRegex)
             {
-                Match match = Regex.Match(newText, this.allowRegex);
+                string disallowed = Regex.Replace(newText, this.allowRegex, "");
 
-                if (match.Success)
+                if (disallowed.Length == 0)
                 {
                     this.text = newText;
                 }
