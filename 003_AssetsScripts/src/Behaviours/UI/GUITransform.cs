@@ -83,8 +83,8 @@ namespace Assets.Scripts.Behaviours.UI
 
         private void UpdateTransform()
         {
-            this.CalculatePosition();
             this.CalculateDimensions();
+            this.CalculatePosition();
 
             foreach (GUITransform child in this.children)
                 child.UpdateTransform();
