@@ -21,6 +21,7 @@ namespace Assets.Scripts.Behaviours.UI.Actions {
 		public override void Preform () {
 			displaying = true;
 			timer = 0;
+			StopAllCoroutines();
 			StartCoroutine(Display());
 		}
 		
