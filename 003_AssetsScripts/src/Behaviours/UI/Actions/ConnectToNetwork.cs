@@ -34,7 +34,11 @@ namespace Assets.Scripts.Behaviours.UI.Actions {
 		public override void Preform () {
 			if (!connecting) {
 				string ipStr = ipText.text;
-				int port = int.Parse(portText.text);
+				int port;
+				if (!int.TryParse(portText.text, out port)) {
+					message.text = "Invalid port";
+					return;
+				}
 				TNManager.Connect(ipStr, port);
 				message.text = "Connecting...";
 				button.text = "Cancel";
