@@ -226,6 +226,12 @@ namespace Tests {
             Assert.Equal(new[] { "Fire", "Earth" }, Names(elements));
             Assert.Equal(new[] { "Water" }, Names(spell));
             Assert.Contains("click", Heard());
+
+            spell.maxItems = 1; // a full list refuses the item, so it stays
+            Click("Earth");
+            Assert.Equal(new[] { "Fire", "Earth" }, Names(elements));
+            elements.RemoveObject(0);
+            Assert.Equal("Earth", elements.GetSelected().GetName());
         }
 
         private static IEnumerable<string> Names(ItemList list) {
@@ -258,6 +264,16 @@ namespace Tests {
             GUI.QueueValue("Bobby", "R2D2");
             Engine.Step();
             Assert.Equal("Bobby", name.text);
+
+            name.useBanRegex = false;
+            name.useAllowRegex = true;
+            name.allowRegex = @"\w"; // each character must be allowed; an empty field is
+            GUI.QueueValue("Bobby", "Bob by");
+            Engine.Step();
+            Assert.Equal("Bobby", name.text);
+            GUI.QueueValue("Bobby", "");
+            Engine.Step();
+            Assert.Equal("", name.text);
         }
 
         [Fact]
