@@ -330,7 +330,8 @@ namespace Tests {
             var toggle = Act<ToggleActiveAction>("Toggle");
             toggle.Trigger();
             Assert.False(toggle.gameObject.activeSelf);
-            toggle.Trigger(); // cancelled while inactive
+            toggle.eventSettings.maxTriggers = 1;
+            toggle.Trigger(); // cancelled while inactive, keeps its charge
             Assert.False(toggle.gameObject.activeSelf);
             toggle.eventSettings.cancelWhenDisabled = false;
             toggle.Trigger();

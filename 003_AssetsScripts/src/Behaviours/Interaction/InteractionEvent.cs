@@ -27,15 +27,15 @@ namespace Assets.Scripts.Behaviours.Interaction
             if (eventSettings.maxTriggers != -1 && eventSettings.maxTriggers <= 0)
                 return;
 
+            if (eventSettings.cancelWhenDisabled && !gameObject.activeInHierarchy) //I know it looks redundant. We want to shortcut off of activity before going into the corotune because if the coroutine gets killed, the maxTriggers is killed too!
+                return;
+
             if (eventSettings.maxTriggers != -1)
             {
                 if (eventSettings.resetTriggers)
                     StartCoroutine(TriggerReset(eventSettings.restoreTriggerTime));
                 eventSettings.maxTriggers--;
             }
-
-            if (eventSettings.cancelWhenDisabled && !gameObject.activeInHierarchy) //I know it looks redundant. We want to shortcut off of activity before going into the corotune because if the coroutine gets killed, the maxTriggers is killed too!
-                return;
 
             if (eventSettings.delaySeconds > 0.001) //Hacky support for floats
                 StartCoroutine(Delay(action));                    //we call the delay function
