@@ -359,6 +359,10 @@ namespace Tests {
                 Vector3 p = traveller.transform.localPosition - box.transform.position;
                 Assert.True(Mathf.Abs(p.x) <= 1 && Mathf.Abs(p.y) <= 1 && Mathf.Abs(p.z) <= 1);
             }
+            var pebble = new GameObject("Pebble").transform;
+            pebble.parent = exit;
+            box.SetRandomPosition(pebble);
+            Assert.True(Vector3.Distance(box.transform.position, pebble.position) < 2);
 
             var rock = Act<SetRandomMesh>("Rock");
             var mesh = new Mesh { name = "Boulder" };

@@ -29,7 +29,7 @@ namespace Assets.Scripts.Behaviours.Interaction.Actions
             InvokeEvent(() =>
             {
                 actualPos = transform.position + position;
-                obj.localPosition = new Vector3(
+                obj.position = new Vector3(
                     Random.Range(actualPos.x - size.x / 2, actualPos.x + size.x / 2),
                     Random.Range(actualPos.y - size.y / 2, actualPos.y + size.y / 2),
                     Random.Range(actualPos.z - size.z / 2, actualPos.z + size.z / 2)
