@@ -245,6 +245,8 @@ namespace Tests {
             trigger.toggleSpeed = 10;
             var log = new List<string>();
             Useable(lever, UseageTypeName.TOGGLE, 2, log).events.onUse.AddListener(g => trigger.Toggle());
+            Engine.Step();
+            Assert.Equal(5.5f, lever.transform.position.z, 1);
             Engine.Run(1f);
             Assert.Equal(5.5f, lever.transform.position.z, 1);
 

@@ -25,7 +25,8 @@ namespace Assets.Scripts.Behaviours.Interaction.Triggers
         {
             normalRotation = transform.rotation;
             normalPosition = transform.position;
-            AbsoluteRotate(state ? -1 : 1);
+            currentDelta = state ? -1 : 1;
+            AbsoluteRotate(currentDelta);
         }
 
         private void Update()
