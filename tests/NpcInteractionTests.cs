@@ -260,11 +260,11 @@ namespace Tests {
             // Out of range it stays on and selected; the next press switches it off and only then deselects it
             player.transform.position = new Vector3(0, 1, -10);
             Engine.Run(.5f);
-            Assert.Equal(new[] { "select", "use" }, log);
+            Assert.Equal(new[] { "select", "use", "completed" }, log);
             press();
             Engine.Run(1f);
             Assert.Equal(5.5f, lever.transform.position.z, 1);
-            Assert.Equal(new[] { "select", "use", "use", "deselect" }, log);
+            Assert.Equal(new[] { "select", "use", "completed", "use", "deselect" }, log);
         }
 
         [Fact]
@@ -298,7 +298,7 @@ namespace Tests {
             }
 
             // Used without a press; three frames cycle at 10 per second
-            Assert.Equal(new[] { "select", "use" }, log);
+            Assert.Equal(new[] { "select", "use", "completed" }, log);
             Assert.True(hud.activeSelf);
             Assert.Equal(3, shown.Distinct().Count());
             Assert.InRange(shown.Count, 6, 8);
@@ -311,7 +311,7 @@ namespace Tests {
             player.transform.position = new Vector3(0, 1, -9);
             Engine.Step();
             press();
-            Assert.Equal(new[] { "select", "use", "select", "use" }, log);
+            Assert.Equal(new[] { "select", "use", "completed", "select", "use", "completed" }, log);
         }
     }
 }

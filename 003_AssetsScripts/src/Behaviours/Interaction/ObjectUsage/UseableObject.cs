@@ -86,11 +86,11 @@ namespace Assets.Scripts.Behaviours.Interaction.ObjectUsage
 
         public void SetCurves(UsageCurves selection, UsageCurves usage)
         {
+            selectionCurve = selection;
+            usageCurve = usage;
+
             if (aura)
             {
-                selectionCurve = selection;
-                usageCurve = usage;
-
                 selectionCurve.Constructor(aura, auraMaterials, shaderColours, normalAlphas);
                 usageCurve.Constructor(aura, auraMaterials, shaderColours, normalAlphas);
             }
