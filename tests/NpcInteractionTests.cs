@@ -303,6 +303,9 @@ namespace Tests {
             Assert.Equal(3, shown.Distinct().Count());
             Assert.InRange(shown.Count, 6, 8);
             Assert.Same(shown[0], shown[3]);
+            video.EndVideo();
+            Engine.Step();
+            Assert.True(shown[0].texture == null);
 
             // Destroyed while selected (no trigger exit comes): the next object still selects and is used
             Object.Destroy(pickup.gameObject);

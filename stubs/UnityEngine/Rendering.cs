@@ -183,8 +183,9 @@ namespace UnityEngine {
     }
 
     public class Sprite : Object {
+        public Texture2D texture { get; private set; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) {
-            return new Sprite { name = texture != null ? texture.name : "" };
+            return new Sprite { name = texture != null ? texture.name : "", texture = texture };
         }
     }
 

@@ -57,6 +57,7 @@ namespace Assets.Scripts.Behaviours.Utilities
 
             foreach(Sprite frame in frames)
             {
+                Destroy(frame.texture);
                 Destroy(frame);
             }
         }
