@@ -69,7 +69,7 @@ namespace Assets.Scripts.Behaviours.Effects {
             clampedTargetPerlin *= switchMultiplier;
 
             if (!lightOn && clampedTargetPerlin < 0.01f) {
-                light.intensity = 0;
+                pointLight.intensity = 0;
                 gameObject.SetActive(false);
             }
             else {
