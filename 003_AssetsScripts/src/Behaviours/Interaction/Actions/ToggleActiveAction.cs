@@ -7,7 +7,7 @@ namespace Assets.Scripts.Behaviours.Interaction.Actions
     {
         public void Trigger()
         {
-            InvokeEvent(() => gameObject.SetActive(!gameObject.activeInHierarchy));
+            InvokeEvent(() => gameObject.SetActive(!gameObject.activeSelf));
         }
     }
 }
