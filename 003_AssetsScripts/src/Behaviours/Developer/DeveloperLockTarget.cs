@@ -36,7 +36,7 @@ namespace Assets.Scripts.Behaviours.Developer {
             }
 
             if (previouslyActive) {
-                if (lockTarget != null && !lockTarget.gameObject.activeInHierarchy) {
+                if (lockTarget == null || !lockTarget.gameObject.activeInHierarchy) {
                     previouslyActive = false;
                     FindTarget();
                 }
