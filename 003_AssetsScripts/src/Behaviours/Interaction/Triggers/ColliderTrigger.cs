@@ -34,7 +34,7 @@ namespace Assets.Scripts.Behaviours.Interaction.Triggers
         private bool checkLayer(int layer)
         {
             layer = 1 << layer; //Layer binary
-            return ((triggers.value & layer) > 0); //Check if the layer is contained in the triggers mask.
+            return ((triggers.value & layer) != 0); //Check if the layer is contained in the triggers mask.
         }
 
         private void OnDrawGizmosSelected()
