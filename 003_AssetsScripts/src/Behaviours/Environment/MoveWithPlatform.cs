@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Other.Attributes;
 using UnityEngine;
@@ -10,13 +11,13 @@ namespace Assets.Scripts.Behaviours.Environment
         public Transform platformParent;
         public string[] tags;
 
-        private Transform playerParent;
+        private readonly Dictionary<Collider, Transform> playerParents = new Dictionary<Collider, Transform>();
 
         void OnTriggerEnter(Collider other)
         {
             if (tags.Contains(other.tag))
             {
-                playerParent = other.gameObject.transform.parent;
+                playerParents[other] = other.gameObject.transform.parent;
                 other.gameObject.transform.parent = platformParent;
             }
         }
@@ -25,7 +26,7 @@ namespace Assets.Scripts.Behaviours.Environment
         {
             if (tags.Contains(other.tag))
             {
-                other.gameObject.transform.parent = playerParent;
+                other.gameObject.transform.parent = playerParents[other];
             }
         }
     }
