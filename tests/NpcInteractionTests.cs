@@ -245,6 +245,8 @@ namespace Tests {
             trigger.toggleSpeed = 10;
             var log = new List<string>();
             Useable(lever, UseageTypeName.TOGGLE, 2, log).events.onUse.AddListener(g => trigger.Toggle());
+            Engine.Step();
+            Assert.Equal(5.5f, lever.transform.position.z, 1);
             Engine.Run(1f);
             Assert.Equal(5.5f, lever.transform.position.z, 1);
 
@@ -258,11 +260,11 @@ namespace Tests {
             // Out of range it stays on and selected; the next press switches it off and only then deselects it
             player.transform.position = new Vector3(0, 1, -10);
             Engine.Run(.5f);
-            Assert.Equal(new[] { "select", "use" }, log);
+            Assert.Equal(new[] { "select", "use", "completed" }, log);
             press();
             Engine.Run(1f);
             Assert.Equal(5.5f, lever.transform.position.z, 1);
-            Assert.Equal(new[] { "select", "use", "use", "deselect" }, log);
+            Assert.Equal(new[] { "select", "use", "completed", "use", "deselect" }, log);
         }
 
         [Fact]
@@ -296,11 +298,14 @@ namespace Tests {
             }
 
             // Used without a press; three frames cycle at 10 per second
-            Assert.Equal(new[] { "select", "use" }, log);
+            Assert.Equal(new[] { "select", "use", "completed" }, log);
             Assert.True(hud.activeSelf);
             Assert.Equal(3, shown.Distinct().Count());
             Assert.InRange(shown.Count, 6, 8);
             Assert.Same(shown[0], shown[3]);
+            video.EndVideo();
+            Engine.Step();
+            Assert.True(shown[0].texture == null);
 
             // Destroyed while selected (no trigger exit comes): the next object still selects and is used
             Object.Destroy(pickup.gameObject);
@@ -309,7 +314,7 @@ namespace Tests {
             player.transform.position = new Vector3(0, 1, -9);
             Engine.Step();
             press();
-            Assert.Equal(new[] { "select", "use", "select", "use" }, log);
+            Assert.Equal(new[] { "select", "use", "completed", "select", "use", "completed" }, log);
         }
     }
 }
