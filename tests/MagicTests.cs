@@ -149,6 +149,13 @@ namespace Tests {
             Engine.Run(1f);
             Assert.Equal(new[] { 10 }, damage);
             Assert.False(shot.activeSelf);
+
+            // at a high frame rate each frame moves the shot less than maxDistanceToCast: it still hits
+            Input.SetButton("Cast Spell", true);
+            Engine.Step();
+            Input.SetButton("Cast Spell", false);
+            Engine.Run(1f, 0.001f);
+            Assert.Equal(new[] { 10, 10 }, damage);
         }
 
         [Fact]

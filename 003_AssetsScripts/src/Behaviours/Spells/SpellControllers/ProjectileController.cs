@@ -42,7 +42,8 @@ namespace Assets.Scripts.Behaviours.Spells.SpellControllers {
 			float distanceToCast = Vector3.Distance (previousPos, transform.position);
 			RaycastHit hit;
 			//only cast if we have moved a bit
-			if (distanceToCast > maxDistanceToCast && Physics.Linecast(previousPos, transform.position, out hit, layerMask) && strikeObserver.CanStrike(hit.collider)) {
+			if (distanceToCast <= maxDistanceToCast) return;
+			if (Physics.Linecast(previousPos, transform.position, out hit, layerMask) && strikeObserver.CanStrike(hit.collider)) {
 				Strike(hit.collider, hit.point, hit.normal);
 				return;
 			}
