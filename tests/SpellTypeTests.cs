@@ -219,13 +219,21 @@ namespace Tests {
             Engine.Step();
             Cast(0.05f);
             Engine.Run(0.2f);
-            Assert.True(filter.mesh.vertexCount > 4, "ground subdivided along the path");
+            int subdivided = filter.mesh.vertexCount;
+            Assert.True(subdivided > 4, "ground subdivided along the path");
             Assert.True(filter.mesh.vertices.Max(v => v.y) > 0.1f, "ground bulges over the burrower");
             for (int i = 0; i < 120 && damage.Count == 0; i++) Engine.Step();
             Assert.Equal(new[] { 15 }, damage);
             Engine.Run(2f);
             Assert.Equal(4, filter.mesh.vertexCount); // the original mesh is back once the bubble has sunk
             Assert.Equal(0f, filter.mesh.vertices.Max(v => v.y));
+
+            // a second burrow subdivides the restored mesh afresh, and the original comes back again
+            Cast(0.05f);
+            Engine.Run(0.2f);
+            Assert.Equal(subdivided, filter.mesh.vertexCount);
+            Engine.Run(3f);
+            Assert.Equal(4, filter.mesh.vertexCount);
         }
     }
 }

@@ -63,7 +63,8 @@ namespace Assets.Scripts.Behaviours.Spells.SpellControllers.Burrow
 			}
 			filter.mesh.vertices = verts;
 			if (bubbles.Count == 0) {
-				filter.mesh = meshCopy;
+				filter.mesh = (Mesh)Instantiate(meshCopy);
+				subdividedVerts = null;
 			}
 		}
 	}
