@@ -197,6 +197,10 @@ namespace Tests {
             int afterRelease = damage.Count;
             Engine.Run(0.5f);
             Assert.Equal(afterRelease, damage.Count);
+
+            GameObject.Find("Player").GetComponent<Magic>().DestroySpells(); // as a reload of the spells does
+            Engine.Step();
+            Assert.DoesNotContain(Resources.FindObjectsOfTypeAll<GameObject>(), g => g.name.StartsWith("Beam") && g.name.EndsWith("(Clone)"));
         }
 
         [Fact]

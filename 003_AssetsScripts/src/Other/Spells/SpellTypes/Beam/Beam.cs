@@ -83,7 +83,9 @@ namespace Assets.Scripts.Other.Spells.SpellTypes.Beam
 
         protected override void DestroyProtected()
         {
-            UnityEngine.Object.Destroy(ray);
+            UnityEngine.Object.Destroy(ray.gameObject);
+            UnityEngine.Object.Destroy(chargePulse.gameObject);
+            UnityEngine.Object.Destroy(sparks.gameObject);
         }
 
         private void OnRayCastHit(RaycastHit hit)
