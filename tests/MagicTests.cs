@@ -191,6 +191,9 @@ namespace Tests {
             Engine.Run(1f);
             Assert.True(damage.Count >= 5, "strikes while held: " + damage.Count);
             Assert.All(damage, d => Assert.Equal(4, d));
+            GameObject.Find("Target").transform.position = new Vector3(0, 1, -50); // out of the ray: it reaches its RANGE again
+            Engine.Step();
+            Assert.Equal(40f, GameObject.Find("BeamRay(Clone)").transform.localScale.z);
 
             Input.SetButton("Cast Spell", false);
             Engine.Step();

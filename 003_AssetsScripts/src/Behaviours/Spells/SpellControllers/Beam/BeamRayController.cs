@@ -43,7 +43,10 @@ namespace Assets.Scripts.Behaviours.Spells.SpellControllers.Beam
 			}
 			else if (firing)
 			{
-				// didn't hit anything and we're still firing, send a callback
+				// didn't hit anything and we're still firing, reach the full range and send a callback
+				var scale = transform.localScale;
+				scale.z = props.Range;
+				transform.localScale = scale;
 				OnCastMiss();
 			}
 		}
