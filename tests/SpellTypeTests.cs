@@ -104,6 +104,15 @@ namespace Tests {
             Color tint = twice.Tint.Primary;
             Assert.True(Mathf.Abs(tint.r - 1) + Mathf.Abs(tint.g - 0.3f) + Mathf.Abs(tint.b) < 0.02f, "mixed " + tint);
 
+            // merging leaves the merged property as it was: merging it again gives the same
+            List<PropertyList> pair = Lists("Projectile", "Shield");
+            PropertyType damage = pair[0].Get<PropertyType>(PropertyName.DAMAGE);
+            var shield = new List<PropertyType> { pair[1].Get<PropertyType>(PropertyName.DAMAGE) };
+            damage.Merge(shield);
+            var again = new PropertyList();
+            again.Add(damage.Merge(shield));
+            Assert.Equal(15, new FastAccessPropertyList(again).Damage); // 10 + 10 * 0.5
+
             var logs = new List<string>();
             Application.logMessageReceived += (text, stack, type) => logs.Add(text);
             Assert.Null(merged.Get<NumericAveraging>(PropertyName.DAMAGE));

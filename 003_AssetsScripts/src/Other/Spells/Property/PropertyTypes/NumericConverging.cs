@@ -62,6 +62,7 @@ namespace Assets.Scripts.Other.Spells.Property.PropertyTypes {
 
         public override PropertyType Merge(List<PropertyType> properties)
         {
+            float value = this.value;
             float current = 1f;
             foreach (NumericConverging pt in properties)
             {
@@ -75,7 +76,7 @@ namespace Assets.Scripts.Other.Spells.Property.PropertyTypes {
 
                 numericConvergingData = new NumericConvergingData
                 {
-                    value = this.value,
+                    value = value,
                     damp = this.damp
                 }
             };
