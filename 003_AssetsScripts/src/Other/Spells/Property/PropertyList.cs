@@ -91,6 +91,8 @@ namespace Assets.Scripts.Other.Spells.Property {
 
                 if (noMergeProperties.Contains(propertyKeyPair.Key)) {
                     resultProperty = parentProperty;
+                    propertyList.Remove(parentProperty);
+                    lists[0].properties.Remove(propertyKeyPair.Key);
                 } else {
                     propertyList.Remove(parentProperty);
                     resultProperty = parentProperty.Merge(propertyList);
