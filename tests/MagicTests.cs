@@ -216,6 +216,7 @@ namespace Tests {
             Assert.Same(prefabs[1], selector.GetPrefabForColor(new Color(0.1f, 0.2f, 0.7f)));
             Assert.Same(prefabs[3], selector.GetPrefabForColor(new Color(0.95f, 0.95f, 0.9f)));
             Assert.Same(prefabs[2], selector.GetPrefabForColor(ClosestColor.GREEN));
+            Assert.Equal(255, new Assets.Scripts.Other.Colors.ColorRGB255(255.6f, 0, 0).ToSystemColor().R); // a channel the constructor accepts
         }
     }
 }

@@ -88,9 +88,9 @@ namespace Assets.Scripts.Other.Colors
 
         public System.Drawing.Color ToSystemColor()
         {
-            int r = Mathf.RoundToInt(R);
-            int g = Mathf.RoundToInt(G);
-            int b = Mathf.RoundToInt(B);
+            int r = Mathf.Clamp(Mathf.RoundToInt(R), 0, 255);
+            int g = Mathf.Clamp(Mathf.RoundToInt(G), 0, 255);
+            int b = Mathf.Clamp(Mathf.RoundToInt(B), 0, 255);
 
             return System.Drawing.Color.FromArgb(r, g, b);
         }
