@@ -157,7 +157,7 @@ namespace Assets.Scripts.Behaviours.Player.Input
 		{
 			if (   lockTarget   )
 			{
-				return lockTarget.position.SetY(lockTarget.position.y - 2) - transform.position;
+				return (lockTarget.position.SetY(lockTarget.position.y - 2) - castPosition.position).normalized;
 			}
 
 			//Raycast from the camera's forward axis
