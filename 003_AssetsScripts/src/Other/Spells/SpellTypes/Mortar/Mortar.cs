@@ -76,8 +76,8 @@ namespace Assets.Scripts.Other.Spells.SpellTypes.Mortar
             for (int i = 0; i < props.Quantity; i++)
             {
                 GameObject shotObj = pool.LoadActiveObject(position, direction).gameObject;
-                direction = direction.RandomizeDirection(props.Accuracy);
-                shotObj.rigidbody.velocity = direction * speed;
+                Vector3 shotDirection = direction.RandomizeDirection(props.Accuracy);
+                shotObj.rigidbody.velocity = shotDirection * speed;
             }
 
             props.ChargeAudio.Stop();
