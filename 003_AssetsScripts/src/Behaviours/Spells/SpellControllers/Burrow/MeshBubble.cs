@@ -104,7 +104,7 @@ namespace Assets.Scripts.Behaviours.Spells.SpellControllers.Burrow
 			{
 				Logger.Warning("Unable to find ground");
 			}
-			var bubblePoint = hit.point + Vector3.down*data.depth;
+			var bubblePoint = (hit.collider != null ? hit.point : startPos) + Vector3.down*data.depth;
 
 			var shortestPathBack = (previousBubblePoint - bubblePoint).normalized;
 			var bubbleTail = bubblePoint - shortestPathBack*data.tailLength;
