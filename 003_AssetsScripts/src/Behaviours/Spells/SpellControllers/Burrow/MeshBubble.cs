@@ -107,7 +107,7 @@ namespace Assets.Scripts.Behaviours.Spells.SpellControllers.Burrow
 			var bubblePoint = (hit.collider != null ? hit.point : startPos) + Vector3.down*data.depth;
 
 			var shortestPathBack = (previousBubblePoint - bubblePoint).normalized;
-			var bubbleTail = bubblePoint - shortestPathBack*data.tailLength;
+			var bubbleTail = bubblePoint + shortestPathBack*data.tailLength;
 			bubbleTail.y -= data.tailDepth;
 
 			previousBubblePoint = bubblePoint;
