@@ -149,6 +149,13 @@ namespace Tests {
             Engine.Run(1f);
             Assert.Equal(new[] { 10 }, damage);
             Assert.False(shot.activeSelf);
+
+            // at a high frame rate each frame moves the shot less than maxDistanceToCast: it still hits
+            Input.SetButton("Cast Spell", true);
+            Engine.Step();
+            Input.SetButton("Cast Spell", false);
+            Engine.Run(1f, 0.001f);
+            Assert.Equal(new[] { 10, 10 }, damage);
         }
 
         [Fact]
@@ -184,12 +191,19 @@ namespace Tests {
             Engine.Run(1f);
             Assert.True(damage.Count >= 5, "strikes while held: " + damage.Count);
             Assert.All(damage, d => Assert.Equal(4, d));
+            GameObject.Find("Target").transform.position = new Vector3(0, 1, -50); // out of the ray: it reaches its RANGE again
+            Engine.Step();
+            Assert.Equal(40f, GameObject.Find("BeamRay(Clone)").transform.localScale.z);
 
             Input.SetButton("Cast Spell", false);
             Engine.Step();
             int afterRelease = damage.Count;
             Engine.Run(0.5f);
             Assert.Equal(afterRelease, damage.Count);
+
+            GameObject.Find("Player").GetComponent<Magic>().DestroySpells(); // as a reload of the spells does
+            Engine.Step();
+            Assert.DoesNotContain(Resources.FindObjectsOfTypeAll<GameObject>(), g => g.name.StartsWith("Beam") && g.name.EndsWith("(Clone)"));
         }
 
         [Fact]
@@ -202,6 +216,7 @@ namespace Tests {
             Assert.Same(prefabs[1], selector.GetPrefabForColor(new Color(0.1f, 0.2f, 0.7f)));
             Assert.Same(prefabs[3], selector.GetPrefabForColor(new Color(0.95f, 0.95f, 0.9f)));
             Assert.Same(prefabs[2], selector.GetPrefabForColor(ClosestColor.GREEN));
+            Assert.Equal(255, new Assets.Scripts.Other.Colors.ColorRGB255(255.6f, 0, 0).ToSystemColor().R); // a channel the constructor accepts
         }
     }
 }

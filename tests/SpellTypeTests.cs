@@ -104,6 +104,15 @@ namespace Tests {
             Color tint = twice.Tint.Primary;
             Assert.True(Mathf.Abs(tint.r - 1) + Mathf.Abs(tint.g - 0.3f) + Mathf.Abs(tint.b) < 0.02f, "mixed " + tint);
 
+            // merging leaves the merged property as it was: merging it again gives the same
+            List<PropertyList> pair = Lists("Projectile", "Shield");
+            PropertyType damage = pair[0].Get<PropertyType>(PropertyName.DAMAGE);
+            var shield = new List<PropertyType> { pair[1].Get<PropertyType>(PropertyName.DAMAGE) };
+            damage.Merge(shield);
+            var again = new PropertyList();
+            again.Add(damage.Merge(shield));
+            Assert.Equal(15, new FastAccessPropertyList(again).Damage); // 10 + 10 * 0.5
+
             var logs = new List<string>();
             Application.logMessageReceived += (text, stack, type) => logs.Add(text);
             Assert.Null(merged.Get<NumericAveraging>(PropertyName.DAMAGE));
@@ -219,13 +228,21 @@ namespace Tests {
             Engine.Step();
             Cast(0.05f);
             Engine.Run(0.2f);
-            Assert.True(filter.mesh.vertexCount > 4, "ground subdivided along the path");
+            int subdivided = filter.mesh.vertexCount;
+            Assert.True(subdivided > 4, "ground subdivided along the path");
             Assert.True(filter.mesh.vertices.Max(v => v.y) > 0.1f, "ground bulges over the burrower");
             for (int i = 0; i < 120 && damage.Count == 0; i++) Engine.Step();
             Assert.Equal(new[] { 15 }, damage);
             Engine.Run(2f);
             Assert.Equal(4, filter.mesh.vertexCount); // the original mesh is back once the bubble has sunk
             Assert.Equal(0f, filter.mesh.vertices.Max(v => v.y));
+
+            // a second burrow subdivides the restored mesh afresh, and the original comes back again
+            Cast(0.05f);
+            Engine.Run(0.2f);
+            Assert.Equal(subdivided, filter.mesh.vertexCount);
+            Engine.Run(3f);
+            Assert.Equal(4, filter.mesh.vertexCount);
         }
     }
 }

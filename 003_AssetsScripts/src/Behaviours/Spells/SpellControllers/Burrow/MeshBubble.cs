@@ -104,10 +104,10 @@ namespace Assets.Scripts.Behaviours.Spells.SpellControllers.Burrow
 			{
 				Logger.Warning("Unable to find ground");
 			}
-			var bubblePoint = hit.point + Vector3.down*data.depth;
+			var bubblePoint = (hit.collider != null ? hit.point : startPos) + Vector3.down*data.depth;
 
 			var shortestPathBack = (previousBubblePoint - bubblePoint).normalized;
-			var bubbleTail = bubblePoint - shortestPathBack*data.tailLength;
+			var bubbleTail = bubblePoint + shortestPathBack*data.tailLength;
 			bubbleTail.y -= data.tailDepth;
 
 			previousBubblePoint = bubblePoint;
