@@ -116,6 +116,12 @@ namespace Tests {
             call.Execute(ai);
             Assert.Equal(new[] { model }, attacked);
 
+            // Sent to where it stands, it stays there
+            Vector3 stop = troll.transform.position;
+            ai.Motor.MoveTarget.VectorTarget = stop;
+            Engine.Run(0.5f);
+            Assert.InRange(Vector3.Distance(stop, troll.transform.position), 0, 0.05f);
+
             // A wall between them blocks the line of sight
             var wall = new GameObject("Wall");
             wall.AddComponent<BoxCollider>().size = new Vector3(4, 4, 0.1f);

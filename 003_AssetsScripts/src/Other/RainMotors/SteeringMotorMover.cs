@@ -21,6 +21,7 @@ namespace Assets.Scripts.Other.RainMotors {
             AI.Kinematic.UpdateTransformData(AI.DeltaTime);
             AI.Body.transform.rotation = Quaternion.Euler(AI.Kinematic.Orientation);
             mover.AddMove(currentMove);
+            currentMove = Vector3.zero;
         }
 
         protected override void ControllerMove(Vector3 move) {
