@@ -208,6 +208,13 @@ namespace Tests {
             Assert.True(top > 1.5f);
             Assert.Equal(32f, frog.transform.eulerAngles.y, 0);
             Assert.InRange(Vector3.Distance(frog.transform.position, prey.transform.position), 0, 1f);
+
+            // With the named target gone from memory it hops to its move target
+            ai.WorkingMemory.SetItem<GameObject>("prey", null);
+            var spot = new Vector3(5, 0.5f, 4);
+            ai.Motor.MoveTarget.VectorTarget = spot;
+            for (int i = 0; i < 180 && Vector3.Distance(frog.transform.position, spot) > 1f; i++) Engine.Step();
+            Assert.InRange(Vector3.Distance(frog.transform.position, spot), 0, 1f);
         }
 
         // The serpent prefab: a head moved by the AI's SerpentMotor, an animated jaw, and a bone following the head.

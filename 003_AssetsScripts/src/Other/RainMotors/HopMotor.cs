@@ -124,12 +124,13 @@ namespace Assets.Scripts.Other.RainMotors
 
         private Vector3 GetTargetPosition()
         {
-            Transform newTarget = AI.WorkingMemory.GetItem<GameObject>(targetName).transform;
+            GameObject targetObject = AI.WorkingMemory.GetItem<GameObject>(targetName);
+            Transform newTarget = targetObject != null ? targetObject.transform : null;
 
             if (currentTarget != newTarget)
             {
                 currentTarget = newTarget;
-                if (useTargetPrediction)
+                if (useTargetPrediction && currentTarget != null)
                 {
                     currentMotion = currentTarget.GetComponent<MotionPredictor>();
                 }
