@@ -140,6 +140,16 @@ namespace Tests {
             for (int i = 0; i < 120; i++) { target.transform.position += new Vector3(-10, 0, 0) * Time.deltaTime; tick(); }
             Assert.Null(Shot());
 
+            // Standing still in range behind a wall: it is not seen; the wall gone, it steps out
+            var wall = new GameObject("Wall");
+            wall.AddComponent<BoxCollider>().size = new Vector3(.2f, 4, 4);
+            wall.transform.position = new Vector3(5, 1, 0);
+            for (int i = 0; i < 120; i++) tick();
+            Assert.Null(Shot());
+            wall.SetActive(false);
+            target.transform.position += new Vector3(-1, 0, 0);
+            tick();
+
             // Standing still in range: after a second the next spell (direct aim) is selected and fires at it
             float stopped = Time.time;
             AimedAt(target.transform.position, FirstShot(tick));

@@ -29,6 +29,7 @@ namespace Assets.Scripts.Serializable.NPC.SpellAISystem.ConditionTypes {
 			if (hitInformation.Length == 0) {
 				return false;
 			}
+			Array.Sort(hitInformation, (a, b) => a.distance.CompareTo(b.distance));
 		
 			foreach (var hit in hitInformation) {
 				var hitGameObject = hit.collider.gameObject;
@@ -48,7 +49,10 @@ namespace Assets.Scripts.Serializable.NPC.SpellAISystem.ConditionTypes {
 				var hbm = hitGameObject.GetComponent<EntityHitBox>();
 
 				if (hbm == null) {
-					continue;
+					if (hit.collider.isTrigger || hitGameObject.transform.IsChildOf(target.transform) || target.transform.IsChildOf(hitGameObject.transform)) {
+						continue;
+					}
+					return false;
 				}
 
 				var hbmBody = hbm.Body;
