@@ -114,6 +114,12 @@ namespace Tests {
             target = ArenaWithTarget();
             var between = new AimBetween { distanceTowards = 4, continuousTimeSource = ContinuousTimeSource.SET_VALUE, setTimeValue = .1f };
             AimedAt(new Vector3(4, 0, 0), FirstShot(Turret(target, Spell(AITypeName.AIM_BETWEEN, between))));
+
+            // AimBetween with no ground below that point: at the point itself
+            target = ArenaWithTarget();
+            target.transform.position = new Vector3(0, 1, 70);
+            between = new AimBetween { distanceTowards = 60, continuousTimeSource = ContinuousTimeSource.SET_VALUE, setTimeValue = .1f };
+            AimedAt(new Vector3(0, 1, 60), FirstShot(Turret(target, Spell(AITypeName.AIM_BETWEEN, between))));
         }
 
         [Fact]

@@ -20,8 +20,9 @@ namespace Assets.Scripts.Serializable.NPC.SpellAISystem.SpellAITypes {
 			var source = magic.spellSourcePosition.position;
 			var attackPosition = Vector3.MoveTowards(source, target.transform.position, distanceTowards);
 			
-			Physics.Raycast(attackPosition, Vector3.down, out var hit);
-			attackPosition = hit.point;
+			if (Physics.Raycast(attackPosition, Vector3.down, out var hit)) {
+				attackPosition = hit.point;
+			}
 			
 			ExecuteSpell(attackPosition, 0f);
 		}
@@ -30,8 +31,9 @@ namespace Assets.Scripts.Serializable.NPC.SpellAISystem.SpellAITypes {
 			var source = magic.spellSourcePosition.position;
 			var attackPosition = Vector3.MoveTowards(source, target.transform.position, distanceTowards);
 			
-			Physics.Raycast(attackPosition, Vector3.down, out var hit);
-			attackPosition = hit.point;
+			if (Physics.Raycast(attackPosition, Vector3.down, out var hit)) {
+				attackPosition = hit.point;
+			}
 			
 			SetAttackPosition(attackPosition);
 		}
