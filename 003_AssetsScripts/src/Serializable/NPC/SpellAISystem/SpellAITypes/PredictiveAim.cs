@@ -34,7 +34,7 @@ namespace Assets.Scripts.Serializable.NPC.SpellAISystem.SpellAITypes {
 			
 			var time = distance / velocity;
 
-			var move = predictor.AverageMovePerSecond * time;
+			var move = predictor != null ? predictor.AverageMovePerSecond * time : Vector3.zero;
 
 			var position = target.position + move;
 
