@@ -79,7 +79,8 @@ namespace Assets.Scripts.Other.RainMotors
 
         public override bool MoveTo(Vector3 position)
         {
-            return IsAt(MoveTarget);
+            MoveTarget.VectorTarget = position;
+            return Move();
         }
 
         public override bool Move()
