@@ -110,6 +110,9 @@ namespace Assets.Scripts.RainActions
 
         private ActionResult Tackle()
         {
+            if (this.jump == null)
+                return ActionResult.FAILURE;
+
             this.jump.EnqueueJump();
 
             return ActionResult.SUCCESS;
