@@ -303,6 +303,13 @@ namespace Tests {
             EventManager.Trigger(new LevelBoundHit(player.GetComponent<Collider>()));
             Assert.Equal(at, serpent.transform.position);
 
+            // It goes on past the player, until sent back to the start
+            Engine.Run(1);
+            Assert.True(serpent.transform.position.z > 30);
+            ai.Motor.MoveTo(new Vector3(0, 1, 0));
+            Engine.Run(1);
+            Assert.True(serpent.transform.forward.z < 0, "serpent heads " + serpent.transform.forward);
+
             // When the tree has it eaten: a gulp, the player vanishes, then dies
             ai.WorkingMemory.SetItem("eaten", true);
             Engine.Step();

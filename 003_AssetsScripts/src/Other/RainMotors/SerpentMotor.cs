@@ -53,6 +53,10 @@ namespace Assets.Scripts.Other.RainMotors
 
         public override bool MoveTo(Vector3 position)
         {
+            if (MoveTarget.Position != position)
+            {
+                continuing = false;
+            }
             MoveTarget.VectorTarget = position;
             return Move();
         }
@@ -96,7 +100,7 @@ namespace Assets.Scripts.Other.RainMotors
 
         public override void Stop()
         {
-            
+            continuing = false;
         }
 
         public override bool IsAt(MoveLookTarget aTarget)
