@@ -30,7 +30,7 @@ namespace Assets.Scripts.Other.RainNavigators {
         public override MoveLookTarget GetNextPathWaypoint(bool allow3DMovement, bool allowOffGraphMovement, MoveLookTarget cachedMoveLookTarget = null)
         {
             float dist = (previousPosition - pathTarget.Position).sqrMagnitude;
-            if (cachedTarget == null || dist > distanceToCalculateSqr)
+            if (cachedTarget == null || dist > distanceToCalculateSqr || AI.Motor.IsAt(cachedTarget))
             {
                 previousPosition = pathTarget.Position;
                 cachedTarget = base.GetNextPathWaypoint(allow3DMovement, allowOffGraphMovement, cachedMoveLookTarget);
