@@ -114,6 +114,12 @@ namespace Tests {
             target = ArenaWithTarget();
             var between = new AimBetween { distanceTowards = 4, continuousTimeSource = ContinuousTimeSource.SET_VALUE, setTimeValue = .1f };
             AimedAt(new Vector3(4, 0, 0), FirstShot(Turret(target, Spell(AITypeName.AIM_BETWEEN, between))));
+
+            // AimBetween with no ground below that point: at the point itself
+            target = ArenaWithTarget();
+            target.transform.position = new Vector3(0, 1, 70);
+            between = new AimBetween { distanceTowards = 60, continuousTimeSource = ContinuousTimeSource.SET_VALUE, setTimeValue = .1f };
+            AimedAt(new Vector3(0, 1, 60), FirstShot(Turret(target, Spell(AITypeName.AIM_BETWEEN, between))));
         }
 
         [Fact]
@@ -139,6 +145,16 @@ namespace Tests {
             for (int i = 0; i < 120; i++) tick();
             for (int i = 0; i < 120; i++) { target.transform.position += new Vector3(-10, 0, 0) * Time.deltaTime; tick(); }
             Assert.Null(Shot());
+
+            // Standing still in range behind a wall: it is not seen; the wall gone, it steps out
+            var wall = new GameObject("Wall");
+            wall.AddComponent<BoxCollider>().size = new Vector3(.2f, 4, 4);
+            wall.transform.position = new Vector3(5, 1, 0);
+            for (int i = 0; i < 120; i++) tick();
+            Assert.Null(Shot());
+            wall.SetActive(false);
+            target.transform.position += new Vector3(-1, 0, 0);
+            tick();
 
             // Standing still in range: after a second the next spell (direct aim) is selected and fires at it
             float stopped = Time.time;

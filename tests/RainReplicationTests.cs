@@ -116,6 +116,12 @@ namespace Tests {
             call.Execute(ai);
             Assert.Equal(new[] { model }, attacked);
 
+            // Sent to where it stands, it stays there
+            Vector3 stop = troll.transform.position;
+            ai.Motor.MoveTarget.VectorTarget = stop;
+            Engine.Run(0.5f);
+            Assert.InRange(Vector3.Distance(stop, troll.transform.position), 0, 0.05f);
+
             // A wall between them blocks the line of sight
             var wall = new GameObject("Wall");
             wall.AddComponent<BoxCollider>().size = new Vector3(4, 4, 0.1f);
@@ -202,6 +208,13 @@ namespace Tests {
             Assert.True(top > 1.5f);
             Assert.Equal(32f, frog.transform.eulerAngles.y, 0);
             Assert.InRange(Vector3.Distance(frog.transform.position, prey.transform.position), 0, 1f);
+
+            // With the named target gone from memory it hops to its move target
+            ai.WorkingMemory.SetItem<GameObject>("prey", null);
+            var spot = new Vector3(5, 0.5f, 4);
+            ai.Motor.MoveTarget.VectorTarget = spot;
+            for (int i = 0; i < 180 && Vector3.Distance(frog.transform.position, spot) > 1f; i++) Engine.Step();
+            Assert.InRange(Vector3.Distance(frog.transform.position, spot), 0, 1f);
         }
 
         // The serpent prefab: a head moved by the AI's SerpentMotor, an animated jaw, and a bone following the head.
@@ -289,6 +302,13 @@ namespace Tests {
             Vector3 at = serpent.transform.position;
             EventManager.Trigger(new LevelBoundHit(player.GetComponent<Collider>()));
             Assert.Equal(at, serpent.transform.position);
+
+            // It goes on past the player, until sent back to the start
+            Engine.Run(1);
+            Assert.True(serpent.transform.position.z > 30);
+            ai.Motor.MoveTo(new Vector3(0, 1, 0));
+            Engine.Run(1);
+            Assert.True(serpent.transform.forward.z < 0, "serpent heads " + serpent.transform.forward);
 
             // When the tree has it eaten: a gulp, the player vanishes, then dies
             ai.WorkingMemory.SetItem("eaten", true);

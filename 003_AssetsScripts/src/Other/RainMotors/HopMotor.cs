@@ -79,7 +79,8 @@ namespace Assets.Scripts.Other.RainMotors
 
         public override bool MoveTo(Vector3 position)
         {
-            return IsAt(MoveTarget);
+            MoveTarget.VectorTarget = position;
+            return Move();
         }
 
         public override bool Move()
@@ -124,12 +125,13 @@ namespace Assets.Scripts.Other.RainMotors
 
         private Vector3 GetTargetPosition()
         {
-            Transform newTarget = AI.WorkingMemory.GetItem<GameObject>(targetName).transform;
+            GameObject targetObject = AI.WorkingMemory.GetItem<GameObject>(targetName);
+            Transform newTarget = targetObject != null ? targetObject.transform : null;
 
             if (currentTarget != newTarget)
             {
                 currentTarget = newTarget;
-                if (useTargetPrediction)
+                if (useTargetPrediction && currentTarget != null)
                 {
                     currentMotion = currentTarget.GetComponent<MotionPredictor>();
                 }
