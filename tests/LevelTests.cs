@@ -302,7 +302,7 @@ namespace Tests {
                 fired.Clear();
                 var logic = new GameObject("Loop").AddComponent<LoopLogic>();
                 logic.countType = type; logic.events = Note(fired, "sent");
-                logic.setCount = 3; logic.minCount = 2; logic.maxCount = 3;
+                logic.setCount = 3; logic.minCount = 2; logic.maxCount = 2;
                 logic.Trigger();
                 return fired.Count;
             }

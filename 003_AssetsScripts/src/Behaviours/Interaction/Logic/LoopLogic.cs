@@ -33,7 +33,7 @@ namespace Assets.Scripts.Behaviours.Interaction.Logic
             if (countType == LoopCount.SET)
                 count = setCount;
             else if (countType == LoopCount.RANDOM)
-                count = UnityEngine.Random.Range(minCount, maxCount);
+                count = UnityEngine.Random.Range(minCount, maxCount + 1);
             else throw new NotImplementedException();
 
             for (int i = 0; i < count; i++)
