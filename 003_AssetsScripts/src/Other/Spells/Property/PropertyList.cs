@@ -89,12 +89,11 @@ namespace Assets.Scripts.Other.Spells.Property {
 
                 PropertyType resultProperty;
 
+                propertyList.Remove(parentProperty);
                 if (noMergeProperties.Contains(propertyKeyPair.Key)) {
                     resultProperty = parentProperty;
-                    propertyList.Remove(parentProperty);
                     lists[0].properties.Remove(propertyKeyPair.Key);
                 } else {
-                    propertyList.Remove(parentProperty);
                     resultProperty = parentProperty.Merge(propertyList);
                     parentProperty.Destroy();
                 }
