@@ -63,7 +63,7 @@ namespace Assets.Scripts.Behaviours.GameAudio {
             }
 
             // Drop what was kept for destroyed objects; a surrogate goes once its clips have ended
-            foreach (var bind in surrogates.Keys.Where(b => b == null && !surrogates[b].GetComponents <AudioSource>().Any(s => s.isPlaying)).ToList()) {
+            foreach (var bind in surrogates.Keys.Where(b => b == null && !surrogates[b].GetComponents<AudioSource>().Any(s => s.isPlaying)).ToList()) {
                 Destroy(surrogates[bind]);
                 surrogates.Remove(bind);
             }
