@@ -10,8 +10,7 @@ public class TestUnityScript : UnityEngine.MonoBehaviour {
     public TestUnityScript() { this.waitingForTest = true; }
     public virtual void Awake() {
         this.positions = new UnityEngine.Vector3[100];
-        int index = 0;
-        for (index = 0; index < 100; index++) {
+        for (int index = 0; index < this.positions.Length; index++) {
             this.positions[index] = UnityEngine.Vector3.zero;
         }
     }
