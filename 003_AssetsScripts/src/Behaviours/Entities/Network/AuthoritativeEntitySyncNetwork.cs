@@ -2,6 +2,7 @@ using Assets.Scripts.Behaviours.Application.Event;
 using Assets.Scripts.Other.Application.Event;
 using Assets.Scripts.Other.Entities;
 using Assets.Scripts.Other.Entities.Events;
+using Assets.Scripts.Other.Network;
 using TNet;
 using UnityEngine;
 
@@ -19,7 +20,7 @@ namespace Assets.Scripts.Behaviours.Entities.Network {
             EventManager.RegisterListener(this, GetComponent<Entity>());
         }
 
-        [RFC(249)]
+        [RFC(MethodID.ENTITY_DAMAGE)]
         private void RemoteDamaged(byte[] serialized) {
             var info = StrikeInfo.DeSerialize(serialized);
             entity.Damage(info);
@@ -33,7 +34,7 @@ namespace Assets.Scripts.Behaviours.Entities.Network {
 
             var info = evt.StrikeInfo;
             var bytes = StrikeInfo.Serialize(info);
-            tno.Send(249, Target.Others, bytes);
+            tno.Send(MethodID.ENTITY_DAMAGE, Target.Others, bytes);
         }
     }
 }
