@@ -1,5 +1,6 @@
 using Assets.Scripts.Behaviours.Application.Event;
 using Assets.Scripts.Other.Application.Event;
+using Assets.Scripts.Other.Network;
 using Assets.Scripts.Other.Player.InputEvents;
 using TNet;
 using UnityEngine;
@@ -19,19 +20,19 @@ namespace Assets.Scripts.Behaviours.Player.Network {
         public void HandleEvent(SpellCastInput evt) {
             switch(evt.Type) {
                 case MagicInputType.DOWN:
-                    tno.Send(253,Target.Others,evt.AimDirection);
+                    tno.Send(MethodID.SPELL_CAST_START,Target.Others,evt.AimDirection);
                     break;
                 case MagicInputType.HOLD:
                     break;
                 case MagicInputType.UP:
-                    tno.Send(252,Target.Others);
+                    tno.Send(MethodID.SPELL_CAST_END,Target.Others);
                     break;
                 default:
                     throw new System.ArgumentOutOfRangeException();
             }
         }
 
-        [RFC(253)]
+        [RFC(MethodID.SPELL_CAST_START)]
         private void RemoteCastStart(Vector3 aim) {
             EventManager.Trigger(new SpellCastInput(MagicInputType.DOWN,aim),gameObject,this);
             hold = true;
@@ -43,7 +44,7 @@ namespace Assets.Scripts.Behaviours.Player.Network {
                 EventManager.Trigger(new SpellCastInput(MagicInputType.HOLD,startAim),gameObject,this);
         }
 
-        [RFC(252)]
+        [RFC(MethodID.SPELL_CAST_END)]
         private void RemoteCastEnd() {
             EventManager.Trigger(new SpellCastInput(MagicInputType.UP,startAim),gameObject,this);
             hold = false;

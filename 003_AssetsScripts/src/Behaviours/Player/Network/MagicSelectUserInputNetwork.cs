@@ -1,5 +1,6 @@
 using Assets.Scripts.Behaviours.Application.Event;
 using Assets.Scripts.Other.Application.Event;
+using Assets.Scripts.Other.Network;
 using Assets.Scripts.Other.Player.InputEvents;
 using TNet;
 using UnityEngine;
@@ -14,10 +15,10 @@ namespace Assets.Scripts.Behaviours.Player.Network {
         }
 
         public void HandleEvent(SpellSelectInput evt) {
-            tno.Send(251,Target.Others,evt.Set);
+            tno.Send(MethodID.SPELL_SELECT,Target.Others,evt.Set);
         }
 
-        [RFC(251)]
+        [RFC(MethodID.SPELL_SELECT)]
         private void RemoteSpellSelect(int num) {
             EventManager.Trigger(new SpellSelectInput(num,false,true),gameObject,this);
         }

@@ -2,6 +2,7 @@ using System.IO;
 using Assets.Scripts.Behaviours.Application.Event;
 using Assets.Scripts.Behaviours.CharacterUtils.Melee;
 using Assets.Scripts.Other.Application.Event;
+using Assets.Scripts.Other.Network;
 using Assets.Scripts.Other.Player.InputEvents;
 using TNet;
 using UnityEngine;
@@ -23,10 +24,10 @@ namespace Assets.Scripts.Behaviours.Player.Network {
             var stream = new MemoryStream();
             var bin = new BinaryWriter(stream);
             evt.Serialize(bin);
-            tno.Send(248,Target.Others,stream.ToArray());
+            tno.Send(MethodID.MELEE_ATTACK,Target.Others,stream.ToArray());
         }
 
-        [RFC(248)]
+        [RFC(MethodID.MELEE_ATTACK)]
         void RemoteAttack(byte[] bytes) {
             var stream = new MemoryStream(bytes);
             var bin = new BinaryReader(stream);

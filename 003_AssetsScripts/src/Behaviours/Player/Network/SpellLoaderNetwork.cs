@@ -35,7 +35,7 @@ namespace Assets.Scripts.Behaviours.Player.Network {
         }
 
         public void HandleEvent(LoadSpells evt) {
-            tno.Send(250,Target.Others,SerializeList(evt.SpellsStrings));
+            tno.Send(MethodID.LOAD_SPELLS,Target.Others,SerializeList(evt.SpellsStrings));
         }
 
         public void HandleEvent(NetworkPlayerJoin evt) {
@@ -43,10 +43,10 @@ namespace Assets.Scripts.Behaviours.Player.Network {
                 return;
             }
             var data = SerializeList(PlayerSave.GetSpellNames());
-            tno.Send(250,Target.Others,data);
+            tno.Send(MethodID.LOAD_SPELLS,Target.Others,data);
         }
 
-        [RFC(250)]
+        [RFC(MethodID.LOAD_SPELLS)]
         void RemoteLoadSpells(byte[] bytes) {
             if(!started){
                 Start();
