@@ -33,7 +33,7 @@ namespace Assets.Scripts.Behaviours.PauseGUI
                 return;
             }
 
-            GUIScene sceneToOpen = GetSceneWhere(foo => foo.ReadyToOpen());
+            GUIScene sceneToOpen = GetSceneWhere(scene => scene.ReadyToOpen());
             if (sceneToOpen != null)
             {
                 defaultScene.SetActive(false);
