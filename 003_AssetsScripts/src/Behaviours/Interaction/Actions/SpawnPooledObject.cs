@@ -33,9 +33,9 @@ namespace Assets.Scripts.Behaviours.Interaction.Actions
 
             spawnEvents.Invoke(instance);
 
-            var obj = instance.GetComponentInChildren<ObjectSpawnedTrigger>();
-            if (obj)
-                obj.Trigger(cause);
+            var spawnedTrigger = instance.GetComponentInChildren<ObjectSpawnedTrigger>();
+            if (spawnedTrigger)
+                spawnedTrigger.Trigger(cause);
         }
 
         private void OnDrawGizmosSelected()
