@@ -21,12 +21,12 @@ namespace Assets.Scripts.Behaviours.Interaction.Actions
         {
             clothing = prefab.CreateInstance();
             article = clothing.GetComponent<ClothingArticle>();
-            var mats = clothing.GetComponentsInChildren<Renderer>().ToList();
-            mats.AddRange(GetComponentsInChildren<Renderer>());
-            foreach(Renderer mat in mats)
+            var renderers = clothing.GetComponentsInChildren<Renderer>().ToList();
+            renderers.AddRange(GetComponentsInChildren<Renderer>());
+            foreach(Renderer rend in renderers)
             {
-                if (materialOverride != null) mat.material = materialOverride;
-                if (textureOverride != null) mat.material.mainTexture = textureOverride;
+                if (materialOverride != null) rend.material = materialOverride;
+                if (textureOverride != null) rend.material.mainTexture = textureOverride;
             }
             clothing.SetActive(false);
             clothing.transform.parent = GlobalParent.GetSubParent("Clothing Pool");
