@@ -47,9 +47,9 @@ namespace Assets.Scripts.Other.Spells.AutoSpellCast {
             sequences = null;
         }
 
-        public static MultiCastSequence MakeStandardSequence(float continuousTime, int num) {
+        public static MultiCastSequence MakeStandardSequence(float continuousTime, int poolSize) {
             List<Cast> castOptions = CastSequence.MakeStandardCasts(continuousTime);
-            return new MultiCastSequence(castOptions, num);
+            return new MultiCastSequence(castOptions, poolSize);
         }
     }
 }
