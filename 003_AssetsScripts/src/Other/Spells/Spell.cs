@@ -358,14 +358,14 @@ namespace Assets.Scripts.Other.Spells {
             }
         }
 
-        public void SetChild(SpellGenerator c)
+        public void SetChild(SpellGenerator childGenerator)
         {
             if (child != null)
             {
                 Debug.LogWarning("Setting a child to a spell generator that already has a child");
             }
 
-            child = c;
+            child = childGenerator;
         }
 
         public void AddOverride(PropertyType property)
