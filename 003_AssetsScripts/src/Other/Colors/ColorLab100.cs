@@ -29,7 +29,7 @@ namespace Assets.Scripts.Other.Colors
         public float A { get; private set; }
         public float B { get; private set; }
 
-        public ColorXYZ100 ToXYZ255()
+        public ColorXYZ100 ToXYZ100()
         {
             float y = (L + 16) / 116;
             float x = A/500 + y;

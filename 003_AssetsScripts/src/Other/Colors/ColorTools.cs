@@ -32,7 +32,7 @@ namespace Assets.Scripts.Other.Colors
         {
             ColorLab100 lab = UnityToColorRGB255(color).ToXYZ100().ToLab100();
             float l = Mathf.Clamp(lab.L + amount * 100, 0, 100);
-            Color result = new ColorLab100(l, lab.A, lab.B).ToXYZ255().ToRGB255().ToUnityColor();
+            Color result = new ColorLab100(l, lab.A, lab.B).ToXYZ100().ToRGB255().ToUnityColor();
             result.a = color.a;
             return result;
         }

@@ -68,7 +68,7 @@ namespace Assets.Scripts.Other.Spells.Property.PropertyTypes {
             }
 
             ColorLab100 mixedLab = ColorLab100.Mix(lab);
-            return mixedLab.ToXYZ255().ToRGB255().ToUnityColor();
+            return mixedLab.ToXYZ100().ToRGB255().ToUnityColor();
         }
     }
 
