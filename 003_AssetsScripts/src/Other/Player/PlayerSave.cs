@@ -249,9 +249,9 @@ namespace Assets.Scripts.Other.Player
             }
 
             // An invalid save sometimes contains spell elements that don't exist in the acquired element list
-            var acquiredSpells = GetAcquiredElements().Select(e => e.GetName());
+            var acquiredElementNames = GetAcquiredElements().Select(e => e.GetName());
             
-            var corrected = spells.Where(spell => spell.All(acquiredSpells.Contains)).ToList();
+            var corrected = spells.Where(spell => spell.All(acquiredElementNames.Contains)).ToList();
 
             return corrected;
         }
