@@ -72,9 +72,9 @@ namespace Assets.Scripts.Other.Colors.ClosestColor
             foreach(KeyValuePair<ClosestColor, Color> pair in closestColors)
             {
                 ClosestColor type = pair.Key;
-                Color bestMatchedColor = pair.Value;
+                Color categoryColor = pair.Value;
 
-                float deviation = Compare(desiredColor, bestMatchedColor);
+                float deviation = Compare(desiredColor, categoryColor);
 
                 if(deviation < minDeviation)
                 {
