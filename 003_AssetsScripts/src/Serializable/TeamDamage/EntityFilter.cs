@@ -50,11 +50,11 @@ namespace Assets.Scripts.Serializable.TeamDamage
             EntityFilter entityFilter = new EntityFilter();
             entityFilter.specificEntities = DeSerializeEntityArray(reader);
             entityFilter.specificEntitiesNot = DeSerializeEntityArray(reader);
-            List<EntityTeam> ete = new List<EntityTeam>();
+            List<EntityTeam> teams = new List<EntityTeam>();
             int size = reader.ReadInt32();
             for(int i=0;i<size;i++)
-                ete.Add((EntityTeam)reader.ReadInt32());
-            entityFilter.teams = ete.ToArray();
+                teams.Add((EntityTeam)reader.ReadInt32());
+            entityFilter.teams = teams.ToArray();
             return entityFilter;
         }
 
